@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class AspectRatioPosAdjust : MonoBehaviour
+{
+    public Vector2 anchoredPosOffset = Vector2.zero;
+
+    void Awake()
+    {
+        float ratio;
+        if (Screen.width > Screen.height)
+        {
+            ratio = (float)Screen.width / (float)Screen.height;
+
+            if (ratio <= 1.34)
+            {
+                GetComponent<RectTransform>().anchoredPosition += anchoredPosOffset;
+            }
+        }
+        else
+        {
+            ratio = (float)Screen.height / (float)Screen.width;
+
+            if (ratio >= 0.75)
+            {
+                GetComponent<RectTransform>().anchoredPosition += anchoredPosOffset;
+            }
+        }
+    }
+}

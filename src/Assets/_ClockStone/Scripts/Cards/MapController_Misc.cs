@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CurrencyNotifier : MonoBehaviour {
+
+    [SerializeField] private PanelID currencyNavBackPanelID;
+
+    public void SetCurrencyNavBackPanel() {
+        MapController.Instance.uiCurrency.SetCurrencyNavBackPanel(currencyNavBackPanelID);
+    }
+
+    public void NavigateBackFromShop() {
+        MapController.Instance.uiCurrency.NavigateBackFromShop();
+    }
+}

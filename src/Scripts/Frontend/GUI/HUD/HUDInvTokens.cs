@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class HUDInvTokens : HUDInvCurrency
+{
+	protected override Inventory.CurrencyTypes CurrencyType
+	{
+		get
+		{
+			return Inventory.CurrencyTypes.Tokens;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using BELMEZA.Minigame;
+
+namespace BELMEZA.Minigame
+{
+    public class SambaFeather : PluckableObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace BELMEZA.Minigame
+{
+    public class MiniGameMedievalBeastFeeding : MiniGameTapBase
+    {
+    }
+}
