@@ -319,7 +319,7 @@ public class SaveState : MonoBehaviour
                 numStars = numStars,
                 numStarsPrev = numStarsPrev,
                 roundType = roundType,
-                minigameType = minigameType
+                minigameType = minigameType, station = stationType
             });
         }
     }
