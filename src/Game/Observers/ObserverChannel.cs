@@ -71,6 +71,20 @@ public abstract class ObserverChannel
         }
     }
 
+    internal void RemoveAllOwned()
+    {
+        foreach (var list in listeners.Values)
+        {
+            foreach (var listener in list.ToArray())
+            {
+                if (listener.owner != null)
+                {
+                    Remove(list, listener);
+                }
+            }
+        }
+    }
+
     private void Add(Type eventType, object owner, Action<IEvent> cb, bool once)
     {
         List<Listener> list;

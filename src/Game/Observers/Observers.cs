@@ -1,4 +1,6 @@
 // The game's event bus (missing from the scripts): one channel per event family, listeners removed by owner.
+using UnityEngine;
+
 public class Observers
 {
     public static readonly Observers instance = new Observers();
@@ -12,5 +14,15 @@ public class Observers
         game.RemoveAll(owner);
         system.RemoveAll(owner);
         minigame.RemoveAll(owner);
+    }
+
+    // a play session starts without the owned listeners of an earlier one (Unity reloads the domain;
+    // a host restarting the game in one process does not); owner-less listeners of static constructors stay
+    [RuntimeInitializeOnLoadMethod]
+    private static void RemoveOwnedListeners()
+    {
+        game.RemoveAllOwned();
+        system.RemoveAllOwned();
+        minigame.RemoveAllOwned();
     }
 }
