@@ -8,7 +8,7 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using GooglePlayGames.OurUtils;
 
-using BELMEZA;
+using Minigame = BELMEZA.Minigame;
 
 public static class MinigameIds
 {

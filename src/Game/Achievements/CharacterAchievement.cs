@@ -34,7 +34,7 @@ public class CharacterAchievement : Achievement
         int counter = 0;
         foreach (var character in Defs.characters.defsList)
         {
-            if (def.reqTheme != ThemeType.None && def.reqTheme != character.theme)
+            if (def.reqTheme != CharacterThemeType.None && def.reqTheme != character.theme)
             {
                 continue;
             }

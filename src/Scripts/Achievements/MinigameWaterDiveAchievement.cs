@@ -21,7 +21,7 @@ public class MinigameWaterDiveAchievement : Achievement {
 			var minigameObj = ev.results.minigame as BELMEZA.Minigame.MinigameWaterDive;
 			if(minigameObj == null) return;
 
-			if(shouldStandStill && minigameObj.diveState == BELMEZA.Minigame.MinigameWaterDive.DiveState.NotDiving) {
+			if(shouldStandStill && minigameObj.diveState == BELMEZA.Minigame.MinigameWaterDive.DiveStates.PreDive) {
 				Complete();
 			}
 

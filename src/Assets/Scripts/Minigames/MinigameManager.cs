@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BELMEZA.Analytics.Platform;
-using BELMEZA.Helpers;
 using RailStationDefs;
 
 namespace BELMEZA.Minigame {

@@ -159,7 +159,7 @@ namespace BELMEZA.Minigame
             // Find the first cow that needs to be given the direction
             for (int i = 0; i < beamQueue.Count; i++)
             {
-                if (beamQueue[i].cows.IsValidIndex(0) && beamQueue[i].cows[0].State == SpaceAbductionCow.CowState.Init)
+                if (beamQueue[i].cows.IsValidIndex(0) && beamQueue[i].cows[0].State == SpaceAbductionCow.CowState.Idle)
                 {
                     beamQueue[i].cows[0].Abduct(this, beamQueue[i].beam);
                     break;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BELMEZA;
-using BELMEZA.Analytics.Platform;
 using BELMEZA.Minigame;
 
 public class MinigameResults {

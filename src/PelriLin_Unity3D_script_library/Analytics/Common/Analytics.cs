@@ -350,6 +350,7 @@ public static class Analytics {
     }
 
     public enum AdType {
+        None = -1,
         DefaultInterstitial = 0,
         DefaultRewardedAd = 1,
         ScoreMultiplier = 2,

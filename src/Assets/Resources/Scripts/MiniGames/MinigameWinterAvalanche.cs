@@ -1,4 +1,4 @@
-using DW.Utility;
+using BELMEZA.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using DW.Utility;
+using BELMEZA.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -31,7 +31,7 @@ public class GameIntroScreen : GameStateObject
 				hasLogo = true;
 			}
 			
-			if(gameLogos[i].Language == LanguageType.English)
+			if(gameLogos[i].Language == LocManager.Languages.ENGLISH)
 			{
 				defaultEnglishLogo = gameLogos[i];
 			}

@@ -342,7 +342,7 @@ public class GameOverScreen : MonoBehaviour
         numStarsHighscore = Unlockables.station.GetStarsHighscore(stationType);
         stars = new List<StarUI>(Mathf.Max(numStarsHighscore, 0));
 
-        if (stationType == StationType.None || numStarsHighscore == (int)StationUnlockables.MedalType.Locked)
+        if (stationType == StationType.None || numStarsHighscore == -1)
         {
             starsContainer.SetActive(false);
             return;
@@ -505,12 +505,12 @@ public class GameOverScreen : MonoBehaviour
 		// Show Ad before restarting the current game.
 		Close();
 		Analytics.ShowRewardedAd(
-			adArea: Constants.Analytics.kAdForExtraLife,
-			ipGeoLocation: Constants.RewardedAdArea.kQuickPlayKeepGoing,
-			rewardScope: Constants.Analytics.kRewardQuickPlayExtraLife,
-			rewardValue: 1,
-			prefetchFirst: true,
-			onShown: null,
+			Constants.Analytics.kAdForExtraLife,
+			Constants.RewardedAdArea.kQuickPlayKeepGoing,
+			Constants.Analytics.kRewardQuickPlayExtraLife,
+			1,
+			true,
+			onShow: null,
 			onDismissed: (string scope, UpsightReward reward, bool timedOut) =>
 			{
 				GameStateManager.Instance.QuickPlayKeepGoing();
@@ -687,12 +687,12 @@ public class GameOverScreen : MonoBehaviour
 		LogLeaveGameOver(playAgain: true, scoreMultiplier: true);
 		
 		Analytics.ShowRewardedAd(
-			adArea: Constants.Analytics.kAdForScoreMultiplier,
-			ipGeoLocation: Constants.RewardedAdArea.kGameOverScoreBoost,
-			rewardScope: Constants.Analytics.kRewardScoreMultiplier,
-			rewardValue: 1,
-			prefetchFirst: true,
-			onShown: null,
+			Constants.Analytics.kAdForScoreMultiplier,
+			Constants.RewardedAdArea.kGameOverScoreBoost,
+			Constants.Analytics.kRewardScoreMultiplier,
+			1,
+			true,
+			onShow: null,
 			onDismissed: (string scope, UpsightReward reward, bool timedOut) =>
 			{
 				GameStateManager.Instance.RestartGame(reward);

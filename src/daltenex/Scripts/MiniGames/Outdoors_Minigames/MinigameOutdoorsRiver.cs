@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DW.Utility;
+using BELMEZA.Utility;
 
 namespace BELMEZA.Minigame
 {

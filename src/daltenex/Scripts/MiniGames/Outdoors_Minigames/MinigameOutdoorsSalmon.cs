@@ -1,5 +1,5 @@
 using UnityEngine;
-using DW.Utility;
+using BELMEZA.Utility;
 
 namespace BELMEZA.Minigame
 {

@@ -157,7 +157,7 @@ namespace BELMEZA.Minigame
 				touchCamera.transform.position = Vector3.MoveTowards(touchCamera.transform.position, targetCameraLocation, cameraMoveSpeed * Time.deltaTime);
 			}
 
-			if (Time.fixedTime > timeOfMonkeyJump && monkeyCharacter.ClimbingState == ClimbingCharacter.ClimbingStates.Idle) 
+			if (Time.fixedTime > timeOfMonkeyJump && monkeyCharacter.ClimbingState == ClimbingCharacter.ClimingState.Idle) 
 			{
 				SetMonkeyJumpHeight (monkeyJumpHeight + 1);
 			}
