@@ -1,0 +1,129 @@
+// Stand-in for UnityEngine.Animator: parameters, current state per layer and a normalizedTime that advances with time (no clips, no events).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		internal string m_name;
+		internal float m_length;
+		internal float m_normalizedTime;
+
+		public float length { get { return m_length; } }
+		public float normalizedTime { get { return m_normalizedTime; } }
+
+		public bool IsName(string name)
+		{
+			return m_name == name;
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		[Serializable]
+		private class StateLength
+		{
+			public string name = "";
+			public float length = 1f;
+		}
+
+		private class LayerState
+		{
+			public string name = "";
+			public float normalizedTime;
+		}
+
+		// Stand-in data: layer names, the state each layer starts in, and clip lengths per state (1 s when not listed).
+		[SerializeField] private string[] m_layers = { "Base Layer" };
+		[SerializeField] private string m_defaultState = "";
+		[SerializeField] private StateLength[] m_states = new StateLength[0];
+		[SerializeField] private bool m_hasController = true;
+
+		private float m_speed = 1f;
+		private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		private readonly Dictionary<int, LayerState> layerStates = new Dictionary<int, LayerState>();
+
+		public float speed { get { return m_speed; } set { m_speed = value; } }
+
+		public bool hasBoundPlayables { get { return m_hasController && enabled && gameObject.activeInHierarchy; } }
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public void SetTrigger(string name) { parameters[name] = true; }
+		public void ResetTrigger(string name) { parameters[name] = false; }
+
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
+		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
+		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+
+		public int GetLayerIndex(string layerName)
+		{
+			return Array.IndexOf(m_layers, layerName);
+		}
+
+		public bool IsInTransition(int layerIndex)
+		{
+			return false;
+		}
+
+		public void Play(string stateName)
+		{
+			Play(stateName, -1, float.NegativeInfinity);
+		}
+
+		// normalizedTime -Infinity: keep the time when already in the state, else start at 0.
+		public void Play(string stateName, int layer, float normalizedTime = float.NegativeInfinity)
+		{
+			LayerState state = Layer(layer < 0 ? 0 : layer);
+			if (float.IsNegativeInfinity(normalizedTime))
+				normalizedTime = state.name == stateName ? state.normalizedTime : 0f;
+			state.name = stateName;
+			state.normalizedTime = normalizedTime;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			LayerState state = Layer(layerIndex);
+			return new AnimatorStateInfo { m_name = state.name, m_length = LengthOf(state.name), m_normalizedTime = state.normalizedTime };
+		}
+
+		public void Update(float deltaTime)
+		{
+			foreach (LayerState state in layerStates.Values)
+				state.normalizedTime += deltaTime * m_speed / LengthOf(state.name);
+		}
+
+		public void Rebind()
+		{
+			parameters.Clear();
+			layerStates.Clear();
+		}
+
+		internal override void EngineUpdate(float dt)
+		{
+			Layer(0);
+			Update(dt);
+		}
+
+		private LayerState Layer(int index)
+		{
+			LayerState state;
+			if (!layerStates.TryGetValue(index, out state))
+			{
+				state = new LayerState { name = index == 0 ? m_defaultState : "" };
+				layerStates[index] = state;
+			}
+			return state;
+		}
+
+		private float LengthOf(string stateName)
+		{
+			foreach (StateLength s in m_states)
+				if (s.name == stateName && s.length > 0f)
+					return s.length;
+			return 1f;
+		}
+	}
+}

@@ -1,0 +1,134 @@
+// Stand-in for UnityEngine.EventSystems: EventSystem (current, pointer-over-UI test), UIBehaviour, BaseRaycaster, event data, drag handler interfaces.
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+	}
+
+	public abstract class BaseRaycaster : UIBehaviour
+	{
+	}
+
+	public abstract class AbstractEventData
+	{
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		public BaseEventData(EventSystem eventSystem)
+		{
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+		}
+	}
+
+	public interface IEventSystemHandler
+	{
+	}
+
+	public interface IBeginDragHandler : IEventSystemHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IEndDragHandler : IEventSystemHandler
+	{
+		void OnEndDrag(PointerEventData eventData);
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		private static readonly List<EventSystem> eventSystems = new List<EventSystem>();
+
+		// The first enabled EventSystem; setting it moves a known one to the front, like Unity.
+		public static EventSystem current
+		{
+			get { return eventSystems.Count > 0 ? eventSystems[0] : null; }
+			set
+			{
+				int index = eventSystems.IndexOf(value);
+				if (index > 0)
+				{
+					eventSystems.RemoveAt(index);
+					eventSystems.Insert(0, value);
+				}
+				else if (index < 0)
+					Debug.LogError("Failed setting EventSystem.current to unknown EventSystem " + value);
+			}
+		}
+
+		private void OnEnable()
+		{
+			eventSystems.Add(this);
+		}
+
+		private void OnDisable()
+		{
+			eventSystems.Remove(this);
+		}
+
+		// True when the pointer (a touch by fingerId, else the mouse) is over an active, enabled raycast-target Graphic or
+		// Button whose nearest Canvas has an enabled GraphicRaycaster. Layout: screen-space overlay, the root Canvas
+		// filling the screen, anchors/pivot/anchoredPosition/sizeDelta/localScale as in Unity, rotation ignored.
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			Vector2 pointer = Input.mousePosition;
+			foreach (Touch touch in Input.touches)
+				if (touch.fingerId == pointerId)
+					pointer = touch.position;
+
+			foreach (GameObject go in GameObject.All.ToArray())
+			{
+				if (go == null || !go.activeInHierarchy)
+					continue;
+				Graphic graphic = go.GetComponent<Graphic>();
+				Button button = go.GetComponent<Button>();
+				bool target = (graphic != null && graphic.enabled && graphic.raycastTarget) || (button != null && button.enabled);
+				if (!target || !(go.transform is RectTransform))
+					continue;
+				Canvas canvas = go.GetComponentInParent<Canvas>();
+				GraphicRaycaster raycaster = canvas != null ? canvas.GetComponent<GraphicRaycaster>() : null;
+				if (raycaster == null || !raycaster.enabled)
+					continue;
+				Vector2 scale;
+				Rect rect = ScreenRect((RectTransform)go.transform, out scale);
+				if (rect.width > 0f && rect.height > 0f && rect.Contains(pointer))
+					return true;
+			}
+			return false;
+		}
+
+		// The element's rect in screen pixels; scale = screen pixels per unit of its local space.
+		private static Rect ScreenRect(RectTransform rt, out Vector2 scale)
+		{
+			RectTransform parent = rt.parent as RectTransform;
+			if (parent == null && rt.GetComponent<Canvas>() != null)
+			{
+				scale = Vector2.one;
+				return new Rect(0f, 0f, Screen.width, Screen.height);
+			}
+			Vector2 parentScale = Vector2.one;
+			Rect p = new Rect(0f, 0f, Screen.width, Screen.height);
+			if (parent != null)
+				p = ScreenRect(parent, out parentScale);
+
+			Vector2 aMin = rt.anchorMin, aMax = rt.anchorMax, pivot = rt.pivot, size = rt.sizeDelta, pos = rt.anchoredPosition;
+			float sizeX = (aMax.x - aMin.x) * p.width / parentScale.x + size.x;
+			float sizeY = (aMax.y - aMin.y) * p.height / parentScale.y + size.y;
+			float refX = p.xMin + p.width * (aMin.x + (aMax.x - aMin.x) * pivot.x);
+			float refY = p.yMin + p.height * (aMin.y + (aMax.y - aMin.y) * pivot.y);
+			float pivotX = refX + pos.x * parentScale.x, pivotY = refY + pos.y * parentScale.y;
+			scale = new Vector2(parentScale.x * rt.localScale.x, parentScale.y * rt.localScale.y);
+			float w = sizeX * scale.x, h = sizeY * scale.y;
+			return new Rect(Mathf.Min(pivotX - pivot.x * w, pivotX + (1f - pivot.x) * w), Mathf.Min(pivotY - pivot.y * h, pivotY + (1f - pivot.y) * h), Mathf.Abs(w), Mathf.Abs(h));
+		}
+	}
+}

@@ -1,0 +1,240 @@
+// Stand-in for Unity's rendering types: renderers, Material, Sprite, Texture2D (real pixel buffers), Graphics, GUI.
+using System;
+
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5
+	}
+
+	public class Material : Object
+	{
+		[SerializeField] private Color m_color = new Color(1f, 1f, 1f, 1f);
+		[SerializeField] private int m_renderQueue = 2000;
+
+		public Color color { get { return m_color; } set { m_color = value; } }
+		public int renderQueue { get { return m_renderQueue; } set { m_renderQueue = value; } }
+	}
+
+	public class Renderer : Component
+	{
+		[SerializeField] private bool m_enabled = true;
+		[SerializeField] private int m_sortingOrder = 0;
+		[SerializeField] private string m_sortingLayerName = "Default";
+		[SerializeField] private Material m_material;
+
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public int sortingOrder { get { return m_sortingOrder; } set { m_sortingOrder = value; } }
+		public string sortingLayerName { get { return m_sortingLayerName; } set { m_sortingLayerName = value; } }
+
+		// Like Unity, the renderer's own material instance, made on first use.
+		public Material material
+		{
+			get
+			{
+				if (m_material == null)
+					m_material = new Material();
+				return m_material;
+			}
+			set { m_material = value; }
+		}
+
+		public virtual Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		[SerializeField] private float[] m_blendShapeWeights = new float[0];
+
+		public void SetBlendShapeWeight(int index, float value)
+		{
+			if (index >= m_blendShapeWeights.Length)
+				Array.Resize(ref m_blendShapeWeights, index + 1);
+			m_blendShapeWeights[index] = value;
+		}
+
+		public float GetBlendShapeWeight(int index)
+		{
+			return index < m_blendShapeWeights.Length ? m_blendShapeWeights[index] : 0f;
+		}
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		[SerializeField] private Sprite m_sprite;
+
+		public Sprite sprite { get { return m_sprite; } set { m_sprite = value; } }
+
+		// The sprite's local bounds placed and scaled by the transform (no sprite: the transform's unit box).
+		public override Bounds bounds
+		{
+			get
+			{
+				if (m_sprite == null)
+					return base.bounds;
+				Bounds local = m_sprite.bounds;
+				Vector3 s = transform.lossyScale;
+				Vector3 c = transform.position + transform.rotation * new Vector3(local.center.x * s.x, local.center.y * s.y, local.center.z * s.z);
+				return new Bounds(c, new Vector3(Math.Abs(local.size.x * s.x), Math.Abs(local.size.y * s.y), Math.Abs(local.size.z * s.z)));
+			}
+		}
+	}
+
+	public class LineRenderer : Renderer
+	{
+		[SerializeField] private Vector3[] m_positions = new Vector3[0];
+		[SerializeField] private float m_startWidth = 1f;
+		[SerializeField] private float m_endWidth = 1f;
+
+		public float startWidth { get { return m_startWidth; } set { m_startWidth = value; } }
+		public float endWidth { get { return m_endWidth; } set { m_endWidth = value; } }
+
+		public int positionCount
+		{
+			get { return m_positions.Length; }
+			set { Array.Resize(ref m_positions, Math.Max(0, value)); }
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			m_positions[index] = position;
+		}
+
+		public Vector3 GetPosition(int index)
+		{
+			return m_positions[index];
+		}
+
+		public void SetPositions(Vector3[] positions)
+		{
+			Array.Copy(positions, m_positions, Math.Min(positions.Length, m_positions.Length));
+		}
+	}
+
+	public class Texture : Object
+	{
+		[SerializeField] protected int m_width;
+		[SerializeField] protected int m_height;
+
+		public int width { get { return m_width; } }
+		public int height { get { return m_height; } }
+	}
+
+	// Pixels are kept row-major from the bottom-left, as GetPixels/SetPixels see them.
+	public class Texture2D : Texture
+	{
+		[SerializeField] private TextureFormat m_format = TextureFormat.RGBA32;
+		[SerializeField] private Color[] m_pixels = new Color[0];
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+		{
+		}
+
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		{
+			m_width = width;
+			m_height = height;
+			m_format = textureFormat;
+			m_pixels = new Color[width * height];
+		}
+
+		public TextureFormat format { get { return m_format; } }
+
+		private Color[] Pixels
+		{
+			get
+			{
+				if (m_pixels.Length != m_width * m_height)
+					Array.Resize(ref m_pixels, m_width * m_height);
+				return m_pixels;
+			}
+		}
+
+		public Color[] GetPixels()
+		{
+			return (Color[])Pixels.Clone();
+		}
+
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] pixels = Pixels;
+			Color[] block = new Color[blockWidth * blockHeight];
+			for (int row = 0; row < blockHeight; row++)
+				Array.Copy(pixels, (y + row) * m_width + x, block, row * blockWidth, blockWidth);
+			return block;
+		}
+
+		public void SetPixels(Color[] colors)
+		{
+			Array.Copy(colors, Pixels, m_width * m_height);
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			Color[] pixels = Pixels;
+			for (int row = 0; row < blockHeight; row++)
+				Array.Copy(colors, row * blockWidth, pixels, (y + row) * m_width + x, blockWidth);
+		}
+
+		public void Apply()
+		{
+		}
+	}
+
+	public class Sprite : Object
+	{
+		[SerializeField] private Texture2D m_texture;
+		[SerializeField] private Rect m_rect;
+		[SerializeField] private Vector2 m_pivot = new Vector2(0.5f, 0.5f);
+		[SerializeField] private float m_pixelsPerUnit = 100f;
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { m_texture = texture, m_rect = rect, m_pivot = pivot, m_pixelsPerUnit = pixelsPerUnit };
+		}
+
+		public Texture2D texture { get { return m_texture; } }
+
+		// Local bounds: the rect in units, placed by the (normalised) pivot; 0.2 deep like Unity's.
+		public Bounds bounds
+		{
+			get
+			{
+				float w = (m_rect.xMax - m_rect.xMin) / m_pixelsPerUnit, h = (m_rect.yMax - m_rect.yMin) / m_pixelsPerUnit;
+				return new Bounds(new Vector3((0.5f - m_pivot.x) * w, (0.5f - m_pivot.y) * h, 0f), new Vector3(w, h, 0.2f));
+			}
+		}
+	}
+
+	public static class Graphics
+	{
+		public static void CopyTexture(Texture src, Texture dst)
+		{
+			Texture2D from = src as Texture2D, to = dst as Texture2D;
+			if (from != null && to != null)
+				to.SetPixels(from.GetPixels());
+		}
+	}
+
+	public static class GUI
+	{
+		public static void Label(Rect position, string text)
+		{
+		}
+	}
+}
