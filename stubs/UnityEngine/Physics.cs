@@ -468,13 +468,15 @@ namespace UnityEngine
 			return inside;
 		}
 
-		// Slab test of a ray against an axis-aligned box; 0 when the origin is inside.
+		// Slab test of a ray against an axis-aligned box; like Unity, a ray starting inside does not hit it.
 		internal static bool RayBox(Vector3 origin, Vector3 dir, Bounds box, out float distance)
 		{
+			distance = 0f;
+			if (box.Contains(origin))
+				return false;
 			float tMin = 0f, tMax = float.PositiveInfinity;
 			float[] o = { origin.x, origin.y, origin.z }, d = { dir.x, dir.y, dir.z };
 			float[] lo = { box.min.x, box.min.y, box.min.z }, hi = { box.max.x, box.max.y, box.max.z };
-			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(d[i]) < 1e-12f)
