@@ -17,9 +17,6 @@ namespace UnityEngine
 		public static bool Echo { get; set; }
 		public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
-		static MethodInfo physicsStep;
-		static bool physicsLooked;
-
 		internal static void AddLog(string line)
 		{
 			Log.Add(line);
@@ -33,6 +30,11 @@ namespace UnityEngine
 			for (int pass = 0; pass < 5 && GameObject.All.Count > 0; pass++)
 				foreach (GameObject go in GameObject.All.ToArray())
 					if (!go.m_Destroyed && go.m_Transform.m_Parent == null) Object.DestroyImmediate(go);
+			foreach (GameObject go in GameObject.All.ToArray())
+			{
+				go.m_Destroyed = true;
+				foreach (Component c in go.components) c.m_Destroyed = true;
+			}
 			GameObject.All.Clear();
 			PlayerPrefs.Flush();
 
@@ -160,13 +162,8 @@ namespace UnityEngine
 
 		static void PhysicsStep()
 		{
-			if (!physicsLooked)
-			{
-				physicsLooked = true;
-				Type t = typeof(Object).Assembly.GetType("UnityEngine.PhysicsWorld");
-				physicsStep = t?.GetMethod("FixedStep", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			}
-			if (physicsStep != null) Messages.Call(physicsStep, null, null);
+			try { PhysicsWorld.FixedStep(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		// ---- input ----
@@ -192,7 +189,8 @@ namespace UnityEngine
 					PropertyInfo onClick = c.GetType().GetProperty("onClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					if (onClick?.GetValue(c) is UnityEvent ev)
 					{
-						ev.Invoke();
+						try { ev.Invoke(); }
+						catch (Exception e) { Debug.LogException(e); }
 						return true;
 					}
 				}
@@ -211,7 +209,7 @@ namespace UnityEngine
 		{
 			if (Object.IsNull(go)) return;
 			foreach (Component c in go.components.ToArray())
-				if (!c.m_Destroyed) Messages.Send(c, method);
+				if (!c.m_Destroyed) Messages.Send(c, method, null, true);
 		}
 	}
 }

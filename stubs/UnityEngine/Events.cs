@@ -76,8 +76,8 @@ namespace UnityEngine.Events
 			foreach (PersistentCall p in m_PersistentCalls.ToArray()) p.Invoke(args);
 			foreach (Delegate d in m_Runtime.ToArray())
 			{
-				if (m_Runtime == null) break;
-				d.DynamicInvoke(args.Length == 0 ? null : args);
+				try { d.DynamicInvoke(args.Length == 0 ? null : args); }
+				catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 			}
 		}
 	}

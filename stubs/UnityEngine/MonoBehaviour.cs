@@ -32,34 +32,41 @@ namespace UnityEngine
 	// Finds Unity messages by name (any access level, most-derived declaration) and calls them.
 	internal static class Messages
 	{
-		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
-		internal static MethodInfo Find(Type type, string name)
+		// withArg: a one-parameter declaration also qualifies (OnTriggerEnter2D(Collider2D), animation events).
+		internal static MethodInfo Find(Type type, string name, bool withArg)
 		{
-			if (cache.TryGetValue((type, name), out MethodInfo found)) return found;
+			if (cache.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (m.Name != name || m.GetParameters().Length > 1 || m.IsGenericMethodDefinition) continue;
-					if (found == null || m.GetParameters().Length == 0) found = m;
+					int n = m.GetParameters().Length;
+					if (m.Name != name || n > (withArg ? 1 : 0) || m.IsGenericMethodDefinition) continue;
+					if (found == null || n == 0) found = m;
 				}
 				if (found != null) break;
 			}
-			cache[(type, name)] = found;
+			cache[(type, name, withArg)] = found;
 			return found;
 		}
-
-		internal static bool Has(object target, string name) { return Find(target.GetType(), name) != null; }
 
 		internal static bool Send(object target, string name) { return Send(target, name, null, false); }
 		internal static bool Send(object target, string name, object arg, bool hasArg)
 		{
-			MethodInfo m = Find(target.GetType(), name);
+			MethodInfo m = Find(target.GetType(), name, hasArg);
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
-			object[] args = ps.Length == 0 ? null : new[] { hasArg ? arg : (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-			Call(m, target, args);
+			object[] args = null;
+			if (ps.Length == 1)
+			{
+				Type pt = ps[0].ParameterType;
+				args = new[] { arg != null && pt.IsInstanceOfType(arg) ? arg : pt.IsValueType ? Activator.CreateInstance(pt) : null };
+			}
+			object result = Call(m, target, args);
+			if (result is IEnumerator routine && target is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+				Coroutines.Start(mb, routine);
 			return true;
 		}
 

@@ -88,7 +88,9 @@ namespace UnityEngine
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsArray || t.IsInterface || t.IsAbstract || IsBcl(t)) return false;
 			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || t.IsGenericTypeDefinition) return false;
-			return t.IsSerializable || IsStub(t);
+#pragma warning disable SYSLIB0050
+			return (t.Attributes & TypeAttributes.Serializable) != 0 || IsStub(t);
+#pragma warning restore SYSLIB0050
 		}
 
 		// Whether Unity would serialize a field of this type.
