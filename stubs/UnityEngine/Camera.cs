@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: screen <-> world conversions for orthographic and perspective cameras.
+// Stand-in for UnityEngine.Camera: Camera.main (named "Main Camera" or tagged MainCamera, else the first enabled) and screen <-> world conversions, orthographic and perspective.
 using System;
 
 namespace UnityEngine
@@ -25,7 +25,7 @@ namespace UnityEngine
 					Camera cam = go.GetComponent<Camera>();
 					if (cam == null || !cam.enabled)
 						continue;
-					if (go.name == "Main Camera")
+					if (go.name == "Main Camera" || go.tag == "MainCamera")
 						return cam;
 					if (first == null)
 						first = cam;

@@ -25,7 +25,7 @@ namespace UnityEngine
 		[SerializeField] private bool m_enabled = true;
 		[SerializeField] private int m_sortingOrder = 0;
 		[SerializeField] private string m_sortingLayerName = "Default";
-		[SerializeField] private Material m_material;
+		private Material m_material;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public int sortingOrder { get { return m_sortingOrder; } set { m_sortingOrder = value; } }
