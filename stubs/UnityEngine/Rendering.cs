@@ -1,5 +1,7 @@
 // Stand-in for Unity's rendering types: renderers, Material, Sprite, Texture2D (real pixel buffers), Graphics, GUI.
 using System;
+using System.IO;
+using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -128,8 +130,8 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		[SerializeField] protected int m_width;
-		[SerializeField] protected int m_height;
+		[SerializeField] internal int m_width;
+		[SerializeField] internal int m_height;
 
 		public int width { get { return m_width; } }
 		public int height { get { return m_height; } }
@@ -193,6 +195,97 @@ namespace UnityEngine
 
 		public void Apply()
 		{
+		}
+	}
+
+	// Unity's ImageConversion.LoadImage, for PNG files (8-bit grey, grey+alpha, RGB, RGBA or palette; not interlaced).
+	public static class ImageConversion
+	{
+		public static bool LoadImage(this Texture2D tex, byte[] data)
+		{
+			if (data.Length < 8 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
+				return false;
+			int width = 0, height = 0, colorType = 0, bitDepth = 0, interlace = 0;
+			byte[] palette = new byte[0], paletteAlpha = new byte[0];
+			MemoryStream idat = new MemoryStream();
+			for (int pos = 8; pos + 8 <= data.Length;)
+			{
+				int length = (data[pos] << 24) | (data[pos + 1] << 16) | (data[pos + 2] << 8) | data[pos + 3];
+				string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
+				int start = pos + 8;
+				if (type == "IHDR")
+				{
+					width = (data[start] << 24) | (data[start + 1] << 16) | (data[start + 2] << 8) | data[start + 3];
+					height = (data[start + 4] << 24) | (data[start + 5] << 16) | (data[start + 6] << 8) | data[start + 7];
+					bitDepth = data[start + 8];
+					colorType = data[start + 9];
+					interlace = data[start + 12];
+				}
+				else if (type == "PLTE")
+					palette = data.AsSpan(start, length).ToArray();
+				else if (type == "tRNS")
+					paletteAlpha = data.AsSpan(start, length).ToArray();
+				else if (type == "IDAT")
+					idat.Write(data, start, length);
+				else if (type == "IEND")
+					break;
+				pos = start + length + 4;
+			}
+			if (bitDepth != 8 || interlace != 0)
+				return false;
+			int channels = colorType == 0 ? 1 : colorType == 2 ? 3 : colorType == 3 ? 1 : colorType == 4 ? 2 : 4;
+			int stride = width * channels;
+			byte[] raw = new byte[height * (stride + 1)];
+			idat.Position = 0;
+			using (ZLibStream z = new ZLibStream(idat, CompressionMode.Decompress))
+			{
+				int read, total = 0;
+				while (total < raw.Length && (read = z.Read(raw, total, raw.Length - total)) > 0)
+					total += read;
+			}
+
+			byte[] prev = new byte[stride], cur = new byte[stride];
+			Color[] pixels = new Color[width * height];
+			for (int y = 0; y < height; y++)
+			{
+				int filter = raw[y * (stride + 1)];
+				for (int i = 0; i < stride; i++)
+				{
+					int x = raw[y * (stride + 1) + 1 + i];
+					int a = i >= channels ? cur[i - channels] : 0, b = prev[i], c = i >= channels ? prev[i - channels] : 0;
+					if (filter == 1) x += a;
+					else if (filter == 2) x += b;
+					else if (filter == 3) x += (a + b) / 2;
+					else if (filter == 4)
+					{
+						int pa = Math.Abs(b - c), pb = Math.Abs(a - c), pc = Math.Abs(a + b - 2 * c);
+						x += pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+					}
+					cur[i] = (byte)x;
+				}
+				// PNG rows run top-down; Unity's pixel rows start at the bottom.
+				int row = (height - 1 - y) * width;
+				for (int px = 0; px < width; px++)
+				{
+					int o = px * channels;
+					Color col;
+					if (colorType == 0) col = new Color(cur[o] / 255f, cur[o] / 255f, cur[o] / 255f, 1f);
+					else if (colorType == 4) col = new Color(cur[o] / 255f, cur[o] / 255f, cur[o] / 255f, cur[o + 1] / 255f);
+					else if (colorType == 2) col = new Color(cur[o] / 255f, cur[o + 1] / 255f, cur[o + 2] / 255f, 1f);
+					else if (colorType == 6) col = new Color(cur[o] / 255f, cur[o + 1] / 255f, cur[o + 2] / 255f, cur[o + 3] / 255f);
+					else
+					{
+						int k = cur[o];
+						col = new Color(palette[k * 3] / 255f, palette[k * 3 + 1] / 255f, palette[k * 3 + 2] / 255f, k < paletteAlpha.Length ? paletteAlpha[k] / 255f : 1f);
+					}
+					pixels[row + px] = col;
+				}
+				byte[] swap = prev; prev = cur; cur = swap;
+			}
+			tex.m_width = width;
+			tex.m_height = height;
+			tex.SetPixels(pixels);
+			return true;
 		}
 	}
 
