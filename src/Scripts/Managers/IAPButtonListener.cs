@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// Registers its IAP button with the IAPManager while enabled, so purchases of its product complete through the button.
+/// </summary>
+public class IAPButtonListener : MonoBehaviour {
+
+    public IAPButton iAPButton;
+
+    void OnEnable() {
+        if(IAPManager.Instance != null) {
+            IAPManager.Instance.AddButton(this);
+        }
+    }
+
+    void OnDisable() {
+        if(IAPManager.Instance != null) {
+            IAPManager.Instance.RemoveButton(this);
+        }
+    }
+}
