@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static bool Echo { get; set; }
 		public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
+		static List<(MethodInfo m, RuntimeInitializeLoadType when)> inits;
+
 		internal static void AddLog(string line)
 		{
 			Log.Add(line);
@@ -54,17 +56,20 @@ namespace UnityEngine
 			PlayerPrefs.Open(prefsFile);
 			Random.Seed(seed);
 
-			List<(MethodInfo m, RuntimeInitializeLoadType when)> inits = new List<(MethodInfo, RuntimeInitializeLoadType)>();
-			foreach (Assembly a in TypeFinder.Assemblies())
+			if (inits == null)
 			{
-				Type[] types;
-				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-				foreach (Type t in types)
-					foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						RuntimeInitializeOnLoadMethodAttribute attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-						if (attr != null && m.GetParameters().Length == 0) inits.Add((m, attr.loadType));
-					}
+				inits = new List<(MethodInfo, RuntimeInitializeLoadType)>();
+				foreach (Assembly a in TypeFinder.Assemblies())
+				{
+					Type[] types;
+					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+					foreach (Type t in types)
+						foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						{
+							RuntimeInitializeOnLoadMethodAttribute attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+							if (attr != null && m.GetParameters().Length == 0) inits.Add((m, attr.loadType));
+						}
+				}
 			}
 			int Order(RuntimeInitializeLoadType w)
 			{

@@ -68,7 +68,7 @@ namespace UnityEngine
 				if (IsNull(go) || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) return go;
 				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c) && !IsNull(c) && (!(c is Behaviour b) || b.enabled)) return c;
+					if (type.IsInstanceOfType(c) && !IsNull(c)) return c;
 			}
 			return null;
 		}
@@ -80,7 +80,7 @@ namespace UnityEngine
 				if (IsNull(go) || !go.activeInHierarchy) continue;
 				if (go is T g) found.Add(g);
 				foreach (Component c in go.components)
-					if (c is T t && !IsNull(c) && (!(c is Behaviour b) || b.enabled)) found.Add(t);
+					if (c is T t && !IsNull(c)) found.Add(t);
 			}
 			return found.ToArray();
 		}

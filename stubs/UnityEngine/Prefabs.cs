@@ -62,9 +62,15 @@ namespace UnityEngine
 			return found;
 		}
 
-		// A concrete stand-in type for an abstract one (Collider2D -> BoxCollider2D, ...).
+		// The stand-in type a placeholder gets for a field type (Collider2D -> BoxCollider2D, Graphic -> Image, ...).
 		internal static Type Concrete(Type t)
 		{
+			if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+			string preferred = t.FullName == "UnityEngine.Collider2D" ? "UnityEngine.BoxCollider2D"
+				: t.FullName == "UnityEngine.Collider" ? "UnityEngine.BoxCollider"
+				: t.FullName == "UnityEngine.Renderer" ? "UnityEngine.SpriteRenderer" : null;
+			Type p = preferred == null ? null : typeof(Object).Assembly.GetType(preferred);
+			if (p != null && t.IsAssignableFrom(p)) return p;
 			if (!t.IsAbstract) return t;
 			return typeof(Object).Assembly.GetTypes().Where(x => t.IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
 				.OrderBy(x => x.Name, StringComparer.Ordinal).FirstOrDefault();
@@ -136,7 +142,6 @@ namespace UnityEngine
 					}
 					else if (IsSerializedField(f)) list.Add(f);
 				}
-			if (type == typeof(RectTransform)) list.AddRange(typeof(RectTransform).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
 			cloneCache[type] = list;
 			return list;
 		}
