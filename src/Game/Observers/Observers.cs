@@ -18,7 +18,7 @@ public class Observers
 
     // a play session starts without the owned listeners of an earlier one (Unity reloads the domain;
     // a host restarting the game in one process does not); owner-less listeners of static constructors stay
-    [RuntimeInitializeOnLoadMethod]
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
     private static void RemoveOwnedListeners()
     {
         game.RemoveAllOwned();
