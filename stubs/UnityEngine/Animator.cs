@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: parameters, current state per layer and a normalizedTime that advances with time (no clips, no events).
+// Stand-in for UnityEngine.Animator: parameters, current state per layer, a normalizedTime that advances with time, and the controller data a prefab gives it (state lengths, clip events, trigger transitions).
 using System;
 using System.Collections.Generic;
 
@@ -26,6 +26,23 @@ namespace UnityEngine
 		{
 			public string name = "";
 			public float length = 1f;
+			public ClipEvent[] events = new ClipEvent[0];
+		}
+
+		// An animation event of a state's clip: at normalized time `time` it calls `function` on this object.
+		[Serializable]
+		private class ClipEvent
+		{
+			public float time;
+			public string function = "";
+		}
+
+		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up.
+		[Serializable]
+		private class Transition
+		{
+			public string trigger = "";
+			public string to = "";
 		}
 
 		private class LayerState
@@ -38,7 +55,9 @@ namespace UnityEngine
 		[SerializeField] private string[] m_layers = { "Base Layer" };
 		[SerializeField] private string m_defaultState = "";
 		[SerializeField] private StateLength[] m_states = new StateLength[0];
+		[SerializeField] private Transition[] m_transitions = new Transition[0];
 		[SerializeField] private bool m_hasController = true;
+		[NonSerialized] private int m_lastTickFrame = -1;
 
 		private float m_speed = 1f;
 		private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -91,8 +110,22 @@ namespace UnityEngine
 
 		public void Update(float deltaTime)
 		{
-			foreach (LayerState state in layerStates.Values)
+			foreach (Transition t in m_transitions)
+				if (GetBool(t.trigger))
+				{
+					ResetTrigger(t.trigger);
+					Play(t.to, 0, 0f);
+				}
+			foreach (LayerState state in new List<LayerState>(layerStates.Values))
+			{
+				float prev = state.normalizedTime;
 				state.normalizedTime += deltaTime * m_speed / LengthOf(state.name);
+				foreach (StateLength s in m_states)
+					if (s.name == state.name)
+						foreach (ClipEvent e in s.events)
+							if ((prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
+								EngineHost.SendMessage(gameObject, e.function);
+			}
 		}
 
 		public void Rebind()
@@ -103,6 +136,8 @@ namespace UnityEngine
 
 		internal override void EngineUpdate(float dt)
 		{
+			if (m_lastTickFrame < Time.frameCount - 1) layerStates.Clear(); // (re)enabled: back to the default state
+			m_lastTickFrame = Time.frameCount;
 			Layer(0);
 			Update(dt);
 		}

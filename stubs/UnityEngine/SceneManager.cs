@@ -1,4 +1,5 @@
 // Stands in for UnityEngine.SceneManagement: a scene is a name; LoadScene swaps the objects at the end of the frame.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -142,15 +143,22 @@ namespace UnityEngine.SceneManagement
 				loaded.Add(r.name);
 				activeSceneName = r.name;
 				Time.s_LevelLoadTime = Time.s_Time;
-				foreach (string s in unloaded) if (s != StartSceneName) sceneUnloaded?.Invoke(new Scene(s));
+				foreach (string s in unloaded) if (s != StartSceneName) Raise(() => sceneUnloaded?.Invoke(new Scene(s)));
 			}
 			else if (!loaded.Contains(r.name)) loaded.Add(r.name);
 			Scene scene = new Scene(r.name);
 			newObjectsScene = r.name;
-			try { sceneLoaded?.Invoke(scene, r.mode); }
-			finally { newObjectsScene = null; }
-			if (r.mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, scene);
+			Raise(() => sceneLoaded?.Invoke(scene, r.mode));
+			newObjectsScene = null;
+			if (r.mode == LoadSceneMode.Single) Raise(() => activeSceneChanged?.Invoke(old, scene));
 			r.op.m_Done = true;
+		}
+
+		// An exception in a handler is logged, as in Unity, and the load goes on.
+		static void Raise(Action raise)
+		{
+			try { raise(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 	}
 }
