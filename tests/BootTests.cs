@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTests
+{
+	[Fact]
+	public void BootShowsIntroAndGivesFirstTimeTokensOnce()
+	{
+		GameRun run = new GameRun();
+		Assert.Equal(GameState.Intro, GameStateManager.Instance.GameState);
+		Assert.Equal("Intro", SceneManager.GetActiveScene().name);
+		Assert.Equal(3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Empty(run.Errors());
+
+		Inventory.Currencies.Subtract(Inventory.CurrencyTypes.Tokens, 1);
+		Inventory.Save();
+		run.Restart();
+		Assert.Equal(2, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+	}
+
+	[Fact]
+	public void PlayGoesToTheOverworld()
+	{
+		new GameRun().Do("wait 0.5", "click Btn_Play", "wait 1");
+		Assert.Equal(GameState.Overworld, GameStateManager.Instance.GameState);
+		Assert.Equal("Overworld", SceneManager.GetActiveScene().name);
+	}
+}

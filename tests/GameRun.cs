@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.IO;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the example does, with its PlayerPrefs in a fresh temporary file, and plays it through the example's Player.
+/// </summary>
+public class GameRun
+{
+	public readonly string prefsFile;
+	public readonly List<string> output = new List<string>();
+	public Player player;
+
+	public GameRun(string prefsFile = null)
+	{
+		this.prefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N") + ".prefs");
+		Restart();
+	}
+
+	/// <summary>Quits and starts the game again on the same saves.</summary>
+	public GameRun Restart()
+	{
+		if (player != null) player.Stop();
+		player = new Player(prefsFile, 1, output.Add);
+		return this;
+	}
+
+	public GameRun Do(params string[] actions)
+	{
+		foreach (string a in actions) Assert.True(player.Act(a), "action failed: " + a);
+		return this;
+	}
+
+	/// <summary>Starts a Debug round of one minigame, as GameGlobals.debugGameId names it, and waits until it is in play.</summary>
+	public MiniGame PlayDebugRound(string minigameId)
+	{
+		GameStateManager.Instance.GameGlobals.debugGameId = minigameId;
+		MinigameManager.Instance.StartRound(new RoundStartParams {
+			roundType = RoundType.Debug,
+			onMinigameFinished = GameStateManager.Instance.OnMinigameFinished
+		});
+		GameStateManager.Instance.SetGameState(GameState.InMinigame);
+		for (int i = 0; i < 600 && MinigameManager.Instance.State != MinigameStates.InPlay; i++) Do("wait 0.0167");
+		Assert.Equal(MinigameStates.InPlay, MinigameManager.Instance.State);
+		return MinigameManager.Instance.currentMinigame;
+	}
+
+	public bool Logged(string text)
+	{
+		return output.Exists(l => l.Contains(text));
+	}
+
+	public IEnumerable<string> Errors()
+	{
+		return output.FindAll(l => l.StartsWith("[Error]"));
+	}
+}
