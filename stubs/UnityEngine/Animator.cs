@@ -77,6 +77,18 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
 		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 
+		// A name's hash, the same in every run (CRC-32, as Unity's).
+		public static int StringToHash(string name)
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name))
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
+			}
+			return (int)~crc;
+		}
+
 		public int GetLayerIndex(string layerName)
 		{
 			return Array.IndexOf(m_layers, layerName);

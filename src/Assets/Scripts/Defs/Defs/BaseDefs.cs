@@ -87,7 +87,7 @@ public class BaseDefs : MonoBehaviour
 		}
 		this.existingCSVs.Add(file);
 
-		var hash = file.rawString.GetHashCode();
+		var hash = Animator.StringToHash(file.rawString);
 		var csvSave = (RootSave.CSVSave)null;
 		var found = false;
 
