@@ -35,12 +35,13 @@ public class GameRun
 		return this;
 	}
 
-	/// <summary>Starts a Debug round of one minigame, as GameGlobals.debugGameId names it, and waits until it is in play.</summary>
+	/// <summary>Starts a Debug round of one minigame, as GameGlobals.debugGameId names it (of that minigame's type), and waits until it is in play.</summary>
 	public MiniGame PlayDebugRound(string minigameId)
 	{
 		GameStateManager.Instance.GameGlobals.debugGameId = minigameId;
 		MinigameManager.Instance.StartRound(new RoundStartParams {
 			roundType = RoundType.Debug,
+			minigameType = Defs.minigames.Get(minigameId).type,
 			onMinigameFinished = GameStateManager.Instance.OnMinigameFinished
 		});
 		GameStateManager.Instance.SetGameState(GameState.InMinigame);

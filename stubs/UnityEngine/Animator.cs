@@ -29,12 +29,13 @@ namespace UnityEngine
 			public ClipEvent[] events = new ClipEvent[0];
 		}
 
-		// An animation event of a state's clip: at normalized time `time` it calls `function` on this object.
+		// An animation event of a state's clip: at normalized time `time` it calls `function` (with the string `arg`, if given) on this object.
 		[Serializable]
 		private class ClipEvent
 		{
 			public float time;
 			public string function = "";
+			public string arg;
 		}
 
 		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up.
@@ -107,6 +108,7 @@ namespace UnityEngine
 		// normalizedTime -Infinity: keep the time when already in the state, else start at 0.
 		public void Play(string stateName, int layer, float normalizedTime = float.NegativeInfinity)
 		{
+			if (gameObject.activeInHierarchy && m_lastTickFrame < Time.frameCount - 1) { layerStates.Clear(); m_lastTickFrame = Time.frameCount; } // just (re)enabled: start over now, keep this Play
 			LayerState state = Layer(layer < 0 ? 0 : layer);
 			if (float.IsNegativeInfinity(normalizedTime))
 				normalizedTime = state.name == stateName ? state.normalizedTime : 0f;
@@ -136,7 +138,7 @@ namespace UnityEngine
 					if (s.name == state.name)
 						foreach (ClipEvent e in s.events)
 							if ((prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
-								EngineHost.SendMessage(gameObject, e.function);
+								EngineHost.SendMessage(gameObject, e.function, e.arg);
 			}
 		}
 

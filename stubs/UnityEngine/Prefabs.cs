@@ -567,7 +567,9 @@ namespace UnityEngine
 					return new Bounds((Vector3)Convert(parts[0], typeof(Vector3), ctx), (Vector3)Convert(parts[1], typeof(Vector3), ctx));
 				}
 			}
-			if (typeof(Object).IsAssignableFrom(t)) return e.ValueKind == JsonValueKind.String ? ResolveRef(e.GetString(), t, ctx) : null;
+			// an object value for a stand-in asset (a Sprite: {}) makes one in place: blank art
+			if (typeof(Object).IsAssignableFrom(t) && !(e.ValueKind == JsonValueKind.Object && Serialization.IsStub(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)))
+				return e.ValueKind == JsonValueKind.String ? ResolveRef(e.GetString(), t, ctx) : null;
 			if (t.IsArray)
 			{
 				Type et = t.GetElementType();

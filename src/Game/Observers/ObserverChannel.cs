@@ -71,16 +71,13 @@ public abstract class ObserverChannel
         }
     }
 
-    internal void RemoveAllOwned()
+    internal void RemoveAllListeners()
     {
         foreach (var list in listeners.Values)
         {
             foreach (var listener in list.ToArray())
             {
-                if (listener.owner != null)
-                {
-                    Remove(list, listener);
-                }
+                Remove(list, listener);
             }
         }
     }

@@ -16,13 +16,14 @@ public class Observers
         minigame.RemoveAll(owner);
     }
 
-    // a play session starts without the owned listeners of an earlier one (Unity reloads the domain;
-    // a host restarting the game in one process does not); owner-less listeners of static constructors stay
+    // a play session starts without the listeners of an earlier one (Unity reloads the domain; a host restarting
+    // the game in one process does not). Owner-less ones of static constructors (Analytics) go too: their class is
+    // set up already, so they would fire from the new session's first Awake, before its singletons are built
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
-    private static void RemoveOwnedListeners()
+    private static void RemoveListeners()
     {
-        game.RemoveAllOwned();
-        system.RemoveAllOwned();
-        minigame.RemoveAllOwned();
+        game.RemoveAllListeners();
+        system.RemoveAllListeners();
+        minigame.RemoveAllListeners();
     }
 }

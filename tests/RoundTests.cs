@@ -1,0 +1,181 @@
+using System;
+using BELMEZA.Minigame;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Rounds in the Game scene: minigames won and lost from the input, the interstitial, Faster, pause, game over.
+/// </summary>
+public class RoundTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
+		Assert.True(done(), "timed out");
+	}
+
+	static void WaitForPlay(GameRun run)
+	{
+		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+	}
+
+	static void WaitForInterstitial(GameRun run)
+	{
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+	}
+
+	static Animator Life(int i)
+	{
+		return GameAccessors.Instance.GameInterstitial.transform.Find("Lives").GetChild(i).GetComponent<Animator>();
+	}
+
+	static string TotalScoreText()
+	{
+		return GameAccessors.Instance.GameInterstitial.transform.Find("Txt_TotalScore").GetComponent<Text>().text;
+	}
+
+	/// <summary>Loses Pole minigames with a tap until the lives are gone and the extra-life offer is up.</summary>
+	static void LoseEveryLife(GameRun run)
+	{
+		while (Game.Lives > 0)
+		{
+			WaitForPlay(run);
+			run.Do("tap 0 0");
+			WaitForInterstitial(run);
+		}
+		WaitFor(run, () => GameAccessors.Instance.PopupController.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void PoleIsWonByWaitingAndLostByATap_TheInterstitialCountsUpAndKillsALife()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterPole");
+		WaitForInterstitial(run);
+		Assert.Equal(100, Game.Score);
+		Assert.Equal(3, Game.Lives);
+		Assert.NotEqual("100", TotalScoreText());
+		run.Do("wait 0.5");
+		Assert.Equal("100", TotalScoreText());
+
+		WaitForPlay(run);
+		run.Do("tap 0 0");
+		WaitForInterstitial(run);
+		Assert.Equal(100, Game.Score);
+		Assert.Equal(2, Game.Lives);
+		run.Do("wait 0.5");
+		Assert.True(Life(2).GetCurrentAnimatorStateInfo(0).IsName("Kill"));
+		Assert.True(Life(1).GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+		WaitFor(run, () => Game.GameState == GameState.InMinigame);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void PenguinIsWonByTappingFastAndLostByNotTapping()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterPenguin");
+		for (int i = 0; i < 60 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
+		WaitForInterstitial(run);
+		Assert.True(Game.Score > 100, "an early win scores more than the default");
+		Assert.Equal(3, Game.Lives);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ExtraLifeOfferWatchedKeepsTheRoundGoing()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterPole");
+		LoseEveryLife(run);
+		run.Do("click Btn_PopupConfirm");
+		WaitFor(run, () => Game.GameState == GameState.InMinigame);
+		Assert.Equal(1, Game.Lives);
+		WaitForPlay(run);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void LosingEveryLifeEndsInGameOver_PlayAgainRestarts_ToMapGoesToTheOverworld()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterPole");
+		LoseEveryLife(run);
+		run.Do("click Btn_PopupCancel");
+		Assert.Equal(GameState.GameOver, Game.GameState);
+		Transform screen = GameAccessors.Instance.GameOver.transform;
+		Assert.True(screen.gameObject.activeInHierarchy);
+		Assert.Equal(Game.Score.ToString(), screen.Find("TopHalf/Content/Txt_Score").GetComponent<Text>().text);
+		run.Do("wait 3");
+		Assert.True(screen.Find("Achievements").gameObject.activeSelf, "the results intro ran to the end");
+		Assert.Equal(2, screen.Find("Achievements/Content").childCount);
+
+		run.Do("click Btn_PlayAgain");
+		Assert.Equal(3, Game.Lives);
+		Assert.Equal(0, Game.Score);
+		WaitForPlay(run);
+		Assert.False(GameAccessors.Instance.GameOver.gameObject.activeSelf);
+
+		LoseEveryLife(run);
+		run.Do("click Btn_PopupCancel", "wait 2");
+		Assert.Empty(run.Errors());
+		run.Do("click Btn_ToMap");
+		WaitFor(run, () => SceneManager.GetActiveScene().name == "Overworld");
+		Assert.Equal(GameState.Overworld, Game.GameState);
+	}
+
+	[Fact]
+	public void FasterShowsAfterGamesBetweenFasterAndRaisesTheDifficulty()
+	{
+		GameRun run = new GameRun();
+		MiniGame first = run.PlayDebugRound("Winter/MinigameWinterPole");
+		float firstTime = first.GetGameTime();
+		for (int i = 1; i < Game.GamesBetweenFaster; i++)
+		{
+			run.Do("tap 0 0");
+			WaitForPlay(run);
+		}
+		WaitFor(run, () => Game.GameState == GameState.Faster);
+		Assert.True(GameAccessors.Instance.FasterScreen.gameObject.activeInHierarchy);
+		Assert.Equal(Game.DifficultyPerFaster, Game.Difficulty);
+
+		WaitForPlay(run);
+		Assert.Equal(GameState.InMinigame, Game.GameState);
+		Assert.True(MinigameManager.Instance.currentMinigame.GetGameTime() < firstTime);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void PauseStopsTheMinigame_ResumeGoesOn_QuitReturnsToTheMap()
+	{
+		GameRun run = new GameRun();
+		MiniGame pole = run.PlayDebugRound("Winter/MinigameWinterPole");
+		run.Do("click Btn_Pause");
+		Assert.True(Game.paused);
+		Assert.Equal(0f, Time.timeScale);
+		float left = pole.GetTimeRemaining();
+		run.Do("wait 1");
+		Assert.Equal(left, pole.GetTimeRemaining());
+
+		run.Do("click Btn_Resume", "wait 0.5");
+		Assert.False(Game.paused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(pole.GetTimeRemaining() < left);
+
+		bool roundEnded = false;
+		Observers.game.Listen<GameObserver.RoundComplete>(this, ev => roundEnded = true);
+		run.Do("click Btn_Pause", "click Btn_Quit");
+		Assert.True(roundEnded);
+		Assert.False(Game.paused);
+		Assert.Empty(run.Errors());
+		WaitFor(run, () => Game.GameState == GameState.Overworld && SceneManager.GetActiveScene().name == "Overworld");
+	}
+}
