@@ -71,13 +71,16 @@ public abstract class ObserverChannel
         }
     }
 
-    internal void RemoveAllListeners()
+    internal void RemoveAllOwned()
     {
         foreach (var list in listeners.Values)
         {
             foreach (var listener in list.ToArray())
             {
-                Remove(list, listener);
+                if (listener.owner != null)
+                {
+                    Remove(list, listener);
+                }
             }
         }
     }
