@@ -1,4 +1,4 @@
-// Stands in for Unity IAP's Codeless IAPButton: on click it buys productId from the store and reports the result through its events.
+// Stands in for Unity IAP's Codeless IAPButton: shows the product's store price in priceText, on click buys productId from the store and reports the result through its events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -24,10 +24,16 @@ namespace UnityEngine.Purchasing
         public string productId;
         public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
         public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
+        public Text priceText;
 
         private void Start()
         {
             GetComponent<Button>().onClick.AddListener(PurchaseProduct);
+            Product product = UnityPurchasing.controller == null ? null : UnityPurchasing.controller.products.WithID(productId);
+            if (product != null && priceText != null)
+            {
+                priceText.text = product.metadata.localizedPriceString;
+            }
         }
 
         private void OnEnable()

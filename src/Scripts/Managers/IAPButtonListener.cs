@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// Registers its IAP button with the IAPManager while enabled, so purchases of its product complete through the button.
+/// Registers its IAP button with the IAPManager while enabled, so purchases of its product complete through the button (wired to OnPurchaseComplete).
 /// </summary>
 public class IAPButtonListener : MonoBehaviour {
 
@@ -18,5 +18,12 @@ public class IAPButtonListener : MonoBehaviour {
         if(IAPManager.Instance != null) {
             IAPManager.Instance.RemoveButton(this);
         }
+    }
+
+    /// <summary>
+    /// Its IAP button's onPurchaseComplete: the purchase IAPManager left to the button.
+    /// </summary>
+    public void OnPurchaseComplete(Product product) {
+        IAPManager.Instance.OnPurchaseComplete(product);
     }
 }
