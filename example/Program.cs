@@ -14,6 +14,11 @@ static class Program
 		while ((line = input.ReadLine()) != null)
 		{
 			if (!player.Act(line)) return 1;
+			if (UnityEngine.EngineHost.QuitRequested)
+			{
+				Console.WriteLine("The game quit.");
+				break;
+			}
 		}
 		player.Stop();
 		return 0;
