@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Linq;
+using BELMEZA.Minigame;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class OverworldTests
+{
+	// Play, then close the release notes that the first visit shows; the train has made its first move to the DOTD station.
+	static GameRun ToOverworld()
+	{
+		return new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
+	}
+
+	[Fact]
+	public void TappingAStationTakesTheTrainThereByTheAStarRouteAndOpensItsPopup()
+	{
+		GameRun run = ToOverworld().Do("tap -6 2", "wait 3");
+
+		OverworldTrain train = OverworldLogic.Instance.Train;
+		Node winter = OverworldLogic.Instance.NodeMap.GetClosestNode(new Vector3(-6, 2, 0));
+		Node dotd = OverworldLogic.Instance.NodeMap.GetClosestNode(new Vector3(0, -4, 0));
+		List<Node> route = new List<Node>();
+		Assert.True(NodeMap.SearchAStar(dotd, winter, ref route));
+		Assert.Equal(new[] { "DumbestOfTheDumb", "Junction1", "Winter" }, route.Select(n => n.name));
+		Assert.Equal(route, train.GetComponentInChildren<NodeSplinePath>().NodeList.Select(p => p.Node));
+		Assert.Equal(winter, train.Target);
+		Assert.True(Vector3.Distance(winter.transform.position, train.Leader.transform.position) < 0.01f);
+		Assert.True(MapController.Instance.minigamePopup.gameObject.activeSelf);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void StationPlayStartsARoundOfItsTypeThroughThePledgeThenTheLoadingScene()
+	{
+		GameRun run = ToOverworld().Do("tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.5");
+		Assert.Equal(RoundType.Normal, MinigameManager.Instance.roundParams.roundType);
+		Assert.Equal(MinigameType.Winter, MinigameManager.Instance.roundParams.minigameType);
+		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
+		Assert.Equal("Pledge", SceneManager.GetActiveScene().name);
+		run.Do("click Btn_Pledge", "wait 1");
+		Assert.True(GameStateManager.Instance.pledgedToday);
+		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+
+		// pledged today: the next start of a round goes through the loading scene
+		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap 6 2", "wait 3", "click Btn_StationPlay", "wait 0.1");
+		Assert.Equal(MinigameType.Extreme, MinigameManager.Instance.roundParams.minigameType);
+		Assert.Equal("Loading", SceneManager.GetActiveScene().name);
+		run.Do("wait 1");
+		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void MutingInTheSettingsSurvivesARestart()
+	{
+		GameRun run = ToOverworld().Do("click Btn_Settings", "click BtnMuteSound");
+		Assert.Equal(0f, AudioController.GlobalVolume);
+		run.Do("click Btn_SettingsClose");
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.Settings));
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
+
+		run.Restart();
+		Assert.True(GameStateManager.GetAudioMuted());
+		Assert.Equal(0f, AudioController.GlobalVolume);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ConfirmingTheQuitPopupOnEscapeQuits()
+	{
+		GameRun run = ToOverworld().Do("key Escape");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Popups));
+		Assert.False(EngineHost.QuitRequested);
+		run.Do("click Btn_PopupConfirm");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void ArrivingAtTheDOTDStationShowsItsPopupAlone()
+	{
+		GameRun run = ToOverworld().Do("tap 0 -4", "wait 0.5");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));
+		Assert.Empty(run.Errors());
+	}
+}
