@@ -1,13 +1,20 @@
 // The game's event bus (missing from the scripts): one channel per event family, listeners removed by owner.
+// The bus object sits in the Intro scene; until it wakes, `instance` is null (Analytics then skips user attributes).
 using UnityEngine;
 
-public class Observers
+public class Observers : MonoBehaviour
 {
-    public static readonly Observers instance = new Observers();
+    public static Observers instance;
 
     public static readonly GameObserver game = new GameObserver();
     public static readonly SystemObserver system = new SystemObserver();
     public static readonly MinigameObserver minigame = new MinigameObserver();
+
+    void Awake()
+    {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
 
     public static void RemoveAll(object owner)
     {
