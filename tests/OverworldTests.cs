@@ -44,11 +44,12 @@ public class OverworldTests
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 
 		// pledged today: the next start of a round goes through the loading scene
-		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap 6 2", "wait 3", "click Btn_StationPlay", "wait 0.1");
-		Assert.Equal(MinigameType.Extreme, MinigameManager.Instance.roundParams.minigameType);
+		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.1");
+		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
 		Assert.Equal("Loading", SceneManager.GetActiveScene().name);
 		run.Do("wait 1");
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -74,6 +75,7 @@ public class OverworldTests
 		Assert.False(EngineHost.QuitRequested);
 		run.Do("click Btn_PopupConfirm");
 		Assert.True(EngineHost.QuitRequested);
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
