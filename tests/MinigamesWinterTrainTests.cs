@@ -1,0 +1,107 @@
+using System;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Winter and Train safety minigames played from the input to a win and, where another branch decides it, a loss.
+/// </summary>
+public class MinigamesWinterTrainTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+
+	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
+		Assert.True(done(), "timed out");
+	}
+
+	/// <summary>Plays the minigame with the input given while it is in play, then checks the result and the lives.</summary>
+	static void Play(GameRun run, Action<MiniGame> input, bool won)
+	{
+		int lives = Game.Lives, score = Game.Score;
+		MiniGame game = MinigameManager.Instance.currentMinigame;
+		input(game);
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
+		Assert.Equal(won ? lives : lives - 1, Game.Lives);
+		Assert.Equal(won, Game.Score > score);
+		Assert.Empty(run.Errors());
+	}
+
+	static void Next(GameRun run)
+	{
+		WaitFor(run, () => InPlay);
+	}
+
+	static void Repeat(GameRun run, params string[] actions)
+	{
+		for (int i = 0; i < 12 && InPlay; i++) run.Do(actions);
+	}
+
+	[Fact]
+	public void AvalancheIsWonByShuttingEveryWindowAndLostByLeavingOneOpen()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterAvalanche");
+		Play(run, g => run.Do("tap -6 0", "tap -2 0", "tap 2 0", "tap 6 0"), true);
+		Next(run);
+		Play(run, g => run.Do("tap -6 0"), false);
+	}
+
+	[Fact]
+	public void CurlingIsWonBySweepingAndLostByStanding()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterCurling");
+		Play(run, g => Repeat(run, "drag -8 0 8 0 0.4", "drag 8 0 -8 0 0.4"), true);
+		Next(run);
+		Play(run, g => { }, false);
+	}
+
+	[Fact]
+	public void YetiIsWonByFlickingEveryBugOff()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterYeti");
+		Play(run, g => Repeat(run, "drag -4 0 -4 3 0.2", "drag 0 0 0 3 0.2", "drag 4 0 4 3 0.2"), true);
+		Next(run);
+		Play(run, g => run.Do("drag 0 0 0 0.1 0.2"), false);
+	}
+
+	[Fact]
+	public void RocketSkiIsWonByTappingTheGatesInOrderNotOutOfOrder()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterRocketSki");
+		Play(run, g => run.Do("tap -5 2", "tap 0 0", "tap 5 -2"), true);
+		Next(run);
+		Play(run, g => run.Do("tap 5 -2", "tap 0 0"), false);
+	}
+
+	[Fact]
+	public void SkatingIsWonByJumpingTheCracksAndLostByNotJumping()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterSkating");
+		Play(run, g => {
+			Transform crack = g.transform.Find("Crack");
+			while (InPlay)
+				run.Do(crack.localPosition.x < -0.8f && crack.localPosition.x > -2f ? "tap 0 0" : "wait 0.0167");
+		}, true);
+		Next(run);
+		Play(run, g => { }, false);
+	}
+
+	[Fact]
+	public void YetiWaxingIsWonByStrippingEveryStripAndLostByShortStrokes()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameYetiWaxing");
+		Play(run, g => run.Do("drag -6 1.5 -6 -1.5 0.3", "drag -3 1.5 -3 -1.5 0.3", "drag 0 1.5 0 -1.5 0.3", "drag 3 1.5 3 -1.5 0.3", "drag 6 1.5 6 -1.5 0.3"), true);
+		Next(run);
+		Play(run, g => run.Do("drag -6 1 -6 -0.5 0.3", "drag -3 1 -3 -0.5 0.3", "drag 0 1 0 -0.5 0.3", "drag 3 1 3 -0.5 0.3", "drag 6 1 6 -0.5 0.3"), false);
+	}
+}
