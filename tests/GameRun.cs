@@ -35,16 +35,16 @@ public class GameRun
 		return this;
 	}
 
-	/// <summary>Starts a Debug round of one minigame, as GameGlobals.debugGameId names it (of that minigame's type), and waits until it is in play.</summary>
+	/// <summary>Starts a Debug round of one minigame in the Game scene, as GameGlobals.debugGameId names it (of that minigame's type), and waits until it is in play.</summary>
 	public MiniGame PlayDebugRound(string minigameId)
 	{
 		GameStateManager.Instance.GameGlobals.debugGameId = minigameId;
+		GameStateManager.Instance.SetGameState(GameState.InMinigame);
 		MinigameManager.Instance.StartRound(new RoundStartParams {
 			roundType = RoundType.Debug,
 			minigameType = Defs.minigames.Get(minigameId).type,
 			onMinigameFinished = GameStateManager.Instance.OnMinigameFinished
 		});
-		GameStateManager.Instance.SetGameState(GameState.InMinigame);
 		for (int i = 0; i < 600 && MinigameManager.Instance.State != MinigameStates.InPlay; i++) Do("wait 0.0167");
 		Assert.Equal(MinigameStates.InPlay, MinigameManager.Instance.State);
 		return MinigameManager.Instance.currentMinigame;

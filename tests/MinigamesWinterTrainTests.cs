@@ -104,4 +104,79 @@ public class MinigamesWinterTrainTests
 		Next(run);
 		Play(run, g => run.Do("drag -6 1 -6 -0.5 0.3", "drag -3 1 -3 -0.5 0.3", "drag 0 1 0 -0.5 0.3", "drag 3 1 3 -0.5 0.3", "drag 6 1 6 -0.5 0.3"), false);
 	}
+
+	[Fact]
+	public void TrainCrossingIsWonByCountingToTenAndLostByCountingShort()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MinigameTrainCrossing");
+		Play(run, g => { for (int i = 0; i < 10; i++) run.Do("tap 0 0"); }, true);
+		Next(run);
+		Play(run, g => { for (int i = 0; i < 9; i++) run.Do("tap 0 0"); }, false);
+	}
+
+	[Fact]
+	public void TrainForcingIsWonByPullingTheLimbsOutOfTheDoors()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MiniGameTrainForcing");
+		Play(run, g => run.Do("tap -4 1", "tap 0 -2", "tap 4 1"), true);
+		Next(run);
+		Play(run, g => { }, false);
+	}
+
+	[Fact]
+	public void SeatTemptationIsWonByStandingAndLostByTakingTheSeat()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MinigameTrainSafetySeatTemptation");
+		Play(run, g => { }, true);
+		Next(run);
+		Play(run, g => run.Do("tap 0 0"), false);
+	}
+
+	[Fact]
+	public void StayingBehindIsWonByPushingTheBeansBackAndLostWhenOneReachesTheEdge()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MinigameTrainSafetyStayingBehind");
+		Play(run, g => Repeat(run, "tap -4 0", "tap 0 0", "tap 4 0"), true);
+		Next(run);
+		Play(run, g => { }, false);
+	}
+
+	[Fact]
+	public void TrainBlockingIsWonByMovingThePeopleOffTheTrack()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MiniGameTrainBlocking");
+		Play(run, g => run.Do("tap -4 -1", "tap 0 -1", "tap 4 -1"), true);
+		Next(run);
+		Play(run, g => { }, false);
+	}
+
+	[Fact]
+	public void PlatformPanicIsWonBySwipingInTheCentreAndLostOffIt()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MinigameTrainSafetyPlatformPanic");
+		Play(run, g => {
+			UnityEngine.UI.Slider bar = g.transform.Find("Bar").GetComponent<UnityEngine.UI.Slider>();
+			while (InPlay)
+				run.Do(Mathf.Abs(bar.value - 0.5f) < 0.1f ? "drag 0 0 0 2 0.05" : "wait 0.0167");
+		}, true);
+		Next(run);
+		Play(run, g => run.Do("drag 0 0 0 2 0.05"), false);
+	}
+
+	[Fact]
+	public void PhonesIsWonByHoldingTheFallingOneBackAndLostByLettingGo()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Train/MinigameSafetyPhones");
+		Func<MiniGame, string> dropping = g => g.transform.Find("Characters/Phone1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Drop") ? "-4" : "4";
+		Play(run, g => run.Do("hold " + dropping(g) + " 0 4.5"), true);
+		Next(run);
+		Play(run, g => run.Do("hold " + dropping(g) + " 0 1.5"), false);
+	}
 }

@@ -24,6 +24,7 @@ namespace UnityEngine
 		[Serializable]
 		private class StateLength
 		{
+			public string speedParameter = ""; // the float parameter the state's speed is multiplied by (its Multiplier parameter), if given
 			public string name = "";
 			public float length = 1f;
 			public ClipEvent[] events = new ClipEvent[0];
@@ -133,7 +134,7 @@ namespace UnityEngine
 			foreach (LayerState state in new List<LayerState>(layerStates.Values))
 			{
 				float prev = state.normalizedTime;
-				state.normalizedTime += deltaTime * m_speed / LengthOf(state.name);
+				state.normalizedTime += deltaTime * m_speed * SpeedOf(state.name) / LengthOf(state.name);
 				foreach (StateLength s in m_states)
 					if (s.name == state.name)
 						foreach (ClipEvent e in s.events)
@@ -172,6 +173,14 @@ namespace UnityEngine
 			foreach (StateLength s in m_states)
 				if (s.name == stateName && s.length > 0f)
 					return s.length;
+			return 1f;
+		}
+
+		private float SpeedOf(string stateName)
+		{
+			foreach (StateLength s in m_states)
+				if (s.name == stateName && s.speedParameter != "")
+					return GetFloat(s.speedParameter);
 			return 1f;
 		}
 	}
