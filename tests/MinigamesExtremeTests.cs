@@ -38,4 +38,24 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void ParkourIsWonByJumpingEveryTrapAndLostInTheFirstTrap()
+	{
+		GameRun run = new GameRun();
+		Transform level = run.PlayDebugRound("Extreme/MinigameExtremeParkour").transform.Find("Level");
+		Transform runner = level.Find("Character");
+		while (InPlay)
+		{
+			bool trapAhead = false;
+			foreach (Transform part in level)
+				trapAhead |= part.name.StartsWith("ParkourTrap") && part.position.x - runner.position.x is > 0.5f and < 1f;
+			run.Do(trapAhead ? "tap 0 0" : "wait 0.0167");
+		}
+		Ends(run, true);
+		Assert.Equal(100, Game.Score);
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
