@@ -58,4 +58,33 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void SurfingIsWonBySteeringIntoFreeLanesAndLostByDriftingAshore()
+	{
+		GameRun run = new GameRun();
+		Transform game = run.PlayDebugRound("Extreme/MinigameExtremeSurfing").transform;
+		Transform surfer = game.Find("Surfer"), obstacles = game.Find("Obstacles");
+		float lane = -1f, y = surfer.position.y, t = Time.time;
+		while (InPlay)
+		{
+			// Keep to a lane (-3, -1 or 1) with nothing coming close in it, the nearest one; hold to sink, let go to rise.
+			Func<float, bool> free = l => {
+				foreach (Transform o in obstacles)
+					if (Mathf.Abs(o.position.y - l) < 0.5f && o.position.x - surfer.position.x is > -1.5f and < 9f) return false;
+				return true;
+			};
+			if (!free(lane))
+				foreach (float l in new[] { lane - 2f, lane + 2f, lane - 4f, lane + 4f })
+					if (l is >= -3f and <= 1f && free(l)) { lane = l; break; }
+			float speed = (surfer.position.y - y) / (Time.time - t);
+			y = surfer.position.y; t = Time.time;
+			run.Do(speed > Mathf.Clamp(4f * (lane - y), -6f, 6f) ? "hold 0 0 0.05" : "wait 0.05");
+		}
+		Ends(run, true);
+		Assert.Equal(100, Game.Score);
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
