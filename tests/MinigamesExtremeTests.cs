@@ -87,4 +87,19 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void VolcanoIsWonByDrawingThePathAndLostByTouchingOffIt()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Extreme/MinigameExtremeVolcano");
+		run.Do("drag -6 0 6.5 0 1");
+		Ends(run, true);
+		Assert.True(Game.Score > 100, "an early win scores more than the default");
+		run.Do("drag -6 0 0 3 0.5");
+		Assert.False(InPlay, "touching off the path fails at once");
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
