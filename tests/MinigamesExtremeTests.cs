@@ -102,4 +102,23 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void RampIsWonByTurningEveryPieceStraightAndLostByLeavingThem()
+	{
+		GameRun run = new GameRun();
+		Transform rotators = run.PlayDebugRound("Extreme/MinigameExtremeRamp").transform.Find("Rotators");
+		Assert.Equal(2, rotators.childCount);
+		foreach (Transform piece in rotators)
+		{
+			// Turn it clockwise from its top by 150 degrees: it snaps straight on the way.
+			Vector3 c = piece.position;
+			run.Do(FormattableString.Invariant($"drag {c.x} {c.y + 1} {c.x + 0.5f} {c.y - 0.866f} 2"));
+		}
+		Ends(run, true);
+		Assert.True(Game.Score > 100, "an early win scores more than the default");
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
