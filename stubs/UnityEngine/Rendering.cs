@@ -99,7 +99,7 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		[SerializeField] private Vector3[] m_positions = new Vector3[0];
+		[SerializeField] private Vector3[] m_positions = { Vector3.zero, Vector3.forward }; // Unity starts a line with these two
 		[SerializeField] private float m_startWidth = 1f;
 		[SerializeField] private float m_endWidth = 1f;
 
