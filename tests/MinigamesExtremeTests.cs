@@ -121,4 +121,22 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void BungeeIsWonByDraggingEveryRopeAcrossAndLostByLeavingThem()
+	{
+		GameRun run = new GameRun();
+		Transform ropes = run.PlayDebugRound("Extreme/MiniGameExtremeBungee").transform.Find("Ropes");
+		Assert.Equal(2, ropes.childCount);
+		foreach (Transform rope in ropes)
+		{
+			Vector3 a = rope.Find("A").position, b = rope.Find("B").position;
+			run.Do(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y} 0.5"));
+		}
+		Ends(run, true);
+		Assert.True(Game.Score > 100, "an early win scores more than the default");
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
