@@ -139,4 +139,26 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void ParachuteIsWonByTiltingTowardsTheBagAndLostByHoldingStill()
+	{
+		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2"); // from the Overworld, whose camera sets the bag's first target
+		Transform game = run.PlayDebugRound("Extreme/MiniGameExtremeParachute").transform;
+		Transform player = game.Find("Player"), bag = game.Find("Bag");
+		Vector3 last = player.position;
+		while (InPlay)
+		{
+			// Tilt towards the bag, easing off against the drift.
+			Vector3 tilt = Vector3.ClampMagnitude((bag.position - player.position) - (player.position - last) * 20f, 1f);
+			last = player.position;
+			run.Do(FormattableString.Invariant($"tilt {tilt.x} {tilt.y} -1"), "wait 0.05");
+		}
+		Ends(run, true);
+		Assert.True(Game.Score > 100, "an early win scores more than the default");
+		run.Do("tilt 0 0 -1");
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
