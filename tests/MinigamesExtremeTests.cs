@@ -161,4 +161,19 @@ public class MinigamesExtremeTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void WalkingIsWonByTiltingAgainstThePlaneAndLostByWalkingOffTheWing()
+	{
+		GameRun run = new GameRun();
+		Transform walker = run.PlayDebugRound("Extreme/MiniGameExtremeWalking").transform.Find("Plane/Character");
+		while (InPlay)
+			run.Do(FormattableString.Invariant($"tilt {Mathf.Clamp(-walker.localPosition.x, -1f, 1f)} 0 -1"), "wait 0.05");
+		Ends(run, true);
+		Assert.Equal(100, Game.Score);
+		run.Do("tilt 1 0 -1");
+		Ends(run, false);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
