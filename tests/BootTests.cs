@@ -26,4 +26,13 @@ public class BootTests
 		Assert.Equal(GameState.Overworld, GameStateManager.Instance.GameState);
 		Assert.Equal("Overworld", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void BootRecordsTheGameStartAndTheUserAttributesOnceTheBusIsUp()
+	{
+		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 1");
+		Assert.True(run.Logged("Upsight custom event game_start"));
+		Assert.True(run.Logged("Upsight user attribute num_tokens_owned = 3"));
+		Assert.True(run.Logged("Upsight user attribute winter_highscore = 0"));
+	}
 }
