@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Resources, TextAsset, ScriptableObject, AsyncOperation and ResourceRequest (files under Assets/Resources).
+// Stands in for UnityEngine.Resources (prefabs, assets, text, PNG textures), TextAsset, ScriptableObject, AsyncOperation and ResourceRequest (files under Assets/Resources).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +80,8 @@ namespace UnityEngine
 				Object so = Cached("asset:" + path + ":" + type.FullName, () => Prefabs.LoadScriptableObject(asset, path, type));
 				return type.IsInstanceOfType(so) ? so : null;
 			}
+			if (type.IsAssignableFrom(typeof(Texture2D)) && File.Exists(full + ".png"))
+				return Cached("png:" + path, () => { Texture2D tex = new Texture2D(0, 0) { name = Path.GetFileName(path) }; tex.LoadImage(File.ReadAllBytes(full + ".png")); return tex; });
 			if (type == typeof(Object) || type == typeof(TextAsset))
 			{
 				string file = FindTextFile(full);
