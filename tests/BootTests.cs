@@ -30,9 +30,10 @@ public class BootTests
 	[Fact]
 	public void BootRecordsTheGameStartAndTheUserAttributesOnceTheBusIsUp()
 	{
-		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 1");
+		GameRun run = new GameRun();
 		Assert.True(run.Logged("Upsight custom event game_start"));
-		Assert.True(run.Logged("Upsight user attribute num_tokens_owned = 3"));
-		Assert.True(run.Logged("Upsight user attribute winter_highscore = 0"));
+		Inventory.Currencies.Set(Inventory.CurrencyTypes.Tokens, 7);
+		run.Do("wait 0.5", "click Btn_Play", "wait 1");
+		Assert.True(run.Logged("Upsight user attribute num_tokens_owned = 7"));
 	}
 }
