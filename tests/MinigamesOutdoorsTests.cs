@@ -1,0 +1,63 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Outdoors minigames, each played in a Debug round from the player's input to a win or a loss.
+/// </summary>
+public class MinigamesOutdoorsTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+	static MiniGame Current { get { return MinigameManager.Instance.currentMinigame; } }
+	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1 / 60f) run.Do("wait 0.0167");
+		Assert.True(done(), "timed out");
+	}
+
+	static void WaitForInterstitial(GameRun run)
+	{
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+	}
+
+	static void WaitForPlay(GameRun run)
+	{
+		WaitFor(run, () => InPlay);
+	}
+
+	static string Point(Vector3 p)
+	{
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x, p.y);
+	}
+
+	/// <summary>Taps where the player sees the object: its place in the minigame's own camera, shown on the screen.</summary>
+	static void Tap(GameRun run, Transform target, Camera seenBy = null)
+	{
+		Vector3 p = target.position;
+		if (seenBy != null) p += Camera.main.transform.position - seenBy.transform.position;
+		run.Do("tap " + Point(p));
+	}
+
+	[Fact]
+	public void ForagingIsWonByTappingTheRockWithTheBugAndLostByAnotherRock()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsForaging");
+		ForagingRock[] rocks = Current.GetComponentsInChildren<ForagingRock>();
+		Tap(run, rocks.Single(r => r.ContainsBug).transform);
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		Tap(run, Current.GetComponentsInChildren<ForagingRock>().First(r => !r.ContainsBug).transform);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
+}
