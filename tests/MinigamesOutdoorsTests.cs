@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -56,6 +57,25 @@ public class MinigamesOutdoorsTests
 
 		WaitForPlay(run);
 		Tap(run, Current.GetComponentsInChildren<ForagingRock>().First(r => !r.ContainsBug).transform);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
+
+	[Fact]
+	public void ChoppingIsWonBySwipingDownWhenTheBarIsInTheCentreAndLostBySwipingEarly()
+	{
+		GameRun run = new GameRun();
+		Slider bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsChopping").GetComponentInChildren<Slider>();
+		WaitFor(run, () => Mathf.Abs(bar.value - 0.5f) < 0.05f);
+		run.Do("drag 0 2 0 0 0.05");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("drag 0 2 0 0 0.05");
+		Assert.False(InPlay, "an early swipe ends it at once");
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
