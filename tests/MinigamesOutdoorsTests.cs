@@ -80,4 +80,20 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
+
+	[Fact]
+	public void FireIsWonByRubbingRoundTheCentreAndLostWithoutRubbing()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsFire");
+		for (int i = 0; i < 20 && InPlay; i++) run.Do("drag -4 1 4 1 0.2", "drag 4 -1 -4 -1 0.2");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
 }
