@@ -96,4 +96,22 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
+
+	[Fact]
+	public void MarshmallowIsWonByTiltingAfterTheBarAndLostByHoldingStill()
+	{
+		GameRun run = new GameRun();
+		MarshmallowIndicator bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsMarshmallow").GetComponentInChildren<MarshmallowIndicator>();
+		while (InPlay) run.Do("tilt " + Point(new Vector3(bar.Value - 0.5f, 0f)) + " -1");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("wait 1.5");
+		Assert.False(InPlay, "the bar left the indicator behind");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
 }
