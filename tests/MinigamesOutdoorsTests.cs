@@ -114,4 +114,28 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
+
+	[Fact]
+	public void SalmonIsWonByTappingEveryLeapingFishAndLostByLettingOneGo()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsSalmon");
+		var tapped = new System.Collections.Generic.List<Salmon>();
+		while (InPlay)
+		{
+			tapped.RemoveAll(s => !s.gameObject.activeSelf);
+			Salmon leaping = UnityEngine.Object.FindObjectsOfType<Salmon>().FirstOrDefault(s => !tapped.Contains(s) && s.transform.Find("Fish").localPosition.y > 1f);
+			if (leaping == null) { run.Do("wait 0.0167"); continue; }
+			Tap(run, leaping.transform.Find("Fish"));
+			tapped.Add(leaping);
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
 }
