@@ -138,4 +138,26 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
+
+	/// <summary>Kumbaya cannot be lost (gaps.md E19: it never calls GameFailed); it is won when the song ends.</summary>
+	[Fact]
+	public void KumbayaIsWonByTappingTheIndicatorsWhenTheySparkle()
+	{
+		GameRun run = new GameRun();
+		KumbayaIndicator[] indicators = run.PlayDebugRound("Outdoors/MinigameOutdoorsKumbaya").GetComponentsInChildren<KumbayaIndicator>(true);
+		int taps = 0;
+		while (InPlay)
+		{
+			KumbayaIndicator ready = indicators.FirstOrDefault(i => i.IsCountingDown && i.transform.Find("Sparkles").gameObject.activeSelf);
+			if (ready == null) { run.Do("wait 0.0167"); continue; }
+			Tap(run, ready.transform);
+			Assert.False(ready.IsCountingDown, "the tap was on time");
+			taps++;
+		}
+		WaitForInterstitial(run);
+		Assert.Equal(4, taps);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(100, Game.Score);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
 }
