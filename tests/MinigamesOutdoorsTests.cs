@@ -17,7 +17,7 @@ public class MinigamesOutdoorsTests
 
 	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
 	{
-		for (float t = 0; t < seconds && !done(); t += 1 / 60f) run.Do("wait 0.0167");
+		for (float t = 0; t < seconds && !done(); t += 1 / 60f) run.Do("wait 0.016");
 		Assert.True(done(), "timed out");
 	}
 
@@ -125,7 +125,7 @@ public class MinigamesOutdoorsTests
 		{
 			tapped.RemoveAll(s => !s.gameObject.activeSelf);
 			Salmon leaping = UnityEngine.Object.FindObjectsOfType<Salmon>().FirstOrDefault(s => !tapped.Contains(s) && s.transform.Find("Fish").localPosition.y > 1f);
-			if (leaping == null) { run.Do("wait 0.0167"); continue; }
+			if (leaping == null) { run.Do("wait 0.016"); continue; }
 			Tap(run, leaping.transform.Find("Fish"));
 			tapped.Add(leaping);
 		}
@@ -149,7 +149,7 @@ public class MinigamesOutdoorsTests
 		while (InPlay)
 		{
 			KumbayaIndicator ready = indicators.FirstOrDefault(i => i.IsCountingDown && i.transform.Find("Sparkles").gameObject.activeSelf);
-			if (ready == null) { run.Do("wait 0.0167"); continue; }
+			if (ready == null) { run.Do("wait 0.016"); continue; }
 			Tap(run, ready.transform);
 			Assert.False(ready.IsCountingDown, "the tap was on time");
 			taps++;
@@ -158,6 +158,39 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(4, taps);
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
+
+	[Fact]
+	public void RiverIsWonByJumpingFromLogToLogToTheBankAndLostByJumpingIntoTheWater()
+	{
+		GameRun run = new GameRun();
+		MinigameOutdoorsRiver river = (MinigameOutdoorsRiver)run.PlayDebugRound("Outdoors/MinigameOutdoorsRiver");
+		RiverPlayer character = river.GetComponentInChildren<RiverPlayer>();
+		float lastX = float.NaN;
+		while (InPlay)
+		{
+			RiverObstacle next = river.GetObstacleInRow(character.CurrentRow + 1);
+			float x = next == null ? 0f : next.GetBounds().center.x;
+			// where the log will be when the jump (0.2 s) lands, from how fast it moves
+			float landingX = x + (x - lastX) * 60f * 0.25f;
+			lastX = x;
+			if (next == null || Mathf.Abs(landingX - character.transform.position.x) < next.GetBounds().extents.x - 0.5f)
+			{
+				run.Do("tap 0 0", "wait 0.2");
+				lastX = float.NaN;
+			}
+			else run.Do("wait 0.016");
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("tap 0 0", "wait 0.3");
+		Assert.False(InPlay, "no log was there");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
 }
