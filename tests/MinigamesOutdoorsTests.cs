@@ -193,4 +193,26 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(2, Game.Lives);
 		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
 	}
+
+	[Fact]
+	public void ClimbingIsWonByTappingEachBranchUpTheTreeAndLostByWaiting()
+	{
+		GameRun run = new GameRun();
+		MiniGame climbing = run.PlayDebugRound("Outdoors/MinigameOutdoorsClimbing");
+		Camera seenBy = climbing.GetComponentInChildren<TouchCamera>().camera;
+		while (InPlay)
+		{
+			ClimbingIndicator next = climbing.GetComponentsInChildren<ClimbingIndicator>().OrderBy(i => i.transform.position.y).LastOrDefault();
+			if (next == null) run.Do("wait 0.016");
+			else Tap(run, next.transform, seenBy);
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+	}
 }
