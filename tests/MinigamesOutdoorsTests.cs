@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using BELMEZA.Minigame;
@@ -59,7 +60,7 @@ public class MinigamesOutdoorsTests
 		Tap(run, Current.GetComponentsInChildren<ForagingRock>().First(r => !r.ContainsBug).transform);
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -78,7 +79,7 @@ public class MinigamesOutdoorsTests
 		Assert.False(InPlay, "an early swipe ends it at once");
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -94,7 +95,7 @@ public class MinigamesOutdoorsTests
 		WaitForPlay(run);
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -112,7 +113,7 @@ public class MinigamesOutdoorsTests
 		Assert.False(InPlay, "the bar left the indicator behind");
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -120,7 +121,7 @@ public class MinigamesOutdoorsTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Outdoors/MinigameOutdoorsSalmon");
-		var tapped = new System.Collections.Generic.List<Salmon>();
+		var tapped = new List<Salmon>();
 		while (InPlay)
 		{
 			tapped.RemoveAll(s => !s.gameObject.activeSelf);
@@ -136,7 +137,7 @@ public class MinigamesOutdoorsTests
 		WaitForPlay(run);
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	/// <summary>Kumbaya cannot be lost (gaps.md E19: it never calls GameFailed); it is won when the song ends.</summary>
@@ -158,7 +159,7 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(4, taps);
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -191,7 +192,7 @@ public class MinigamesOutdoorsTests
 		Assert.False(InPlay, "no log was there");
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
@@ -213,6 +214,6 @@ public class MinigamesOutdoorsTests
 		WaitForPlay(run);
 		WaitForInterstitial(run);
 		Assert.Equal(2, Game.Lives);
-		Assert.True(!run.Errors().Any(), string.Join("\n", run.Errors()));
+		Assert.Empty(run.Errors());
 	}
 }
