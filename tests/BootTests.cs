@@ -26,4 +26,14 @@ public class BootTests
 		Assert.Equal(GameState.Overworld, GameStateManager.Instance.GameState);
 		Assert.Equal("Overworld", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void BootRecordsTheGameStartAndTheUserAttributesOnceTheBusIsUp()
+	{
+		GameRun run = new GameRun();
+		Assert.True(run.Logged("Upsight custom event game_start"));
+		Inventory.Currencies.Set(Inventory.CurrencyTypes.Tokens, 7);
+		run.Do("wait 0.5", "click Btn_Play", "wait 1");
+		Assert.True(run.Logged("Upsight user attribute num_tokens_owned = 7"));
+	}
 }
