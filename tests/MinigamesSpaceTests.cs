@@ -1,0 +1,65 @@
+using System;
+using System.Globalization;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Space minigames, each played in a Debug round: won from the player's input, lost without it (or with the wrong one).
+/// </summary>
+public class MinigamesSpaceTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+
+	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
+		Assert.True(done(), "timed out");
+	}
+
+	static void WaitForInterstitial(GameRun run)
+	{
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+	}
+
+	static void WaitForPlay(GameRun run)
+	{
+		WaitFor(run, () => InPlay);
+	}
+
+	static void Drag(GameRun run, Vector2 from, Vector2 to, float seconds = 0.3f)
+	{
+		run.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3} {4}", from.x, from.y, to.x, to.y, seconds));
+	}
+
+	/// <summary>Checks the round was won (default score or more, no life lost), then that the next one is lost with no input.</summary>
+	static void WonThenLostWithoutInput(GameRun run)
+	{
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score >= 100);
+		Assert.Equal(3, Game.Lives);
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void CowAbductionIsWonByDraggingEachRisingCowDown_LostWhenACowReachesTheShip()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpaceCowAbduction");
+		while (InPlay)
+		{
+			foreach (SpaceAbductionCow cow in UnityEngine.Object.FindObjectsOfType<SpaceAbductionCow>())
+				if (cow.State == SpaceAbductionCow.CowState.Floating)
+					Drag(run, cow.transform.position, new Vector2(cow.transform.position.x, -4f));
+			run.Do("wait 0.1");
+		}
+		WonThenLostWithoutInput(run);
+	}
+}
