@@ -62,4 +62,20 @@ public class MinigamesSpaceTests
 		}
 		WonThenLostWithoutInput(run);
 	}
+
+	[Fact]
+	public void TeaIsWonByTiltingTheBeanOntoTheTea_LostWhenItGetsAway()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpaceTea");
+		Transform bean = UnityEngine.Object.FindObjectOfType<SpaceTeaCharacter>().transform;
+		Transform tea = UnityEngine.Object.FindObjectOfType<SpaceTea>().transform;
+		while (InPlay)
+		{
+			Vector3 towards = (tea.position - bean.position).normalized;
+			run.Do(string.Format(CultureInfo.InvariantCulture, "tilt {0} {1} 0", towards.x, towards.y), "wait 0.1");
+		}
+		run.Do("tilt 0 0 -1");
+		WonThenLostWithoutInput(run);
+	}
 }
