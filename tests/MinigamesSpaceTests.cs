@@ -78,4 +78,24 @@ public class MinigamesSpaceTests
 		run.Do("tilt 0 0 -1");
 		WonThenLostWithoutInput(run);
 	}
+
+	[Fact]
+	public void CountdownIsWonByPressingTheButtonAtZero_LostByPressingItEarly()
+	{
+		GameRun run = new GameRun();
+		MiniGame countdown = run.PlayDebugRound("Space/MinigameSpaceCountdown");
+		UnityEngine.UI.Text label = countdown.transform.Find("Countdown/Label").GetComponent<UnityEngine.UI.Text>();
+		WaitFor(run, () => label.text == "0");
+		run.Do("click Btn_Launch");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		run.Do("click Btn_Launch");
+		WaitForInterstitial(run);
+		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
