@@ -98,4 +98,20 @@ public class MinigamesSpaceTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void PhotographyIsWonByTappingAnAlienThroughTheWanderingCamera_LostWhenNoneIsTaken()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpacePhotography");
+		Camera view = UnityEngine.Object.FindObjectOfType<TouchCamera>().camera;
+		while (InPlay)
+		{
+			SpacePhotographyAlien alien = Array.Find(UnityEngine.Object.FindObjectsOfType<SpacePhotographyAlien>(), a => a.GetComponent<CircleCollider2D>().enabled);
+			if (alien == null) { run.Do("wait 0.1"); continue; }
+			Vector3 seen = Camera.main.ScreenToWorldPoint(view.WorldToScreenPoint(alien.transform.position));
+			run.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", seen.x, seen.y));
+		}
+		WonThenLostWithoutInput(run);
+	}
 }
