@@ -114,4 +114,35 @@ public class MinigamesSpaceTests
 		}
 		WonThenLostWithoutInput(run);
 	}
+
+	/// <summary>Holds (sinks to the planet) while the next bubble comes high and lets go while it comes low, or the opposite.</summary>
+	static void MeetBubbles(GameRun run, bool dodge)
+	{
+		Transform bubbles = MinigameManager.Instance.currentMinigame.transform.Find("Bubbles");
+		while (InPlay)
+		{
+			Transform next = null;
+			foreach (Transform b in bubbles)
+				if (b.position.x > -1.5f && (next == null || b.position.x < next.position.x)) next = b;
+			run.Do(next != null && (next.position.y > 0) == dodge ? "hold 0 -3 0.1" : "wait 0.1");
+		}
+	}
+
+	[Fact]
+	public void AntiGravHurdlesIsWonByDodgingTheBubbles_LostByMeetingOne()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpaceAntiGravHurdles");
+		MeetBubbles(run, true);
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(100, Game.Score);
+
+		WaitForPlay(run);
+		MeetBubbles(run, false);
+		WaitForInterstitial(run);
+		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
