@@ -145,4 +145,14 @@ public class MinigamesSpaceTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void TeleportationIsWonByDraggingEachShownPadToItsPartner_LostWhenTimeRunsOut()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpaceTeleportation");
+		foreach (float y in new[] { 3f, 1f, -1f, -3f })
+			Drag(run, new Vector2(-5f, y), new Vector2(5f, y));
+		WonThenLostWithoutInput(run);
+	}
 }
