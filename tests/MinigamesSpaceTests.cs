@@ -155,4 +155,20 @@ public class MinigamesSpaceTests
 			Drag(run, new Vector2(-5f, y), new Vector2(5f, y));
 		WonThenLostWithoutInput(run);
 	}
+
+	[Fact]
+	public void SatelliteIsWonByTurningEachPoweredDishOntoTheNext_LostWhenTimeRunsOut()
+	{
+		GameRun run = new GameRun();
+		Transform game = run.PlayDebugRound("Space/MinigameSpaceSatellite").transform;
+		string[] chain = { "Sat0", "Sat1", "Sat2", "End" };
+		for (int i = 0; i < 3; i++)
+		{
+			Transform dish = game.Find(chain[i]);
+			if (!dish.gameObject.activeSelf) continue;
+			Vector3 aim = (game.Find(chain[i + 1]).position - dish.position).normalized;
+			Drag(run, dish.position + dish.up * 0.8f, dish.position + aim * 0.8f);
+		}
+		WonThenLostWithoutInput(run);
+	}
 }
