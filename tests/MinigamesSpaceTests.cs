@@ -171,4 +171,14 @@ public class MinigamesSpaceTests
 		}
 		WonThenLostWithoutInput(run);
 	}
+
+	[Fact]
+	public void ExtractionIsWonBySwipingEachPolypUp_LostWhenTimeRunsOut()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Space/MinigameSpaceExtraction");
+		foreach (float x in new[] { -6f, -2f, 2f, 6f })
+			Drag(run, new Vector2(x, -2f), new Vector2(x, 1f));
+		WonThenLostWithoutInput(run);
+	}
 }
