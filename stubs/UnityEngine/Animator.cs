@@ -27,9 +27,10 @@ namespace UnityEngine
 			public string name = "";
 			public float length = 1f;
 			public ClipEvent[] events = new ClipEvent[0];
+			public string next = ""; // the state that follows when the clip ends (exit time); itself to loop
 		}
 
-		// An animation event of a state's clip: at normalized time `time` it calls `function` (with the string `arg`, if given) on this object.
+		// An animation event of a state's clip: at normalized time `time` it calls `function` (with `arg`, if given: a string, or the int/float/enum the function takes) on this object.
 		[Serializable]
 		private class ClipEvent
 		{
@@ -38,12 +39,15 @@ namespace UnityEngine
 			public string arg;
 		}
 
-		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up.
+		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up;
+		// with `parameter`, when that integer equals `equals` and layer 0 is not in `to` yet.
 		[Serializable]
 		private class Transition
 		{
 			public string trigger = "";
 			public string to = "";
+			public string parameter = "";
+			public int equals;
 		}
 
 		private class LayerState
@@ -125,7 +129,7 @@ namespace UnityEngine
 		public void Update(float deltaTime)
 		{
 			foreach (Transition t in m_transitions)
-				if (GetBool(t.trigger))
+				if (t.parameter != "" ? GetInteger(t.parameter) == t.equals && Layer(0).name != t.to : GetBool(t.trigger))
 				{
 					ResetTrigger(t.trigger);
 					Play(t.to, 0, 0f);
@@ -139,6 +143,13 @@ namespace UnityEngine
 						foreach (ClipEvent e in s.events)
 							if ((prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
 								EngineHost.SendMessage(gameObject, e.function, e.arg);
+				foreach (StateLength s in m_states)
+					if (s.name == state.name && s.next != "" && state.normalizedTime >= 1f)
+					{
+						state.name = s.next;
+						state.normalizedTime = 0f;
+						break;
+					}
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace UnityEngine
 			{
 				Vector2 p = requestedTouches[i];
 				Touch t = new Touch { fingerId = i, position = p, rawPosition = p, tapCount = 1, deltaTime = Time.unscaledDeltaTime };
-				if (i < old.Length)
+				if (i < old.Length && old[i].phase != TouchPhase.Ended)
 				{
 					t.deltaPosition = p - old[i].position;
 					t.phase = t.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
@@ -96,7 +96,11 @@ namespace UnityEngine
 				else t.phase = TouchPhase.Began;
 				now[i] = t;
 			}
-			s_Touches = now;
+			// as in Unity, a lifted touch is still there, Ended, in the frame it lifts
+			List<Touch> touches = new List<Touch>(now);
+			for (int i = now.Length; i < old.Length; i++)
+				if (old[i].phase != TouchPhase.Ended) { Touch t = old[i]; t.phase = TouchPhase.Ended; t.deltaPosition = Vector2.zero; touches.Add(t); }
+			s_Touches = touches.ToArray();
 
 			keysDown.Clear();
 			foreach (KeyCode k in keysRequested) keysDown.Add(k);

@@ -62,7 +62,7 @@ namespace UnityEngine
 			if (ps.Length == 1)
 			{
 				Type pt = ps[0].ParameterType;
-				args = new[] { arg != null && pt.IsInstanceOfType(arg) ? arg : pt.IsValueType ? Activator.CreateInstance(pt) : null };
+				args = new[] { arg != null && pt.IsInstanceOfType(arg) ? arg : arg is string s && (pt.IsPrimitive || pt.IsEnum) ? (pt.IsEnum ? Enum.Parse(pt, s) : Convert.ChangeType(s, pt, System.Globalization.CultureInfo.InvariantCulture)) : pt.IsValueType ? Activator.CreateInstance(pt) : null };
 			}
 			object result = Call(m, target, args);
 			if (result is IEnumerator routine && target is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)

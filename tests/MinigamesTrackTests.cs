@@ -1,0 +1,158 @@
+using System;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Track minigames played from the input to a success or a failure in a Debug round.
+/// </summary>
+public class MinigamesTrackTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.05f) run.Do("wait 0.05");
+		Assert.True(done(), "timed out");
+	}
+
+	static void WaitForInterstitial(GameRun run)
+	{
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+	}
+
+	static void WaitForPlay(GameRun run)
+	{
+		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+	}
+
+	[Fact]
+	public void DynamiteIsWonByDraggingTheRunnerThroughTouchCameraToPassTheBaton()
+	{
+		GameRun run = new GameRun();
+		MiniGame game = run.PlayDebugRound("Track/MinigameTrackDynamite");
+		Transform runner = game.GetComponentInChildren<TrackDynamiteCharacter>().transform;
+		run.Do("drag -5 -3 3 1 0.5");
+		Assert.True(Vector3.Distance(new Vector3(3, 1, 0), runner.position) < 0.01f, "the runner follows the finger");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		run.Do("drag -5 -3 0 -3 0.5");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void VaultIsWonBySwipingUpWhileTheBarIsInTheCentreAndLostBySwipingEarly()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Track/MinigameTrackVault");
+		run.Do("wait 0.35", "drag 0 -2 0 2 0.1");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		run.Do("drag 0 -2 0 2 0.1");
+		WaitForInterstitial(run);
+		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ScissorsIsWonByTappingFastAndLostByNotTapping()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Track/MinigameTrackScissors");
+		for (int i = 0; i < 40 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void HurdlesIsWonByJumpingEachHurdleAndLostByRunningIntoOne()
+	{
+		GameRun run = new GameRun();
+		MiniGame game = run.PlayDebugRound("Track/MinigameTrackHurdles");
+		Transform runner = game.GetComponentInChildren<HurdleCharacter>().transform;
+		foreach (float hurdleX in new[] { 10f, 30f })
+		{
+			WaitFor(run, () => runner.position.x > hurdleX - 5f);
+			run.Do("tap 0 0");
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(100, Game.Score);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void JavelinIsWonByRunningFromEachShadowAndLostByStandingUnderOne()
+	{
+		GameRun run = new GameRun();
+		MiniGame game = run.PlayDebugRound("Track/MinigameTrackJavelin");
+		Transform player = game.transform.Find("Character");
+		for (int i = 0; i < 2; i++)
+		{
+			WaitFor(run, () => game.GetComponentInChildren<JavelinShadow>() != null);
+			run.Do(player.position.x > 0 ? "hold -3 -1 0.5" : "hold 3 -1 0.5");
+			WaitFor(run, () => game.GetComponentInChildren<JavelinShadow>() == null);
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(100, Game.Score);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ShoelaceIsWonByDraggingThroughEveryEyeletAndLostByMissingOne()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Track/MinigameTrackShoelace");
+		run.Do("drag -4 0 4 0 1");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		run.Do("drag -4 0 2 0 1");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void HammerIsWonBySwingingItRoundAntiClockwiseAndLostBySwingingItClockwise()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Track/MinigameTrackHammer");
+		for (int i = 0; i < 10 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("drag 1.5 -2.2 1.5 4 0.3");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 100);
+
+		WaitForPlay(run);
+		for (int i = 0; i < 10; i++) run.Do("drag 1.5 0 1.5 -4 0.3");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+}
