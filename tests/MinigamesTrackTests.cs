@@ -85,9 +85,9 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		MiniGame game = run.PlayDebugRound("Track/MinigameTrackHurdles");
 		Transform runner = game.GetComponentInChildren<HurdleCharacter>().transform;
-		foreach (float hurdleX in new[] { 10f, 30f })
+		foreach (Transform hurdle in game.transform.Find("Track"))
 		{
-			WaitFor(run, () => runner.position.x > hurdleX - 5f);
+			WaitFor(run, () => runner.position.x > hurdle.position.x - 5f);
 			run.Do("tap 0 0");
 		}
 		WaitForInterstitial(run);
