@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using BELMEZA.Minigame;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The Outdoors minigames, each played in a Debug round from the player's input to a win or a loss.
+/// </summary>
+public class MinigamesOutdoorsTests
+{
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+	static MiniGame Current { get { return MinigameManager.Instance.currentMinigame; } }
+	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1 / 60f) run.Do("wait 0.016");
+		Assert.True(done(), "timed out");
+	}
+
+	static void WaitForInterstitial(GameRun run)
+	{
+		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+	}
+
+	static void WaitForPlay(GameRun run)
+	{
+		WaitFor(run, () => InPlay);
+	}
+
+	static string Point(Vector3 p)
+	{
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x, p.y);
+	}
+
+	/// <summary>Taps where the player sees the object: its place in the minigame's own camera, shown on the screen.</summary>
+	static void Tap(GameRun run, Transform target, Camera seenBy = null)
+	{
+		Vector3 p = target.position;
+		if (seenBy != null) p += Camera.main.transform.position - seenBy.transform.position;
+		run.Do("tap " + Point(p));
+	}
+
+	[Fact]
+	public void ForagingIsWonByTappingTheRockWithTheBugAndLostByAnotherRock()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsForaging");
+		ForagingRock[] rocks = Current.GetComponentsInChildren<ForagingRock>();
+		Tap(run, rocks.Single(r => r.ContainsBug).transform);
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		Tap(run, Current.GetComponentsInChildren<ForagingRock>().First(r => !r.ContainsBug).transform);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ChoppingIsWonBySwipingDownWhenTheBarIsInTheCentreAndLostBySwipingEarly()
+	{
+		GameRun run = new GameRun();
+		Slider bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsChopping").GetComponentInChildren<Slider>();
+		WaitFor(run, () => Mathf.Abs(bar.value - 0.5f) < 0.05f);
+		run.Do("drag 0 2 0 0 0.05");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("drag 0 2 0 0 0.05");
+		Assert.False(InPlay, "an early swipe ends it at once");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void FireIsWonByRubbingRoundTheCentreAndLostWithoutRubbing()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsFire");
+		for (int i = 0; i < 20 && InPlay; i++) run.Do("drag -4 1 4 1 0.2", "drag 4 -1 -4 -1 0.2");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void MarshmallowIsWonByTiltingAfterTheBarAndLostByHoldingStill()
+	{
+		GameRun run = new GameRun();
+		MarshmallowIndicator bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsMarshmallow").GetComponentInChildren<MarshmallowIndicator>();
+		while (InPlay) run.Do("tilt " + Point(new Vector3(bar.Value - 0.5f, 0f)) + " -1");
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("wait 1.5");
+		Assert.False(InPlay, "the bar left the indicator behind");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void SalmonIsWonByTappingEveryLeapingFishAndLostByLettingOneGo()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsSalmon");
+		var tapped = new List<Salmon>();
+		while (InPlay)
+		{
+			tapped.RemoveAll(s => !s.gameObject.activeSelf);
+			Salmon leaping = UnityEngine.Object.FindObjectsOfType<Salmon>().FirstOrDefault(s => !tapped.Contains(s) && s.transform.Find("Fish").localPosition.y > 1f);
+			if (leaping == null) { run.Do("wait 0.016"); continue; }
+			Tap(run, leaping.transform.Find("Fish"));
+			tapped.Add(leaping);
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	/// <summary>Kumbaya cannot be lost (gaps.md E19: it never calls GameFailed); it is won when the song ends.</summary>
+	[Fact]
+	public void KumbayaIsWonByTappingTheIndicatorsWhenTheySparkle()
+	{
+		GameRun run = new GameRun();
+		KumbayaIndicator[] indicators = run.PlayDebugRound("Outdoors/MinigameOutdoorsKumbaya").GetComponentsInChildren<KumbayaIndicator>(true);
+		int taps = 0;
+		while (InPlay)
+		{
+			KumbayaIndicator ready = indicators.FirstOrDefault(i => i.IsCountingDown && i.transform.Find("Sparkles").gameObject.activeSelf);
+			if (ready == null) { run.Do("wait 0.016"); continue; }
+			Tap(run, ready.transform);
+			Assert.False(ready.IsCountingDown, "the tap was on time");
+			taps++;
+		}
+		WaitForInterstitial(run);
+		Assert.Equal(4, taps);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.Equal(100, Game.Score);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void RiverIsWonByJumpingFromLogToLogToTheBankAndLostByJumpingIntoTheWater()
+	{
+		GameRun run = new GameRun();
+		MinigameOutdoorsRiver river = (MinigameOutdoorsRiver)run.PlayDebugRound("Outdoors/MinigameOutdoorsRiver");
+		RiverPlayer character = river.GetComponentInChildren<RiverPlayer>();
+		float lastX = float.NaN;
+		while (InPlay)
+		{
+			RiverObstacle next = river.GetObstacleInRow(character.CurrentRow + 1);
+			float x = next == null ? 0f : next.GetBounds().center.x;
+			// where the log will be when the jump (0.2 s) lands, from how fast it moves
+			float landingX = x + (x - lastX) * 60f * 0.25f;
+			lastX = x;
+			if (next == null || Mathf.Abs(landingX - character.transform.position.x) < next.GetBounds().extents.x - 0.5f)
+			{
+				run.Do("tap 0 0", "wait 0.2");
+				lastX = float.NaN;
+			}
+			else run.Do("wait 0.016");
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		run.Do("tap 0 0", "wait 0.3");
+		Assert.False(InPlay, "no log was there");
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ClimbingIsWonByTappingEachBranchUpTheTreeAndLostByWaiting()
+	{
+		GameRun run = new GameRun();
+		MiniGame climbing = run.PlayDebugRound("Outdoors/MinigameOutdoorsClimbing");
+		Camera seenBy = climbing.GetComponentInChildren<TouchCamera>().camera;
+		while (InPlay)
+		{
+			ClimbingIndicator next = climbing.GetComponentsInChildren<ClimbingIndicator>().OrderBy(i => i.transform.position.y).LastOrDefault();
+			if (next == null) run.Do("wait 0.016");
+			else Tap(run, next.transform, seenBy);
+		}
+		WaitForInterstitial(run);
+		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(Game.Score > 0);
+
+		WaitForPlay(run);
+		WaitForInterstitial(run);
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+}
