@@ -26,6 +26,7 @@ namespace UnityEngine
 		{
 			public string name = "";
 			public float length = 1f;
+			public bool loop;
 			public ClipEvent[] events = new ClipEvent[0];
 		}
 
@@ -38,11 +39,12 @@ namespace UnityEngine
 			public string arg;
 		}
 
-		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up.
+		// A transition of the controller: when `trigger` is set (and layer 0 is in state `from`, if given), layer 0 goes to state `to` and the trigger is used up.
 		[Serializable]
 		private class Transition
 		{
 			public string trigger = "";
+			public string from = "";
 			public string to = "";
 		}
 
@@ -125,7 +127,7 @@ namespace UnityEngine
 		public void Update(float deltaTime)
 		{
 			foreach (Transition t in m_transitions)
-				if (GetBool(t.trigger))
+				if (GetBool(t.trigger) && (t.from == "" || t.from == Layer(0).name))
 				{
 					ResetTrigger(t.trigger);
 					Play(t.to, 0, 0f);
@@ -137,7 +139,7 @@ namespace UnityEngine
 				foreach (StateLength s in m_states)
 					if (s.name == state.name)
 						foreach (ClipEvent e in s.events)
-							if ((prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
+							if (s.loop ? Math.Floor(prev - e.time) < Math.Floor(state.normalizedTime - e.time) : (prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
 								EngineHost.SendMessage(gameObject, e.function, e.arg);
 			}
 		}
