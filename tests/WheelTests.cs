@@ -1,0 +1,114 @@
+using System;
+using BELMEZA.Minigame;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The Wheel of Misfortune after a lost DOTD round (J16) and the characters it or the DOTD score unlocks (J20).
+/// Random is seeded where the game draws: the DOTD mix (so that its first minigames are ones lost by not playing),
+/// the spin's roll and prize, and the next minigame after a won life.
+/// </summary>
+public class WheelTests
+{
+	// seeds for the spin drawn at the knife: 1 wins a life, 7 wins a character, 2 loses
+	const string SpinLife = "seed 1", SpinCharacter = "seed 7", SpinLost = "seed 2";
+
+	static GameStateManager Game { get { return GameStateManager.Instance; } }
+	static MinigameManager Minigames { get { return MinigameManager.Instance; } }
+
+	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
+		Assert.True(done(), "timed out");
+	}
+
+	/// <summary>Spins the wheel in play, with Random seeded for the roll, and waits for the result popup.</summary>
+	static MinigameWheelOfMisfortune Spin(GameRun run, string seed)
+	{
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		var wheel = (MinigameWheelOfMisfortune)Minigames.currentMinigame;
+		run.Do("click Btn_Spin", seed);
+		WaitFor(run, () => wheel.transform.Find("PostGameUI").gameObject.activeSelf);
+		return wheel;
+	}
+
+	static string Speech(MinigameWheelOfMisfortune wheel)
+	{
+		return wheel.transform.Find("PostGameUI/Speech").GetComponent<Text>().text;
+	}
+
+	/// <summary>Enters DOTD from its station's popup with a token; the mix (seeded) starts with Shark, Dentistry and Saving.</summary>
+	static GameRun EnterDOTD()
+	{
+		return new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm", "tap 0 -4", "wait 0.5",
+			"click Btn_DOTDPlay", "seed 402", "click Btn_DOTDEnter", "click Btn_Pledge");
+	}
+
+	/// <summary>Plays none of the round's minigames, so that each costs a life, and turns down the extra life.</summary>
+	static void LoseEveryLife(GameRun run)
+	{
+		WaitFor(run, () => Game.Lives == 0 && GameAccessors.Instance.PopupController.gameObject.activeSelf, 60f);
+		run.Do("click Btn_PopupCancel");
+		Assert.Equal(MinigameType.WheelOfMisfortune, Minigames.minigameType);
+	}
+
+	[Fact]
+	public void LosingEveryLifeInADOTDRoundSpinsTheWheel_AWonLifeGoesOnWithTheRound()
+	{
+		GameRun run = EnterDOTD();
+		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
+		Assert.Equal("Water/MinigameWaterShark", Minigames.currentMinigameDef.id);
+		LoseEveryLife(run);
+		int spins = SaveState.minigame.total.numWOMSpins.value;
+		MinigameWheelOfMisfortune wheel = Spin(run, SpinLife);
+		Assert.Equal("You won an extra life!", Speech(wheel));
+		Assert.Equal(spins + 1, SaveState.minigame.total.numWOMSpins.value);
+
+		run.Do("seed 2", "click Btn_Okay");
+		Assert.Equal(1, Game.Lives);
+		Assert.Equal(MinigameType.None, Minigames.minigameType);
+		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		Assert.IsNotType<MinigameWheelOfMisfortune>(Minigames.currentMinigame);
+		Assert.Equal(GameState.InMinigame, Game.GameState);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ALostSpinEndsTheRound_AfterThreeLostInARowTheWheelLetsYouWin()
+	{
+		GameRun run = EnterDOTD();
+		LoseEveryLife(run);
+		MinigameWheelOfMisfortune wheel = Spin(run, SpinLost);
+		Assert.Equal("Better luck next time!", Speech(wheel));
+		run.Do("click Btn_Okay");
+		Assert.Equal(GameState.GameOver, Game.GameState);
+		Assert.Equal(1, PlayerPrefs.GetInt("consecutiveLosses"));
+
+		PlayerPrefs.SetInt("consecutiveLosses", 3);
+		run.Do("click Btn_PlayAgain", "seed 402", "click Btn_SpendToken");
+		LoseEveryLife(run);
+		wheel = Spin(run, SpinLost);
+		Assert.NotEqual("Better luck next time!", Speech(wheel));
+		Assert.Equal(0, PlayerPrefs.GetInt("consecutiveLosses"));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void TheWheelsCharacterPrizeUnlocksTheNextCharacterByScore()
+	{
+		GameRun run = EnterDOTD();
+		CharacterDef next = Unlockables.character.GetNextScoreLocked();
+		Assert.False(Unlockables.character.IsUnlocked(next));
+		LoseEveryLife(run);
+		Assert.Equal("You won a new character!", Speech(Spin(run, SpinCharacter)));
+		run.Do("click Btn_Okay");
+		Assert.Equal(GameState.GameOver, Game.GameState);
+		Assert.True(Unlockables.character.IsUnlocked(next));
+		Assert.NotEqual(next, Unlockables.character.GetNextScoreLocked());
+		run.Restart();
+		Assert.True(Unlockables.character.IsUnlocked(Defs.characters.Get(next.id)));
+		Assert.Empty(run.Errors());
+	}
+}
