@@ -27,6 +27,7 @@ namespace UnityEngine
 			public string speedParameter = ""; // the float parameter the state's speed is multiplied by (its Multiplier parameter), if given
 			public string name = "";
 			public float length = 1f;
+			public bool loop;
 			public ClipEvent[] events = new ClipEvent[0];
 			public string next = ""; // the state that follows when the clip ends (exit time); itself to loop
 		}
@@ -41,11 +42,12 @@ namespace UnityEngine
 		}
 
 		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up;
-		// with `parameter`, when that integer equals `equals` and layer 0 is not in `to` yet.
+		// with `parameter`, when that integer equals `equals` and layer 0 is not in `to` yet; with `from`, only out of that state.
 		[Serializable]
 		private class Transition
 		{
 			public string trigger = "";
+			public string from = "";
 			public string to = "";
 			public string parameter = "";
 			public int equals;
@@ -130,7 +132,7 @@ namespace UnityEngine
 		public void Update(float deltaTime)
 		{
 			foreach (Transition t in m_transitions)
-				if (t.parameter != "" ? GetInteger(t.parameter) == t.equals && Layer(0).name != t.to : GetBool(t.trigger))
+				if ((t.parameter != "" ? GetInteger(t.parameter) == t.equals && Layer(0).name != t.to : GetBool(t.trigger)) && (t.from == "" || t.from == Layer(0).name))
 				{
 					ResetTrigger(t.trigger);
 					Play(t.to, 0, 0f);
@@ -142,7 +144,7 @@ namespace UnityEngine
 				foreach (StateLength s in m_states)
 					if (s.name == state.name)
 						foreach (ClipEvent e in s.events)
-							if ((prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
+							if (s.loop ? Math.Floor(prev - e.time) < Math.Floor(state.normalizedTime - e.time) : (prev < e.time || (prev == 0f && e.time == 0f && deltaTime > 0f)) && e.time <= state.normalizedTime)
 								EngineHost.SendMessage(gameObject, e.function, e.arg);
 				foreach (StateLength s in m_states)
 					if (s.name == state.name && s.next != "" && state.normalizedTime >= 1f)
