@@ -51,4 +51,20 @@ public class MinigamesRioSchoolTests
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void CapoeriaIsWonByTappingEachRingOnceItSparkles_LostByLettingARingGo()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Rio/MinigameRioCapoeria");
+		Transform sparkles = MinigameManager.Instance.currentMinigame.transform.Find("Indicator/Sparkles");
+		for (int i = 0; i < 200 && InPlay; i++) run.Do(sparkles.gameObject.activeInHierarchy ? "tap 0 1" : "wait 0.05");
+		Assert.True(Won(run));
+		Assert.Equal(100, Game.Score);
+
+		Next(run);
+		Assert.False(Won(run));
+		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
 }
