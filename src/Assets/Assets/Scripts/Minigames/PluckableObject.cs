@@ -30,7 +30,7 @@ namespace BELMEZA.Minigame
 
 		private void Init ()
 		{
-			GetComponentInChildren<SVGImporter.SVGRenderer> ().sortingOrder = (int)(100 - (transform.position.y + 3) * 10);
+			GetComponentInChildren<SVGImporter.SVGRenderer> (true).sortingOrder = (int)(100 - (transform.position.y + 3) * 10);
 		}
 
         #region IDWDraggable Delegate
