@@ -38,4 +38,46 @@ public class MetaTests
 		Assert.Equal(RoundType.Normal, MinigameManager.Instance.roundParams.roundType);
 		Assert.DoesNotContain(run.Errors(), e => !e.Contains("minigame"));
 	}
+
+	[Fact]
+	public void ShieldsOnSixStationsPayThreeTokensShownInTheHUDAndAreReset()
+	{
+		GameRun run = new GameRun();
+		// six station rounds played (MinigameRoundResults.Save marks each station's shield 1: new)
+		foreach (StationType s in new[] { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio, StationType.Track, StationType.Winter })
+			SaveState.Save(SaveState.ToStationKey(s, SaveState.kShieldState), 1);
+		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+		run.Do("wait 0.5", "click Btn_Play", "wait 3", "click Btn_PopupConfirm");   // the release notes, then the shields reward
+		GameObject glow = OverworldLogic.Instance.MapRoot.transform.Find("Winter/Shield/Glow").gameObject;
+		Assert.True(glow.activeSelf);
+		run.Do("click Btn_PopupConfirm");
+		Assert.Equal(tokens + 3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Equal((tokens + 3).ToString("00000"), GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
+		Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
+		Assert.False(glow.activeSelf);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void BuyingACardInTheCardsBookSpendsItsTokensShowsItAndCompletesTheCardAchievementWithItsBanner()
+	{
+		GameRun run = ToOverworld().Do("click Btn_Cards");
+		Transform content = GameObject.Find("MapUI/CardsBook/Content").transform;
+		Assert.Equal(Defs.cards.defsBySetType[CardSetType.Classic].Count, content.childCount);
+		CardItemUI numpty = content.GetChild(0).GetComponent<CardItemUI>();
+		Assert.Equal("card_numpty", numpty.def.id);
+		Assert.Equal("???", numpty.title.text);
+		Assert.False(AchievementBannerUI.Instance.gameObject.activeSelf);
+
+		run.Do("click Card_Base(Clone)", "click Btn_PopupConfirm");   // "Buy this card for 2 tokens?"
+		Assert.True(Unlockables.cards.IsUnlocked("card_numpty"));
+		Assert.Equal(1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Equal("00001", GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
+		Assert.NotEqual("???", numpty.title.text);
+		Assert.True(Unlockables.achievements.GetActive("cards_collect_1").IsComplete());
+		Assert.True(AchievementBannerUI.Instance.gameObject.activeSelf);
+		run.Do("wait 3");
+		Assert.False(AchievementBannerUI.Instance.gameObject.activeSelf);
+		Assert.Empty(run.Errors());
+	}
 }
