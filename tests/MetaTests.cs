@@ -80,4 +80,23 @@ public class MetaTests
 		Assert.False(AchievementBannerUI.Instance.gameObject.activeSelf);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void TheAchievementsScreenListsTodaysSetAndClaimingACompletedOnePaysItsToken()
+	{
+		GameRun run = ToOverworld().Do("click Btn_Cards", "click Card_Base(Clone)", "click Btn_PopupConfirm", "click Btn_CardsClose", "click Btn_Achievements");
+		Transform content = GameObject.Find("MapUI/AchievementsScreen/Scroll/Content").transform;
+		var items = content.GetComponentsInChildren<AchievementsItemUI>();
+		Assert.Equal(Defs.achievements.config.numDaily, items.Length);
+		Assert.Equal(Unlockables.achievements.dailyActiveList.Count, items.Length);
+		Assert.Equal("Completed", content.GetChild(0).GetComponent<AchievementsHeaderUI>().GetComponentInChildren<Text>().text);
+		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+
+		run.Do("click Btn_Claim", "wait 1");   // cards_collect_1: no reward row, one token
+		Assert.True(Unlockables.achievements.GetActive("cards_collect_1").IsClaimed());
+		Assert.Equal(tokens + 1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Equal((tokens + 1).ToString("00000"), GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
+		Assert.Equal("Claimed", content.GetChild(content.childCount - 2).GetComponentInChildren<Text>().text);
+		Assert.Empty(run.Errors());
+	}
 }

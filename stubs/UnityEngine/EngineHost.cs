@@ -209,12 +209,12 @@ namespace UnityEngine
 			return false;
 		}
 
-		// Calls a method by name (any access, no arguments or the one given) on every component of go, like an animation event.
+		// Calls a method by name (any access, no arguments or the one given) on every script (MonoBehaviour) of go, like an animation event.
 		public static void SendMessage(GameObject go, string method, object arg = null)
 		{
 			if (Object.IsNull(go)) return;
 			foreach (Component c in go.components.ToArray())
-				if (!c.m_Destroyed) Messages.Send(c, method, arg, true);
+				if (!c.m_Destroyed && c is MonoBehaviour) Messages.Send(c, method, arg, true);
 		}
 	}
 }
