@@ -99,4 +99,20 @@ public class MetaTests
 		Assert.Equal("Claimed", content.GetChild(content.childCount - 2).GetComponentInChildren<Text>().text);
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void TheCameraFollowsAndZoomsOnTheTrainUntilItArrivesThenZoomsOut()
+	{
+		GameRun run = ToOverworld();
+		PinchZoom zoom = OverworldLogic.Instance.CameraMovement;
+		Vector3 start = zoom.transform.position;
+		run.Do("tap 6 2", "wait 2");
+		Assert.True(OverworldLogic.Instance.CameraTracking.IsTracking);
+		Assert.True(zoom.transform.position.x > start.x + 0.5f);   // the train heads right, to Extreme
+		Assert.True(zoom.childCamera.fieldOfView < zoom.maxZoom);
+		WaitFor(run, () => MapController.Instance.minigamePopup.gameObject.activeSelf);
+		Assert.False(OverworldLogic.Instance.CameraTracking.IsTracking);
+		Assert.Equal(zoom.maxZoom, zoom.childCamera.fieldOfView);
+		Assert.Empty(run.Errors());
+	}
 }
