@@ -1,6 +1,7 @@
 using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -113,6 +114,84 @@ public class MetaTests
 		WaitFor(run, () => MapController.Instance.minigamePopup.gameObject.activeSelf);
 		Assert.False(OverworldLogic.Instance.CameraTracking.IsTracking);
 		Assert.Equal(zoom.maxZoom, zoom.childCamera.fieldOfView);
+		Assert.Empty(run.Errors());
+	}
+
+	// A Pole round: one game won by waiting (100 points), then a tap loses each life; the extra life is refused: game over.
+	static GameRun ToGameOver(GameRun run)
+	{
+		run.PlayDebugRound("Winter/MinigameWinterPole");
+		WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+		while (GameStateManager.Instance.Lives > 0)
+		{
+			WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+			run.Do("tap 0 0");
+			WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+		}
+		WaitFor(run, () => GameAccessors.Instance.PopupController.gameObject.activeSelf);
+		return run.Do("click Btn_PopupCancel", "wait 3");
+	}
+
+	[Fact]
+	public void KidsModeBoughtInTheShopHidesTokensAndLetsDOTDBePlayedFree()
+	{
+		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Shop", "wait 0.5");
+		UnityPurchasing.StoreWillPay = true;
+		try { run.Do("click Btn_BuyKidsMode", "wait 0.2"); }
+		finally { UnityPurchasing.StoreWillPay = false; }
+		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+		ToOverworld(run.Restart()).Do("tap 0 -4", "wait 0.5");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));
+		Assert.True(Unlockables.cards.IsAllUnlocked());
+
+		run.Do("click Btn_DOTDPlay", "wait 0.5");
+		Assert.Equal(RoundType.DumbestOfTheDumb, MinigameManager.Instance.roundParams.roundType);
+		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
+		Assert.Equal(tokens, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.DoesNotContain(run.Errors(), e => !e.Contains("minigame"));
+	}
+
+	[Fact]
+	public void ACardWithAnAdCostUnlocksAfterItsRewardedAdsAreWatched()
+	{
+		GameRun run = ToOverworld().Do("click Btn_Cards", "click Btn_CardAd", "wait 0.5");
+		CardDef dimwit = Defs.cards.Get("card_dimwit");
+		Assert.Equal(1, Unlockables.cards.saves[dimwit].numAdsWatched.value);
+		Assert.False(Unlockables.cards.IsUnlocked(dimwit));
+		run.Do("click Btn_CardAd", "wait 0.5");
+		Assert.True(Unlockables.cards.IsUnlocked(dimwit));
+		Assert.Equal(3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void TheScoreMultiplierAdRestartsTheRoundScoringMore()
+	{
+		GameRun run = ToGameOver(new GameRun()).Do("click Btn_ScoreMultiplier", "click Btn_PopupConfirm");
+		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+		float multiplier = Analytics.config.GetFloat("score_multiplier");
+		Assert.True(multiplier > 1f);
+		Assert.Equal(multiplier, GameStateManager.Instance.ScoreMultiplier);
+		WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+		Assert.Equal(Mathf.RoundToInt(100 * multiplier), GameStateManager.Instance.Score);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void SignedInTheGameOverCarouselHasTheFriendsAndGlobalBoardsWithThePostedScore()
+	{
+		GameRun run = ToGameOver(new GameRun());
+		Assert.True(Leaderboards.instance.IsSignedIn());
+		Transform screen = GameAccessors.Instance.GameOver.transform;
+		Assert.Equal(3, screen.Find("Carousel").GetComponent<Carousel>().numItems);
+		foreach (string board in new[] { "Friends", "Global" })
+		{
+			Transform list = screen.Find("Carousel/Content/" + board + "/List");
+			Assert.True(list.gameObject.activeInHierarchy);
+			Assert.Equal("100", list.GetChild(0).Find("Txt_Score").GetComponent<Text>().text);
+			Assert.Equal(Social.localUser.userName, list.GetChild(0).Find("Txt_Name").GetComponent<Text>().text);
+		}
 		Assert.Empty(run.Errors());
 	}
 }

@@ -114,7 +114,7 @@ public class GameShopScreen : GameStateObject
 			return;
 		}
 
-		Text text = button.GetComponentInChildren<Text>();
+		Text text = button.GetComponentInChildren<Text>(true);
 		
 		if(text == null)
 		{
