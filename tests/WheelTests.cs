@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.UI;
@@ -109,6 +110,50 @@ public class WheelTests
 		Assert.NotEqual(next, Unlockables.character.GetNextScoreLocked());
 		run.Restart();
 		Assert.True(Unlockables.character.IsUnlocked(Defs.characters.Get(next.id)));
+		Assert.Empty(run.Errors());
+	}
+	[Fact]
+	public void EnteringDOTDSpendsAToken_WithNoneLeftItDoesNotStart()
+	{
+		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
+		Inventory.Currencies.Set(Inventory.CurrencyTypes.Tokens, 1);
+		run.Do("tap 0 -4", "wait 0.5", "click Btn_DOTDPlay", "click Btn_DOTDEnter", "click Btn_Pledge");
+		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
+		Assert.Equal(GameState.InMinigame, Game.GameState);
+		Assert.Equal(0, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+
+		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap 0 -4", "wait 0.5", "click Btn_DOTDPlay");
+		Assert.True(GameObject.Find("MapUI/DOTDPopup/Popup/InsufficientTokens").activeSelf);
+		Assert.False(run.player.Act("click Btn_DOTDEnter"));
+		Assert.Equal(GameState.Overworld, Game.GameState);
+		Assert.Equal(0, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ADOTDScorePastTheNextCharactersUnlockScoreUnlocksItAtGameOver()
+	{
+		GameRun run = EnterDOTD();
+		CharacterDef next = Unlockables.character.GetNextScoreLocked();
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		Transform shark = Minigames.currentMinigame.transform.Find("Shark");
+		while (Minigames.State == MinigameStates.InPlay) run.Do(shark.localPosition.x > 0 && shark.localPosition.x < 2.5f ? "tap 0 0" : "wait 0.0167");
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.Do("drag -1.2 -0.6 1.2 -0.6 0.5", "drag 1.2 0.6 -1.2 0.6 0.5");
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		WaterSavingCharacter[] swimmers = Minigames.currentMinigame.GetComponentsInChildren<WaterSavingCharacter>();
+		while (Minigames.State == MinigameStates.InPlay)
+		{
+			Vector3 p = swimmers.Select(s => s.transform.position).OrderByDescending(s => Mathf.Abs(s.x)).First();
+			run.Do(Mathf.Abs(p.x) > 1.5f ? FormattableString.Invariant($"drag {p.x} {p.y} 0 {p.y} 0.1") : "wait 0.1");
+		}
+		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		Assert.True(Game.Score >= next.GetUnlockScore() && Game.Lives == 3, "Shark, Dentistry and Saving won");
+		LoseEveryLife(run);
+		Spin(run, SpinLost);
+		run.Do("click Btn_Okay");
+		Assert.Equal(GameState.GameOver, Game.GameState);
+		Assert.True(Unlockables.character.IsUnlocked(next));
 		Assert.Empty(run.Errors());
 	}
 }
