@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using BELMEZA.Minigame;
@@ -45,9 +46,36 @@ public class GameRun
 			minigameType = Defs.minigames.Get(minigameId).type,
 			onMinigameFinished = GameStateManager.Instance.OnMinigameFinished
 		});
-		for (int i = 0; i < 600 && MinigameManager.Instance.State != MinigameStates.InPlay; i++) Do("wait 0.0167");
-		Assert.Equal(MinigameStates.InPlay, MinigameManager.Instance.State);
+		WaitForPlay();
 		return MinigameManager.Instance.currentMinigame;
+	}
+
+	public static GameStateManager Game { get { return GameStateManager.Instance; } }
+
+	public static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
+
+	/// <summary>Plays on, a frame at a time, until done (at most the given seconds).</summary>
+	public void WaitFor(Func<bool> done, float seconds = 20f)
+	{
+		for (int frame = 0; frame < seconds * 60 && !done(); frame++) player.Act("wait 0.0167");
+		Assert.True(done(), "timed out");
+	}
+
+	public void WaitForPlay() { WaitFor(() => InPlay); }
+
+	public void WaitForInterstitial() { WaitFor(() => Game.GameState == GameState.Interstitial); }
+
+	/// <summary>Waits for the interstitial after the minigame and says whether it was won.</summary>
+	public bool Won()
+	{
+		WaitForInterstitial();
+		return MinigameManager.Instance.currentResults.won;
+	}
+
+	/// <summary>Repeats the actions while the minigame is in play, at most `times` times.</summary>
+	public void WhileInPlay(int times, params string[] actions)
+	{
+		for (int i = 0; i < times && InPlay; i++) Do(actions);
 	}
 
 	public bool Logged(string text)

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 // The meta jobs on the Overworld and the game-over screen: stations and shields, achievements, cards, tokens, camera, ads, leaderboards.
 public class MetaTests
@@ -11,12 +12,6 @@ public class MetaTests
 	static GameRun ToOverworld(GameRun run = null)
 	{
 		return (run ?? new GameRun()).Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
-	}
-
-	static void WaitFor(GameRun run, System.Func<bool> done, float seconds = 10)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done());
 	}
 
 	[Fact]
@@ -30,7 +25,7 @@ public class MetaTests
 		foreach (var s in stations)
 		{
 			run.Do("tap " + s.at);
-			WaitFor(run, () => popup.activeSelf);
+			run.WaitFor(() => popup.activeSelf);
 			Assert.Equal(s.type, OverworldLogic.Instance.lastStationDestination.StationType);
 			if (s.type != StationType.School) run.Do("click Btn_StationClose");
 		}
@@ -111,7 +106,7 @@ public class MetaTests
 		Assert.True(OverworldLogic.Instance.CameraTracking.IsTracking);
 		Assert.True(zoom.transform.position.x > start.x + 0.5f);   // the train heads right, to Extreme
 		Assert.True(zoom.childCamera.fieldOfView < zoom.maxZoom);
-		WaitFor(run, () => MapController.Instance.minigamePopup.gameObject.activeSelf);
+		run.WaitFor(() => MapController.Instance.minigamePopup.gameObject.activeSelf);
 		Assert.False(OverworldLogic.Instance.CameraTracking.IsTracking);
 		Assert.Equal(zoom.maxZoom, zoom.childCamera.fieldOfView);
 		Assert.Empty(run.Errors());
@@ -121,14 +116,14 @@ public class MetaTests
 	static GameRun ToGameOver(GameRun run)
 	{
 		run.PlayDebugRound("Winter/MinigameWinterPole");
-		WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+		run.WaitFor(() => GameStateManager.Instance.GameState == GameState.Interstitial);
 		while (GameStateManager.Instance.Lives > 0)
 		{
-			WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+			run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
 			run.Do("tap 0 0");
-			WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+			run.WaitFor(() => GameStateManager.Instance.GameState == GameState.Interstitial);
 		}
-		WaitFor(run, () => GameAccessors.Instance.PopupController.gameObject.activeSelf);
+		run.WaitFor(() => GameAccessors.Instance.PopupController.gameObject.activeSelf);
 		return run.Do("click Btn_PopupCancel", "wait 3");
 	}
 
@@ -169,11 +164,11 @@ public class MetaTests
 	public void TheScoreMultiplierAdRestartsTheRoundScoringMore()
 	{
 		GameRun run = ToGameOver(new GameRun()).Do("click Btn_ScoreMultiplier", "click Btn_PopupConfirm");
-		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+		run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
 		float multiplier = Analytics.config.GetFloat("score_multiplier");
 		Assert.True(multiplier > 1f);
 		Assert.Equal(multiplier, GameStateManager.Instance.ScoreMultiplier);
-		WaitFor(run, () => GameStateManager.Instance.GameState == GameState.Interstitial);
+		run.WaitFor(() => GameStateManager.Instance.GameState == GameState.Interstitial);
 		Assert.Equal(Mathf.RoundToInt(100 * multiplier), GameStateManager.Instance.Score);
 		Assert.Empty(run.Errors());
 	}

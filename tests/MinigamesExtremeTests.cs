@@ -2,28 +2,20 @@ using System;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Extreme minigames played through a Debug round: the player's input wins them, the wrong (or no) input loses them.
 /// </summary>
 public class MinigamesExtremeTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
 
 	/// <summary>Waits for the end of the minigame in play, checks whether it was won, and waits for the next one.</summary>
 	static void Ends(GameRun run, bool won)
 	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+		run.WaitFor(() => Game.GameState == GameState.Interstitial);
 		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
-		WaitFor(run, () => InPlay);
+		run.WaitFor(() => InPlay);
 	}
 
 	[Fact]

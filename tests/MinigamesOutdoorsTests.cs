@@ -6,31 +6,14 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Outdoors minigames, each played in a Debug round from the player's input to a win or a loss.
 /// </summary>
 public class MinigamesOutdoorsTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
 	static MiniGame Current { get { return MinigameManager.Instance.currentMinigame; } }
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 1 / 60f) run.Do("wait 0.016");
-		Assert.True(done(), "timed out");
-	}
-
-	static void WaitForInterstitial(GameRun run)
-	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
-	}
-
-	static void WaitForPlay(GameRun run)
-	{
-		WaitFor(run, () => InPlay);
-	}
 
 	static string Point(Vector3 p)
 	{
@@ -52,13 +35,13 @@ public class MinigamesOutdoorsTests
 		run.PlayDebugRound("Outdoors/MinigameOutdoorsForaging");
 		ForagingRock[] rocks = Current.GetComponentsInChildren<ForagingRock>();
 		Tap(run, rocks.Single(r => r.ContainsBug).transform);
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		Tap(run, Current.GetComponentsInChildren<ForagingRock>().First(r => !r.ContainsBug).transform);
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -68,16 +51,16 @@ public class MinigamesOutdoorsTests
 	{
 		GameRun run = new GameRun();
 		Slider bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsChopping").GetComponentInChildren<Slider>();
-		WaitFor(run, () => Mathf.Abs(bar.value - 0.5f) < 0.05f);
+		run.WaitFor(() => Mathf.Abs(bar.value - 0.5f) < 0.05f);
 		run.Do("drag 0 2 0 0 0.05");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("drag 0 2 0 0 0.05");
 		Assert.False(InPlay, "an early swipe ends it at once");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -88,12 +71,12 @@ public class MinigamesOutdoorsTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Outdoors/MinigameOutdoorsFire");
 		for (int i = 0; i < 20 && InPlay; i++) run.Do("drag -4 1 4 1 0.2", "drag 4 -1 -4 -1 0.2");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -104,14 +87,14 @@ public class MinigamesOutdoorsTests
 		GameRun run = new GameRun();
 		MarshmallowIndicator bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsMarshmallow").GetComponentInChildren<MarshmallowIndicator>();
 		while (InPlay) run.Do("tilt " + Point(new Vector3(bar.Value - 0.5f, 0f)) + " -1");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("wait 1.5");
 		Assert.False(InPlay, "the bar left the indicator behind");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -130,12 +113,12 @@ public class MinigamesOutdoorsTests
 			Tap(run, leaping.transform.Find("Fish"));
 			tapped.Add(leaping);
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -155,7 +138,7 @@ public class MinigamesOutdoorsTests
 			Assert.False(ready.IsCountingDown, "the tap was on time");
 			taps++;
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(4, taps);
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
@@ -183,14 +166,14 @@ public class MinigamesOutdoorsTests
 			}
 			else run.Do("wait 0.016");
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("tap 0 0", "wait 0.3");
 		Assert.False(InPlay, "no log was there");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -207,12 +190,12 @@ public class MinigamesOutdoorsTests
 			if (next == null) run.Do("wait 0.016");
 			else Tap(run, next.transform, seenBy);
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 0);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}

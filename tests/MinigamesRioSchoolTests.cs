@@ -2,52 +2,25 @@ using System;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Rio and School minigames in Debug rounds, won and lost from the player's input.
 /// </summary>
 public class MinigamesRioSchoolTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
-
-	/// <summary>Waits for the interstitial after the minigame and says whether it was won.</summary>
-	static bool Won(GameRun run)
-	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
-		return MinigameManager.Instance.currentResults.won;
-	}
-
-	/// <summary>Waits for the next minigame of the round to be in play.</summary>
-	static void Next(GameRun run)
-	{
-		WaitFor(run, () => InPlay);
-	}
-
-	/// <summary>Repeats the actions while the minigame is in play, at most `times` times.</summary>
-	static void WhileInPlay(GameRun run, int times, params string[] actions)
-	{
-		for (int i = 0; i < times && InPlay; i++) run.Do(actions);
-	}
 
 	[Fact]
 	public void MaracasIsWonByShakingAndLostByHoldingStill()
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Rio/MinigameRioMaracas");
-		WhileInPlay(run, 150, "tilt 0 1 0", "tilt 0 -1 0");
-		Assert.True(Won(run));
+		run.WhileInPlay(150, "tilt 0 1 0", "tilt 0 -1 0");
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
-		Assert.False(Won(run));
+		run.WaitForPlay();
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -59,11 +32,11 @@ public class MinigamesRioSchoolTests
 		run.PlayDebugRound("Rio/MinigameRioCapoeria");
 		Transform sparkles = MinigameManager.Instance.currentMinigame.transform.Find("Indicator/Sparkles");
 		for (int i = 0; i < 200 && InPlay; i++) run.Do(sparkles.gameObject.activeInHierarchy ? "tap 0 1" : "wait 0.05");
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.Equal(100, Game.Score);
 
-		Next(run);
-		Assert.False(Won(run));
+		run.WaitForPlay();
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -74,12 +47,12 @@ public class MinigamesRioSchoolTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Rio/MinigameRioSamba");
 		run.Do("drag -3 -1 -3 1 0.3", "drag 0 -1 0 1 0.3", "drag 3 -1 3 1 0.3");
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
+		run.WaitForPlay();
 		run.Do("drag 0 -1 0 -0.5 0.3", "drag 0 1 0 -1 0.3");
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -90,13 +63,13 @@ public class MinigamesRioSchoolTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Rio/MiniGameRioFootball");
 		run.Do("tap -4 -2", "tap 0 2", "tap 4 -2");
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
+		run.WaitForPlay();
 		run.Do("tap 0 2", "tap 4 -2", "tap -4 -2");
 		Assert.True(InPlay);
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -118,11 +91,11 @@ public class MinigamesRioSchoolTests
 				}
 			run.Do(action);
 		}
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
-		Assert.False(Won(run));
+		run.WaitForPlay();
+		Assert.False(run.Won());
 		Assert.True(MinigameManager.Instance.currentMinigame.GetTimeRemaining() > 0, "lost to the burns, not the clock");
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
@@ -136,13 +109,13 @@ public class MinigamesRioSchoolTests
 		int shown = 0;
 		while (!paths.GetChild(shown).gameObject.activeSelf) shown++;
 		run.Do("drag -6 0 6 " + (shown * 2 - 4) + " 0.5");
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
+		run.WaitForPlay();
 		run.Do("drag -6 0 0 4.5 0.3");
 		Assert.False(InPlay);
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -153,13 +126,13 @@ public class MinigamesRioSchoolTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Rio/MinigameRioCoffee");
 		run.Do("drag 0 -3 0 2 0.3", "drag 3 -3 3 2 0.3", "tap 6 3", "tap 6 0", "tap 6 -3");
-		WhileInPlay(run, 6, "drag -3 2 -7 2 0.3", "drag -7 0 -3 0 0.3");
-		Assert.True(Won(run));
+		run.WhileInPlay(6, "drag -3 2 -7 2 0.3", "drag -7 0 -3 0 0.3");
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
+		run.WaitForPlay();
 		run.Do("drag 0 -3 0 2 0.3", "drag 3 -3 3 2 0.3", "tap 6 3", "tap 6 0", "tap 6 -3");
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -171,17 +144,17 @@ public class MinigamesRioSchoolTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("School/MinigameSchoolSneeze");
-		WhileInPlay(run, 60, "tap 0 0");
-		Assert.True(Won(run));
+		run.WhileInPlay(60, "tap 0 0");
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
-		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.PostGameDelay);
+		run.WaitForPlay();
+		run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.PostGameDelay);
 		run.Do("wait 0.3");
 		Assert.Equal(MinigameStates.PostGameDelay, MinigameManager.Instance.State);
 		run.Do("wait 0.4");
 		Assert.NotEqual(MinigameStates.PostGameDelay, MinigameManager.Instance.State);
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -192,12 +165,12 @@ public class MinigamesRioSchoolTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("School/MinigameSchoolExam");
 		run.Do("drag -5 0 5 0 0.3");
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
-		Next(run);
+		run.WaitForPlay();
 		run.Do("drag -5 0 0 0 0.3", "drag -5 0 0 0 0.3");
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -222,13 +195,13 @@ public class MinigamesRioSchoolTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("School/MinigameSchoolHallway");
 		RunTheHallway(run, true);
-		Assert.True(Won(run));
+		Assert.True(run.Won());
 		Assert.Equal(100, Game.Score);
 
-		Next(run);
+		run.WaitForPlay();
 		RunTheHallway(run, false);
 		Assert.True(MinigameManager.Instance.currentMinigame.GetTimeRemaining() > 0, "lost to a hit, before the clock ran out");
-		Assert.False(Won(run));
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}

@@ -3,31 +3,13 @@ using System.Globalization;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Space minigames, each played in a Debug round: won from the player's input, lost without it (or with the wrong one).
 /// </summary>
 public class MinigamesSpaceTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
-
-	static void WaitForInterstitial(GameRun run)
-	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
-	}
-
-	static void WaitForPlay(GameRun run)
-	{
-		WaitFor(run, () => InPlay);
-	}
 
 	static void Drag(GameRun run, Vector2 from, Vector2 to, float seconds = 0.3f)
 	{
@@ -37,12 +19,12 @@ public class MinigamesSpaceTests
 	/// <summary>Checks the round was won (default score or more, no life lost), then that the next one is lost with no input.</summary>
 	static void WonThenLostWithoutInput(GameRun run)
 	{
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score >= 100);
 		Assert.Equal(3, Game.Lives);
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.False(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
@@ -85,15 +67,15 @@ public class MinigamesSpaceTests
 		GameRun run = new GameRun();
 		MiniGame countdown = run.PlayDebugRound("Space/MinigameSpaceCountdown");
 		UnityEngine.UI.Text label = countdown.transform.Find("Countdown/Label").GetComponent<UnityEngine.UI.Text>();
-		WaitFor(run, () => label.text == "0");
+		run.WaitFor(() => label.text == "0");
 		run.Do("click Btn_Launch");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("click Btn_Launch");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.False(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
@@ -134,13 +116,13 @@ public class MinigamesSpaceTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Space/MinigameSpaceAntiGravHurdles");
 		MeetBubbles(run, true);
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		MeetBubbles(run, false);
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.False(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());

@@ -2,29 +2,13 @@ using System;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Track minigames played from the input to a success or a failure in a Debug round.
 /// </summary>
 public class MinigamesTrackTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.05f) run.Do("wait 0.05");
-		Assert.True(done(), "timed out");
-	}
-
-	static void WaitForInterstitial(GameRun run)
-	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
-	}
-
-	static void WaitForPlay(GameRun run)
-	{
-		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
-	}
 
 	[Fact]
 	public void DynamiteIsWonByDraggingTheRunnerThroughTouchCameraToPassTheBaton()
@@ -34,13 +18,13 @@ public class MinigamesTrackTests
 		Transform runner = game.GetComponentInChildren<TrackDynamiteCharacter>().transform;
 		run.Do("drag -5 -3 3 1 0.5");
 		Assert.True(Vector3.Distance(new Vector3(3, 1, 0), runner.position) < 0.01f, "the runner follows the finger");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("drag -5 -3 0 -3 0.5");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -51,13 +35,13 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackVault");
 		run.Do("wait 0.35", "drag 0 -2 0 2 0.1");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("drag 0 -2 0 2 0.1");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.False(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
@@ -69,12 +53,12 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackScissors");
 		for (int i = 0; i < 40 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -87,15 +71,15 @@ public class MinigamesTrackTests
 		Transform runner = game.GetComponentInChildren<HurdleCharacter>().transform;
 		foreach (Transform hurdle in game.transform.Find("Track"))
 		{
-			WaitFor(run, () => runner.position.x > hurdle.position.x - 5f);
+			run.WaitFor(() => runner.position.x > hurdle.position.x - 5f);
 			run.Do("tap 0 0");
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -108,16 +92,16 @@ public class MinigamesTrackTests
 		Transform player = game.transform.Find("Character");
 		for (int i = 0; i < 2; i++)
 		{
-			WaitFor(run, () => game.GetComponentInChildren<JavelinShadow>() != null);
+			run.WaitFor(() => game.GetComponentInChildren<JavelinShadow>() != null);
 			run.Do(player.position.x > 0 ? "hold -3 -1 0.5" : "hold 3 -1 0.5");
-			WaitFor(run, () => game.GetComponentInChildren<JavelinShadow>() == null);
+			run.WaitFor(() => game.GetComponentInChildren<JavelinShadow>() == null);
 		}
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -128,13 +112,13 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackShoelace");
 		run.Do("drag -4 0 4 0 1");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("drag -4 0 2 0 1");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -145,13 +129,13 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackHammer");
 		for (int i = 0; i < 10 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("drag 1.5 -2.2 1.5 4 0.3");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.True(Game.Score > 100);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		for (int i = 0; i < 10; i++) run.Do("drag 1.5 0 1.5 -4 0.3");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}

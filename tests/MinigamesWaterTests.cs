@@ -4,28 +4,21 @@ using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Water minigames, each won by the player's input and lost by the wrong input (or none) in a Debug round.
 /// </summary>
 public class MinigamesWaterTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
 
 	static string F(float v) { return v.ToString("0.###", CultureInfo.InvariantCulture); }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.05f) run.Do("wait 0.05");
-		Assert.True(done(), "timed out");
-	}
 
 	/// <summary>Waits for the minigame's outro to end in the interstitial: a win scores and keeps the lives, a loss costs one.</summary>
 	static void Ended(GameRun run, bool won)
 	{
 		int lives = Game.Lives, score = Game.Score;
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+		run.WaitFor(() => Game.GameState == GameState.Interstitial);
 		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
 		Assert.Equal(won ? lives : lives - 1, Game.Lives);
 		Assert.Equal(won, Game.Score > score);
@@ -34,7 +27,7 @@ public class MinigamesWaterTests
 	/// <summary>The next minigame of the Debug round (the same one), in play.</summary>
 	static MiniGame Next(GameRun run)
 	{
-		WaitFor(run, () => InPlay);
+		run.WaitForPlay();
 		return MinigameManager.Instance.currentMinigame;
 	}
 

@@ -2,21 +2,13 @@ using System;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Winter and Train safety minigames played from the input to a win and, where another branch decides it, a loss.
 /// </summary>
 public class MinigamesWinterTrainTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static bool InPlay { get { return MinigameManager.Instance.State == MinigameStates.InPlay; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
 
 	/// <summary>Plays the minigame with the input given while it is in play, then checks the result and the lives.</summary>
 	static void Play(GameRun run, Action<MiniGame> input, bool won)
@@ -24,16 +16,11 @@ public class MinigamesWinterTrainTests
 		int lives = Game.Lives, score = Game.Score;
 		MiniGame game = MinigameManager.Instance.currentMinigame;
 		input(game);
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
+		run.WaitFor(() => Game.GameState == GameState.Interstitial);
 		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
 		Assert.Equal(won ? lives : lives - 1, Game.Lives);
 		Assert.Equal(won, Game.Score > score);
 		Assert.Empty(run.Errors());
-	}
-
-	static void Next(GameRun run)
-	{
-		WaitFor(run, () => InPlay);
 	}
 
 	static void Repeat(GameRun run, params string[] actions)
@@ -47,7 +34,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterAvalanche");
 		Play(run, g => run.Do("tap -6 0", "tap -2 0", "tap 2 0", "tap 6 0"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("tap -6 0"), false);
 	}
 
@@ -57,7 +44,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterCurling");
 		Play(run, g => Repeat(run, "drag -8 0 8 0 0.4", "drag 8 0 -8 0 0.4"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { }, false);
 	}
 
@@ -67,7 +54,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterYeti");
 		Play(run, g => Repeat(run, "drag -4 0 -4 3 0.2", "drag 0 0 0 3 0.2", "drag 4 0 4 3 0.2"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("drag 0 0 0 0.1 0.2"), false);
 	}
 
@@ -77,7 +64,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterRocketSki");
 		Play(run, g => run.Do("tap -5 2", "tap 0 0", "tap 5 -2"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("tap 5 -2", "tap 0 0"), false);
 	}
 
@@ -91,7 +78,7 @@ public class MinigamesWinterTrainTests
 			while (InPlay)
 				run.Do(crack.localPosition.x < -0.8f && crack.localPosition.x > -2f ? "tap 0 0" : "wait 0.0167");
 		}, true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { }, false);
 	}
 
@@ -101,7 +88,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameYetiWaxing");
 		Play(run, g => run.Do("drag -6 1.5 -6 -1.5 0.3", "drag -3 1.5 -3 -1.5 0.3", "drag 0 1.5 0 -1.5 0.3", "drag 3 1.5 3 -1.5 0.3", "drag 6 1.5 6 -1.5 0.3"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("drag -6 1 -6 -0.5 0.3", "drag -3 1 -3 -0.5 0.3", "drag 0 1 0 -0.5 0.3", "drag 3 1 3 -0.5 0.3", "drag 6 1 6 -0.5 0.3"), false);
 	}
 
@@ -111,7 +98,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Train/MinigameTrainCrossing");
 		Play(run, g => { for (int i = 0; i < 10; i++) run.Do("tap 0 0"); }, true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { for (int i = 0; i < 9; i++) run.Do("tap 0 0"); }, false);
 	}
 
@@ -121,7 +108,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Train/MiniGameTrainForcing");
 		Play(run, g => run.Do("tap -4 1", "tap 0 -2", "tap 4 1"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { }, false);
 	}
 
@@ -131,7 +118,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Train/MinigameTrainSafetySeatTemptation");
 		Play(run, g => { }, true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("tap 0 0"), false);
 	}
 
@@ -141,7 +128,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Train/MinigameTrainSafetyStayingBehind");
 		Play(run, g => Repeat(run, "tap -4 0", "tap 0 0", "tap 4 0"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { }, false);
 	}
 
@@ -151,7 +138,7 @@ public class MinigamesWinterTrainTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Train/MiniGameTrainBlocking");
 		Play(run, g => run.Do("tap -4 -1", "tap 0 -1", "tap 4 -1"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => { }, false);
 	}
 
@@ -165,7 +152,7 @@ public class MinigamesWinterTrainTests
 			while (InPlay)
 				run.Do(Mathf.Abs(bar.value - 0.5f) < 0.1f ? "drag 0 0 0 2 0.05" : "wait 0.0167");
 		}, true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("drag 0 0 0 2 0.05"), false);
 	}
 
@@ -176,7 +163,7 @@ public class MinigamesWinterTrainTests
 		run.PlayDebugRound("Train/MinigameSafetyPhones");
 		Func<MiniGame, string> dropping = g => g.transform.Find("Characters/Phone1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Drop") ? "-4" : "4";
 		Play(run, g => run.Do("hold " + dropping(g) + " 0 4.5"), true);
-		Next(run);
+		run.WaitForPlay();
 		Play(run, g => run.Do("hold " + dropping(g) + " 0 1.5"), false);
 	}
 }

@@ -4,29 +4,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Rounds in the Game scene: minigames won and lost from the input, the interstitial, Faster, pause, game over.
 /// </summary>
 public class RoundTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
-
-	static void WaitForPlay(GameRun run)
-	{
-		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
-	}
-
-	static void WaitForInterstitial(GameRun run)
-	{
-		WaitFor(run, () => Game.GameState == GameState.Interstitial);
-	}
 
 	static Animator Life(int i)
 	{
@@ -43,11 +27,11 @@ public class RoundTests
 	{
 		while (Game.Lives > 0)
 		{
-			WaitForPlay(run);
+			run.WaitForPlay();
 			run.Do("tap 0 0");
-			WaitForInterstitial(run);
+			run.WaitForInterstitial();
 		}
-		WaitFor(run, () => GameAccessors.Instance.PopupController.gameObject.activeSelf);
+		run.WaitFor(() => GameAccessors.Instance.PopupController.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -55,22 +39,22 @@ public class RoundTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterPole");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(100, Game.Score);
 		Assert.Equal(3, Game.Lives);
 		Assert.NotEqual("100", TotalScoreText());
 		run.Do("wait 0.5");
 		Assert.Equal("100", TotalScoreText());
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		run.Do("tap 0 0");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.Equal(100, Game.Score);
 		Assert.Equal(2, Game.Lives);
 		run.Do("wait 0.5");
 		Assert.True(Life(2).GetCurrentAnimatorStateInfo(0).IsName("Kill"));
 		Assert.True(Life(1).GetCurrentAnimatorStateInfo(0).IsName("Idle"));
-		WaitFor(run, () => Game.GameState == GameState.InMinigame);
+		run.WaitFor(() => Game.GameState == GameState.InMinigame);
 		Assert.Empty(run.Errors());
 	}
 
@@ -80,12 +64,12 @@ public class RoundTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterPenguin");
 		for (int i = 0; i < 60 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
-		WaitForInterstitial(run);
+		run.WaitForInterstitial();
 		Assert.True(Game.Score > 100, "an early win scores more than the default");
 		Assert.Equal(3, Game.Lives);
 
-		WaitForPlay(run);
-		WaitForInterstitial(run);
+		run.WaitForPlay();
+		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -97,9 +81,9 @@ public class RoundTests
 		run.PlayDebugRound("Winter/MinigameWinterPole");
 		LoseEveryLife(run);
 		run.Do("click Btn_PopupConfirm");
-		WaitFor(run, () => Game.GameState == GameState.InMinigame);
+		run.WaitFor(() => Game.GameState == GameState.InMinigame);
 		Assert.Equal(1, Game.Lives);
-		WaitForPlay(run);
+		run.WaitForPlay();
 		Assert.Empty(run.Errors());
 	}
 
@@ -121,14 +105,14 @@ public class RoundTests
 		run.Do("click Btn_PlayAgain");
 		Assert.Equal(3, Game.Lives);
 		Assert.Equal(0, Game.Score);
-		WaitForPlay(run);
+		run.WaitForPlay();
 		Assert.False(GameAccessors.Instance.GameOver.gameObject.activeSelf);
 
 		LoseEveryLife(run);
 		run.Do("click Btn_PopupCancel", "wait 2");
 		Assert.Empty(run.Errors());
 		run.Do("click Btn_ToMap");
-		WaitFor(run, () => SceneManager.GetActiveScene().name == "Overworld");
+		run.WaitFor(() => SceneManager.GetActiveScene().name == "Overworld");
 		Assert.Equal(GameState.Overworld, Game.GameState);
 	}
 
@@ -141,13 +125,13 @@ public class RoundTests
 		for (int i = 1; i < Game.GamesBetweenFaster; i++)
 		{
 			run.Do("tap 0 0");
-			WaitForPlay(run);
+			run.WaitForPlay();
 		}
-		WaitFor(run, () => Game.GameState == GameState.Faster);
+		run.WaitFor(() => Game.GameState == GameState.Faster);
 		Assert.True(GameAccessors.Instance.FasterScreen.gameObject.activeInHierarchy);
 		Assert.Equal(Game.DifficultyPerFaster, Game.Difficulty);
 
-		WaitForPlay(run);
+		run.WaitForPlay();
 		Assert.Equal(GameState.InMinigame, Game.GameState);
 		Assert.True(MinigameManager.Instance.currentMinigame.GetGameTime() < firstTime);
 		Assert.Empty(run.Errors());
@@ -176,6 +160,6 @@ public class RoundTests
 		Assert.True(roundEnded);
 		Assert.False(Game.paused);
 		Assert.Empty(run.Errors());
-		WaitFor(run, () => Game.GameState == GameState.Overworld && SceneManager.GetActiveScene().name == "Overworld");
+		run.WaitFor(() => Game.GameState == GameState.Overworld && SceneManager.GetActiveScene().name == "Overworld");
 	}
 }

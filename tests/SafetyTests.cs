@@ -3,26 +3,20 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The surprise train-safety minigame on the way across the map's safety crossing, and the safety bonus after it.
 /// </summary>
 public class SafetyTests
 {
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 15f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
 
 	/// <summary>Takes the train from Winter towards Extreme over the safety crossing, until the safety minigame (Crossing with this seed) is in play.</summary>
 	static GameRun ToSafetyGame()
 	{
 		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm", "tap -6 2", "wait 3", "click Btn_StationClose");
 		run.Do("seed 1", "tap 6 2");
-		WaitFor(run, () => MinigameManager.Instance.State == MinigameStates.InPlay);
+		run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
 		Assert.Equal(RoundType.Safety, MinigameManager.Instance.roundType);
 		Assert.Equal("Train/MinigameTrainCrossing", MinigameManager.Instance.currentMinigameDef.id);
 		Assert.False(OverworldLogic.Instance.MapRoot.activeSelf);
@@ -32,7 +26,7 @@ public class SafetyTests
 	static string BonusShown(GameRun run)
 	{
 		TrainSafetyUI bonus = MapController.Instance.trainSafetyUI;
-		WaitFor(run, () => bonus.gameObject.activeSelf);
+		run.WaitFor(() => bonus.gameObject.activeSelf);
 		Assert.False(OverworldLogic.Instance.MapRoot.activeSelf);
 		return bonus.transform.Find("Txt_SafetyBonus").GetComponent<Text>().text;
 	}

@@ -3,6 +3,7 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// The Wheel of Misfortune after a lost DOTD round (J16) and the characters it or the DOTD score unlocks (J20).
@@ -14,22 +15,15 @@ public class WheelTests
 	// seeds for the spin drawn at the knife: 1 wins a life, 7 wins a character, 2 loses
 	const string SpinLife = "seed 1", SpinCharacter = "seed 7", SpinLost = "seed 2";
 
-	static GameStateManager Game { get { return GameStateManager.Instance; } }
 	static MinigameManager Minigames { get { return MinigameManager.Instance; } }
-
-	static void WaitFor(GameRun run, Func<bool> done, float seconds = 20f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) run.Do("wait 0.1");
-		Assert.True(done(), "timed out");
-	}
 
 	/// <summary>Spins the wheel in play, with Random seeded for the roll, and waits for the result popup.</summary>
 	static MinigameWheelOfMisfortune Spin(GameRun run, string seed)
 	{
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.WaitFor(() => Minigames.State == MinigameStates.InPlay);
 		var wheel = (MinigameWheelOfMisfortune)Minigames.currentMinigame;
 		run.Do("click Btn_Spin", seed);
-		WaitFor(run, () => wheel.transform.Find("PostGameUI").gameObject.activeSelf);
+		run.WaitFor(() => wheel.transform.Find("PostGameUI").gameObject.activeSelf);
 		return wheel;
 	}
 
@@ -48,7 +42,7 @@ public class WheelTests
 	/// <summary>Plays none of the round's minigames, so that each costs a life, and turns down the extra life.</summary>
 	static void LoseEveryLife(GameRun run)
 	{
-		WaitFor(run, () => Game.Lives == 0 && GameAccessors.Instance.PopupController.gameObject.activeSelf, 60f);
+		run.WaitFor(() => Game.Lives == 0 && GameAccessors.Instance.PopupController.gameObject.activeSelf, 60f);
 		run.Do("click Btn_PopupCancel");
 		Assert.Equal(MinigameType.WheelOfMisfortune, Minigames.minigameType);
 	}
@@ -69,7 +63,7 @@ public class WheelTests
 		Assert.Equal(1, Game.Lives);
 		Assert.Equal(MinigameType.None, Minigames.minigameType);
 		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.WaitFor(() => Minigames.State == MinigameStates.InPlay);
 		Assert.IsNotType<MinigameWheelOfMisfortune>(Minigames.currentMinigame);
 		Assert.Equal(GameState.InMinigame, Game.GameState);
 		Assert.Empty(run.Errors());
