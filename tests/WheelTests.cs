@@ -129,19 +129,19 @@ public class WheelTests
 	{
 		GameRun run = EnterDOTD();
 		CharacterDef next = Unlockables.character.GetNextScoreLocked();
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		Transform shark = Minigames.currentMinigame.transform.Find("Shark");
-		while (Minigames.State == MinigameStates.InPlay) run.Do(shark.localPosition.x > 0 && shark.localPosition.x < 2.5f ? "tap 0 0" : "wait 0.0167");
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		while (InPlay) run.Do(shark.localPosition.x > 0 && shark.localPosition.x < 2.5f ? "tap 0 0" : "wait 0.0167");
+		run.WaitForPlay();
 		run.Do("drag -1.2 -0.6 1.2 -0.6 0.5", "drag 1.2 0.6 -1.2 0.6 0.5");
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		WaterSavingCharacter[] swimmers = Minigames.currentMinigame.GetComponentsInChildren<WaterSavingCharacter>();
-		while (Minigames.State == MinigameStates.InPlay)
+		while (InPlay)
 		{
 			Vector3 p = swimmers.Select(s => s.transform.position).OrderByDescending(s => Mathf.Abs(s.x)).First();
 			run.Do(Mathf.Abs(p.x) > 1.5f ? FormattableString.Invariant($"drag {p.x} {p.y} 0 {p.y} 0.1") : "wait 0.1");
 		}
-		WaitFor(run, () => Minigames.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		Assert.True(Game.Score >= next.GetUnlockScore() && Game.Lives == 3, "Shark, Dentistry and Saving won");
 		LoseEveryLife(run);
 		Spin(run, SpinLost);
