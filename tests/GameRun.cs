@@ -36,6 +36,12 @@ public class GameRun
 		return this;
 	}
 
+	/// <summary>Presses Play on the Intro and closes the release notes on the map.</summary>
+	public GameRun ToOverworld()
+	{
+		return Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
+	}
+
 	/// <summary>Starts a Debug round of one minigame in the Game scene, as GameGlobals.debugGameId names it (of that minigame's type), and waits until it is in play.</summary>
 	public MiniGame PlayDebugRound(string minigameId)
 	{

@@ -9,18 +9,13 @@ using static GameRun;
 // The meta jobs on the Overworld and the game-over screen: stations and shields, achievements, cards, tokens, camera, ads, leaderboards.
 public class MetaTests
 {
-	static GameRun ToOverworld(GameRun run = null)
-	{
-		return (run ?? new GameRun()).Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
-	}
-
 	[Fact]
 	public void TheTrainReachesEveryThemeStationAndItsPopupStartsItsRound()
 	{
 		var stations = new (string at, StationType type)[] {
 			("6 2", StationType.Extreme), ("-6 -2", StationType.Medieval), ("6 -2", StationType.Outdoors), ("-3 -4", StationType.Rio),
 			("3 -4", StationType.Track), ("-3 4", StationType.Space), ("3 4", StationType.Water), ("-6 2", StationType.Winter), ("0 2", StationType.School) };
-		GameRun run = ToOverworld();
+		GameRun run = new GameRun().ToOverworld();
 		GameObject popup = MapController.Instance.minigamePopup.gameObject;
 		foreach (var s in stations)
 		{
@@ -57,7 +52,7 @@ public class MetaTests
 	[Fact]
 	public void BuyingACardInTheCardsBookSpendsItsTokensShowsItAndCompletesTheCardAchievementWithItsBanner()
 	{
-		GameRun run = ToOverworld().Do("click Btn_Cards");
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards");
 		Transform content = GameObject.Find("MapUI/CardsBook/Content").transform;
 		Assert.Equal(Defs.cards.defsBySetType[CardSetType.Classic].Count, content.childCount);
 		CardItemUI numpty = content.GetChild(0).GetComponent<CardItemUI>();
@@ -80,7 +75,7 @@ public class MetaTests
 	[Fact]
 	public void TheAchievementsScreenListsTodaysSetAndClaimingACompletedOnePaysItsToken()
 	{
-		GameRun run = ToOverworld().Do("click Btn_Cards", "click Card_Base(Clone)", "click Btn_PopupConfirm", "click Btn_CardsClose", "click Btn_Achievements");
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards", "click Card_Base(Clone)", "click Btn_PopupConfirm", "click Btn_CardsClose", "click Btn_Achievements");
 		Transform content = GameObject.Find("MapUI/AchievementsScreen/Scroll/Content").transform;
 		var items = content.GetComponentsInChildren<AchievementsItemUI>();
 		Assert.Equal(Defs.achievements.config.numDaily, items.Length);
@@ -99,7 +94,7 @@ public class MetaTests
 	[Fact]
 	public void TheCameraFollowsAndZoomsOnTheTrainUntilItArrivesThenZoomsOut()
 	{
-		GameRun run = ToOverworld();
+		GameRun run = new GameRun().ToOverworld();
 		PinchZoom zoom = OverworldLogic.Instance.CameraMovement;
 		Vector3 start = zoom.transform.position;
 		run.Do("tap 6 2", "wait 2");
@@ -135,7 +130,7 @@ public class MetaTests
 		try { run.Do("click Btn_BuyKidsMode", "wait 0.2"); }
 		finally { UnityPurchasing.StoreWillPay = false; }
 		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
-		ToOverworld(run.Restart()).Do("tap 0 -4", "wait 0.5");
+		run.Restart().ToOverworld().Do("tap 0 -4", "wait 0.5");
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
 		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));
 		Assert.True(Unlockables.cards.IsAllUnlocked());
@@ -150,7 +145,7 @@ public class MetaTests
 	[Fact]
 	public void ACardWithAnAdCostUnlocksAfterItsRewardedAdsAreWatched()
 	{
-		GameRun run = ToOverworld().Do("click Btn_Cards", "click Btn_CardAd", "wait 0.5");
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards", "click Btn_CardAd", "wait 0.5");
 		CardDef dimwit = Defs.cards.Get("card_dimwit");
 		Assert.Equal(1, Unlockables.cards.saves[dimwit].numAdsWatched.value);
 		Assert.False(Unlockables.cards.IsUnlocked(dimwit));

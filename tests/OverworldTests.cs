@@ -8,15 +8,10 @@ using Xunit;
 public class OverworldTests
 {
 	// Play, then close the release notes that the first visit shows; the train has made its first move to the DOTD station.
-	static GameRun ToOverworld()
-	{
-		return new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
-	}
-
 	[Fact]
 	public void TappingAStationTakesTheTrainThereByTheAStarRouteAndOpensItsPopup()
 	{
-		GameRun run = ToOverworld().Do("tap -6 2", "wait 3");
+		GameRun run = new GameRun().ToOverworld().Do("tap -6 2", "wait 3");
 
 		OverworldTrain train = OverworldLogic.Instance.Train;
 		Node winter = OverworldLogic.Instance.NodeMap.GetClosestNode(new Vector3(-6, 2, 0));
@@ -34,7 +29,7 @@ public class OverworldTests
 	[Fact]
 	public void StationPlayStartsARoundOfItsTypeThroughThePledgeThenTheLoadingScene()
 	{
-		GameRun run = ToOverworld().Do("tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.5");
+		GameRun run = new GameRun().ToOverworld().Do("tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.5");
 		Assert.Equal(RoundType.Normal, MinigameManager.Instance.roundParams.roundType);
 		Assert.Equal(MinigameType.Winter, MinigameManager.Instance.roundParams.minigameType);
 		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
@@ -55,7 +50,7 @@ public class OverworldTests
 	[Fact]
 	public void MutingInTheSettingsSurvivesARestart()
 	{
-		GameRun run = ToOverworld().Do("click Btn_Settings", "click BtnMuteSound");
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_Settings", "click BtnMuteSound");
 		Assert.Equal(0f, AudioController.GlobalVolume);
 		run.Do("click Btn_SettingsClose");
 		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.Settings));
@@ -70,7 +65,7 @@ public class OverworldTests
 	[Fact]
 	public void ConfirmingTheQuitPopupOnEscapeQuits()
 	{
-		GameRun run = ToOverworld().Do("key Escape");
+		GameRun run = new GameRun().ToOverworld().Do("key Escape");
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Popups));
 		Assert.False(EngineHost.QuitRequested);
 		run.Do("click Btn_PopupConfirm");
@@ -81,7 +76,7 @@ public class OverworldTests
 	[Fact]
 	public void ArrivingAtTheDOTDStationShowsItsPopupAlone()
 	{
-		GameRun run = ToOverworld().Do("tap 0 -4", "wait 0.5");
+		GameRun run = new GameRun().ToOverworld().Do("tap 0 -4", "wait 0.5");
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
 		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));

@@ -24,16 +24,11 @@ public class SupportTests
 		finally { Fresh(1920, 1080, RuntimePlatform.LinuxEditor, 4096); }
 	}
 
-	static GameRun ToOverworld()
-	{
-		return new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
-	}
-
 	[Fact]
 	public void OnA4By3ScreenMinigameCamerasShowMoreAndTheSettingsPanelShrinks()
 	{
 		OnDevice(2048, 1536, () => {
-			GameRun run = ToOverworld().Do("click Btn_Settings");
+			GameRun run = new GameRun().ToOverworld().Do("click Btn_Settings");
 			Transform settings = GameObject.Find("MapUI/Settings").transform;
 			Assert.Equal(new Vector3(0.8f, 0.8f, 1f), settings.localScale);
 			Assert.Equal(new Vector2(-80, -40), ((RectTransform)settings.Find("Btn_SettingsClose")).anchoredPosition);
@@ -48,7 +43,7 @@ public class SupportTests
 	public void OnAnIPhoneXTheHUDKeepsClearOfTheNotch()
 	{
 		OnDevice(2436, 1125, () => {
-			GameRun run = ToOverworld();
+			GameRun run = new GameRun().ToOverworld();
 			RectTransform hud = (RectTransform)GameObject.Find("MapUI/MapHUD").transform;
 			Assert.Equal(new Vector2(-130, 0), hud.sizeDelta);
 			Assert.Equal(new Vector2(-15, 0), hud.anchoredPosition);
@@ -61,7 +56,7 @@ public class SupportTests
 	public void OnALowMemoryAndroidTheMapsAmbientAliensAreOff()
 	{
 		OnDevice(1920, 1080, () => {
-			GameRun run = ToOverworld();
+			GameRun run = new GameRun().ToOverworld();
 			Assert.False(GameObject.Find("OverworldMap").transform.Find("MapRoot/Aliens").gameObject.activeSelf);
 			Assert.Empty(run.Errors());
 		}, RuntimePlatform.Android, 1024);
