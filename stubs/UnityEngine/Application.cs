@@ -22,16 +22,10 @@ namespace UnityEngine
 		internal static bool s_QuitRequested;
 
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxEditor;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string version { get; set; } = "1.0";
-		public static string productName { get; set; } = "Game";
-		public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static bool runInBackground { get; set; }
 		public static void Quit() { s_QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
@@ -41,24 +35,12 @@ namespace UnityEngine
 		public static int width { get; set; } = 1920;
 		public static int height { get; set; } = 1080;
 		public static float dpi { get; set; } = 326f;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
-		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public class SystemInfo
 	{
 		public static int systemMemorySize { get; set; } = 4096;
 		public static int graphicsMemorySize { get; set; } = 1024;
-		public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
-		public static string deviceModel { get { return "Stand-in"; } }
-		public static string operatingSystem { get { return "Linux"; } }
 	}
 
 	public class UnityException : SystemException

@@ -6,6 +6,5 @@ namespace UnityEngine.Assertions
 		public static bool raiseExceptions = false;
 		public static void IsTrue(bool condition) { if (!condition) Debug.LogError("Assertion failed"); }
 		public static void IsTrue(bool condition, string message) { if (!condition) Debug.LogError("Assertion failed: " + message); }
-		public static void IsNotNull(object value) { if (value == null) Debug.LogError("Assertion failed: value is null"); }
 	}
 }

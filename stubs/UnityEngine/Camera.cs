@@ -37,9 +37,7 @@ namespace UnityEngine
 		public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
 		public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
 		public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-		public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
 		public float farClipPlane { get { return m_farClipPlane; } set { m_farClipPlane = value; } }
-		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
-
 	// A listener set in a prefab: a method by name on a target, with an optional fixed argument.
 	[Serializable]
 	internal class PersistentCall
@@ -57,11 +55,6 @@ namespace UnityEngine.Events
 	{
 		[SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		[NonSerialized] internal List<Delegate> m_Runtime = new List<Delegate>();
-
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-		public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
-		public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-		public void RemoveAllListeners() { m_Runtime.Clear(); }
 
 		internal void AddPersistent(Object target, string method, object argument, bool hasArgument)
 		{

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -213,18 +212,6 @@ namespace UnityEngine
 				else if (go.name == name) return go;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in All.ToArray()) if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) return go;
-			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in All.ToArray()) if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 
 		// ---- messages ----

@@ -115,15 +115,9 @@ namespace UnityEngine
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
 
 		public static Vector3 acceleration { get { return s_Acceleration; } }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDownThisFrame; } }
-		public static bool anyKey { get { return keysDown.Count > 0 || mouseHeld; } }
 	}
 }

@@ -86,7 +86,6 @@ namespace UnityEngine
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
 
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
 		public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
 		public static Vector3 Normalize(Vector3 v) { return v.normalized; }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
@@ -300,22 +299,6 @@ namespace UnityEngine
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
 		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return LerpUnclamped(a, b, t);
-			double th = Math.Acos(d), s = Math.Sin(th);
-			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			return Slerp(from, to, Math.Min(1f, maxDegrees / angle));
-		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
@@ -392,10 +375,6 @@ namespace UnityEngine
 		}
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
-		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); if (d > 180f) d -= 360f; return d; }
-		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
-		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1754944E-38f * 8f); }
 	}
 
 	[Serializable]
@@ -413,11 +392,8 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color gray { get { return grey; } }
 
 		public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Color LerpUnclamped(Color a, Color b, float t) { return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
@@ -481,7 +457,6 @@ namespace UnityEngine
 
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
@@ -507,21 +482,10 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
 		public bool Contains(Vector3 p)
 		{
 			Vector3 lo = min, hi = max;
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds b)
-		{
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
-		public Vector3 ClosestPoint(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
 		}
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
@@ -558,19 +522,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
-
-		public static Vector2 onUnitCircle { get { double a = rng.NextDouble() * 2.0 * Math.PI; return new Vector2((float)Math.Cos(a), (float)Math.Sin(a)); } }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 }

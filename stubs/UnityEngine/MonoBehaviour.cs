@@ -24,7 +24,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

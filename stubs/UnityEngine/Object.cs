@@ -115,7 +115,4 @@ namespace UnityEngine
 			return Cloner.Instantiate(original, parent, (t, src) => { t.position = position; t.rotation = rotation; });
 		}
 	}
-
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -71,11 +71,6 @@ namespace UnityEngine
 			return Array.IndexOf(names, layerName);
 		}
 
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < names.Length ? names[layer] : "";
-		}
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;

@@ -77,6 +77,5 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (values.Remove(key)) dirty = true; }
-		public static void DeleteAll() { values.Clear(); dirty = true; }
 	}
 }

@@ -70,10 +70,6 @@ namespace UnityEngine
 			m_blendShapeWeights[index] = value;
 		}
 
-		public float GetBlendShapeWeight(int index)
-		{
-			return index < m_blendShapeWeights.Length ? m_blendShapeWeights[index] : 0f;
-		}
 	}
 
 	public class SpriteRenderer : Renderer
@@ -115,11 +111,6 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position)
 		{
 			m_positions[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_positions[index];
 		}
 
 		public void SetPositions(Vector3[] positions)

@@ -41,8 +41,6 @@ namespace UnityEngine
 		internal int m_DoneFrame = -1;
 		public bool isDone { get { return m_Done || (m_DoneFrame >= 0 && Time.frameCount >= m_DoneFrame); } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public class ResourceRequest : AsyncOperation
@@ -160,6 +158,5 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

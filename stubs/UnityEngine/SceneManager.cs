@@ -14,17 +14,7 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return m_Name; } }
 		public bool IsValid() { return m_Name != null; }
-		public bool isLoaded { get { return m_Name != null && SceneManager.loaded.Contains(m_Name); } }
-		public int buildIndex { get { return -1; } }
 		public string path { get { return m_Name == null ? null : "Assets/Scenes/" + m_Name + ".unity"; } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in GameObject.All)
-				if (go.m_Transform.m_Parent == null && go.sceneName == m_Name) list.Add(go);
-			return list.ToArray();
-		}
 
 		public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Name != b.m_Name; }
@@ -63,9 +53,7 @@ namespace UnityEngine.SceneManagement
 			newObjectsScene = null;
 		}
 
-		public static int sceneCount { get { return loaded.Count; } }
 		public static Scene GetActiveScene() { return new Scene(activeSceneName); }
-		public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
 		public static Scene GetSceneByName(string name) { return loaded.Contains(name) ? new Scene(name) : default(Scene); }
 
 		public static bool SetActiveScene(Scene scene)

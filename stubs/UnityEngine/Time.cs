@@ -24,10 +24,7 @@ namespace UnityEngine
 		public static float time { get { return s_InFixedStep ? (float)s_FixedTime : (float)s_Time; } }
 		public static float fixedTime { get { return (float)s_FixedTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }

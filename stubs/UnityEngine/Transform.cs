@@ -65,7 +65,6 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
@@ -86,12 +85,6 @@ namespace UnityEngine
 		{
 			if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp); }
@@ -130,10 +123,8 @@ namespace UnityEngine
 			if (!wasActive && nowActive) Lifecycle.Activate(go);
 			else if (wasActive && !nowActive) Lifecycle.Deactivate(go);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null) return;
@@ -141,10 +132,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform ch in m_Children.ToArray()) ch.SetParent(null); }
 
 		public Transform Find(string path)
 		{
@@ -159,7 +146,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 	}
@@ -172,20 +158,11 @@ namespace UnityEngine
 		internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
 		public Vector2 anchoredPosition { get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); } set { localPosition = new Vector3(value.x, value.y, m_LocalPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return m_LocalPosition; } set { localPosition = value; } }
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
 		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
 		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
 		public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
 
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-		}
 	}
 }

@@ -81,8 +81,6 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_maxValue = 1f;
 		[SerializeField] private float m_value = 0f;
 
-		public float minValue { get { return m_minValue; } set { m_minValue = value; } }
-		public float maxValue { get { return m_maxValue; } set { m_maxValue = value; } }
 		public float value { get { return m_value; } set { m_value = Mathf.Clamp(value, m_minValue, m_maxValue); } }
 	}
 
