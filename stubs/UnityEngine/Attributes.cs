@@ -54,13 +54,6 @@ namespace UnityEngine
 		public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
 	}
 
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public MultilineAttribute() { }
-		public MultilineAttribute(int lines) { }
-	}
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -74,21 +67,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute
-	{
-		public ContextMenu(string itemName) { }
-	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	public sealed class CreateAssetMenuAttribute : Attribute
