@@ -114,7 +114,7 @@ public class MetaTests
 		run.WaitFor(() => GameStateManager.Instance.GameState == GameState.Interstitial);
 		while (GameStateManager.Instance.Lives > 0)
 		{
-			run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
+			run.WaitForPlay();
 			run.Do("tap 0 0");
 			run.WaitFor(() => GameStateManager.Instance.GameState == GameState.Interstitial);
 		}
@@ -159,7 +159,7 @@ public class MetaTests
 	public void TheScoreMultiplierAdRestartsTheRoundScoringMore()
 	{
 		GameRun run = ToGameOver(new GameRun()).Do("click Btn_ScoreMultiplier", "click Btn_PopupConfirm");
-		run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		float multiplier = Analytics.config.GetFloat("score_multiplier");
 		Assert.True(multiplier > 1f);
 		Assert.Equal(multiplier, GameStateManager.Instance.ScoreMultiplier);

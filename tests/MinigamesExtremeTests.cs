@@ -13,9 +13,8 @@ public class MinigamesExtremeTests
 	/// <summary>Waits for the end of the minigame in play, checks whether it was won, and waits for the next one.</summary>
 	static void Ends(GameRun run, bool won)
 	{
-		run.WaitFor(() => Game.GameState == GameState.Interstitial);
-		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
-		run.WaitFor(() => InPlay);
+		Assert.Equal(won, run.Won());
+		run.WaitForPlay();
 	}
 
 	[Fact]

@@ -35,8 +35,7 @@ public class MinigamesOutdoorsTests
 		run.PlayDebugRound("Outdoors/MinigameOutdoorsForaging");
 		ForagingRock[] rocks = Current.GetComponentsInChildren<ForagingRock>();
 		Tap(run, rocks.Single(r => r.ContainsBug).transform);
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -53,8 +52,7 @@ public class MinigamesOutdoorsTests
 		Slider bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsChopping").GetComponentInChildren<Slider>();
 		run.WaitFor(() => Mathf.Abs(bar.value - 0.5f) < 0.05f);
 		run.Do("drag 0 2 0 0 0.05");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -71,8 +69,7 @@ public class MinigamesOutdoorsTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Outdoors/MinigameOutdoorsFire");
 		for (int i = 0; i < 20 && InPlay; i++) run.Do("drag -4 1 4 1 0.2", "drag 4 -1 -4 -1 0.2");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -87,8 +84,7 @@ public class MinigamesOutdoorsTests
 		GameRun run = new GameRun();
 		MarshmallowIndicator bar = run.PlayDebugRound("Outdoors/MinigameOutdoorsMarshmallow").GetComponentInChildren<MarshmallowIndicator>();
 		while (InPlay) run.Do("tilt " + Point(new Vector3(bar.Value - 0.5f, 0f)) + " -1");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -113,8 +109,7 @@ public class MinigamesOutdoorsTests
 			Tap(run, leaping.transform.Find("Fish"));
 			tapped.Add(leaping);
 		}
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -166,8 +161,7 @@ public class MinigamesOutdoorsTests
 			}
 			else run.Do("wait 0.016");
 		}
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();
@@ -190,8 +184,7 @@ public class MinigamesOutdoorsTests
 			if (next == null) run.Do("wait 0.016");
 			else Tap(run, next.transform, seenBy);
 		}
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 0);
 
 		run.WaitForPlay();

@@ -19,13 +19,11 @@ public class MinigamesSpaceTests
 	/// <summary>Checks the round was won (default score or more, no life lost), then that the next one is lost with no input.</summary>
 	static void WonThenLostWithoutInput(GameRun run)
 	{
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score >= 100);
 		Assert.Equal(3, Game.Lives);
 		run.WaitForPlay();
-		run.WaitForInterstitial();
-		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -69,14 +67,12 @@ public class MinigamesSpaceTests
 		UnityEngine.UI.Text label = countdown.transform.Find("Countdown/Label").GetComponent<UnityEngine.UI.Text>();
 		run.WaitFor(() => label.text == "0");
 		run.Do("click Btn_Launch");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();
 		run.Do("click Btn_Launch");
-		run.WaitForInterstitial();
-		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -116,14 +112,12 @@ public class MinigamesSpaceTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Space/MinigameSpaceAntiGravHurdles");
 		MeetBubbles(run, true);
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.Equal(100, Game.Score);
 
 		run.WaitForPlay();
 		MeetBubbles(run, false);
-		run.WaitForInterstitial();
-		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}

@@ -18,8 +18,7 @@ public class MinigamesTrackTests
 		Transform runner = game.GetComponentInChildren<TrackDynamiteCharacter>().transform;
 		run.Do("drag -5 -3 3 1 0.5");
 		Assert.True(Vector3.Distance(new Vector3(3, 1, 0), runner.position) < 0.01f, "the runner follows the finger");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();
@@ -35,14 +34,12 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackVault");
 		run.Do("wait 0.35", "drag 0 -2 0 2 0.1");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();
 		run.Do("drag 0 -2 0 2 0.1");
-		run.WaitForInterstitial();
-		Assert.False(MinigameManager.Instance.currentResults.won);
+		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
@@ -52,9 +49,8 @@ public class MinigamesTrackTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackScissors");
-		for (int i = 0; i < 40 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		for (int i = 0; i < 40 && InPlay; i++) run.Do("tap 0 0");
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();
@@ -74,8 +70,7 @@ public class MinigamesTrackTests
 			run.WaitFor(() => runner.position.x > hurdle.position.x - 5f);
 			run.Do("tap 0 0");
 		}
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.Equal(100, Game.Score);
 
 		run.WaitForPlay();
@@ -96,8 +91,7 @@ public class MinigamesTrackTests
 			run.Do(player.position.x > 0 ? "hold -3 -1 0.5" : "hold 3 -1 0.5");
 			run.WaitFor(() => game.GetComponentInChildren<JavelinShadow>() == null);
 		}
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.Equal(100, Game.Score);
 
 		run.WaitForPlay();
@@ -112,8 +106,7 @@ public class MinigamesTrackTests
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackShoelace");
 		run.Do("drag -4 0 4 0 1");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();
@@ -128,9 +121,8 @@ public class MinigamesTrackTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Track/MinigameTrackHammer");
-		for (int i = 0; i < 10 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("drag 1.5 -2.2 1.5 4 0.3");
-		run.WaitForInterstitial();
-		Assert.True(MinigameManager.Instance.currentResults.won);
+		for (int i = 0; i < 10 && InPlay; i++) run.Do("drag 1.5 -2.2 1.5 4 0.3");
+		Assert.True(run.Won());
 		Assert.True(Game.Score > 100);
 
 		run.WaitForPlay();

@@ -18,8 +18,7 @@ public class MinigamesWaterTests
 	static void Ended(GameRun run, bool won)
 	{
 		int lives = Game.Lives, score = Game.Score;
-		run.WaitFor(() => Game.GameState == GameState.Interstitial);
-		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
+		Assert.Equal(won, run.Won());
 		Assert.Equal(won ? lives : lives - 1, Game.Lives);
 		Assert.Equal(won, Game.Score > score);
 	}

@@ -16,8 +16,7 @@ public class MinigamesWinterTrainTests
 		int lives = Game.Lives, score = Game.Score;
 		MiniGame game = MinigameManager.Instance.currentMinigame;
 		input(game);
-		run.WaitFor(() => Game.GameState == GameState.Interstitial);
-		Assert.Equal(won, MinigameManager.Instance.currentResults.won);
+		Assert.Equal(won, run.Won());
 		Assert.Equal(won ? lives : lives - 1, Game.Lives);
 		Assert.Equal(won, Game.Score > score);
 		Assert.Empty(run.Errors());

@@ -63,7 +63,7 @@ public class RoundTests
 	{
 		GameRun run = new GameRun();
 		run.PlayDebugRound("Winter/MinigameWinterPenguin");
-		for (int i = 0; i < 60 && MinigameManager.Instance.State == MinigameStates.InPlay; i++) run.Do("tap 0 0");
+		for (int i = 0; i < 60 && InPlay; i++) run.Do("tap 0 0");
 		run.WaitForInterstitial();
 		Assert.True(Game.Score > 100, "an early win scores more than the default");
 		Assert.Equal(3, Game.Lives);

@@ -16,7 +16,7 @@ public class SafetyTests
 	{
 		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm", "tap -6 2", "wait 3", "click Btn_StationClose");
 		run.Do("seed 1", "tap 6 2");
-		run.WaitFor(() => MinigameManager.Instance.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		Assert.Equal(RoundType.Safety, MinigameManager.Instance.roundType);
 		Assert.Equal("Train/MinigameTrainCrossing", MinigameManager.Instance.currentMinigameDef.id);
 		Assert.False(OverworldLogic.Instance.MapRoot.activeSelf);

@@ -21,7 +21,7 @@ public class WheelTests
 	/// <summary>Spins the wheel in play, with Random seeded for the roll, and waits for the result popup.</summary>
 	static MinigameWheelOfMisfortune Spin(GameRun run, string seed)
 	{
-		run.WaitFor(() => Minigames.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		var wheel = (MinigameWheelOfMisfortune)Minigames.currentMinigame;
 		run.Do("click Btn_Spin", seed);
 		run.WaitFor(() => wheel.transform.Find("PostGameUI").gameObject.activeSelf);
@@ -64,7 +64,7 @@ public class WheelTests
 		Assert.Equal(1, Game.Lives);
 		Assert.Equal(MinigameType.None, Minigames.minigameType);
 		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
-		run.WaitFor(() => Minigames.State == MinigameStates.InPlay);
+		run.WaitForPlay();
 		Assert.IsNotType<MinigameWheelOfMisfortune>(Minigames.currentMinigame);
 		Assert.Equal(GameState.InMinigame, Game.GameState);
 		Assert.Empty(run.Errors());
