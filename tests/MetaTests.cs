@@ -50,7 +50,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void BuyingACardInTheCardsBookSpendsItsTokensShowsItAndCompletesTheCardAchievementWithItsBanner()
+	public void BuyingACardInTheCardsBookSpendsItsTokensShowsItAndCompletesTheCardAchievementWithItsBannerThenOpensOverTheDarkenedScreen()
 	{
 		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards");
 		Transform content = GameObject.Find("MapUI/CardsBook/Content").transform;
@@ -59,16 +59,32 @@ public class MetaTests
 		Assert.Equal("card_numpty", numpty.def.id);
 		Assert.Equal("???", numpty.title.text);
 		Assert.False(AchievementBannerUI.Instance.gameObject.activeSelf);
+		Assert.False(numpty.newTag.activeSelf);
 
 		run.Do("click Card_Base(Clone)", "click Btn_PopupConfirm");   // "Buy this card for 2 tokens?"
 		Assert.True(Unlockables.cards.IsUnlocked("card_numpty"));
 		Assert.Equal(1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 		Assert.Equal("00001", GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
 		Assert.NotEqual("???", numpty.title.text);
+		Assert.True(numpty.newTag.activeSelf);
+		Assert.False(content.GetChild(1).GetComponent<CardItemUI>().newTag.activeSelf);
 		Assert.True(Unlockables.achievements.GetActive("cards_collect_1").IsComplete());
 		Assert.True(AchievementBannerUI.Instance.gameObject.activeSelf);
 		run.Do("wait 3");
 		Assert.False(AchievementBannerUI.Instance.gameObject.activeSelf);
+
+		Vector3 scale = numpty.content.localScale;
+		run.Do("click Card_Base(Clone)", "wait 0.5");   // zooms in over the darkenator, seen: no more NEW
+		Canvas dark = GameObject.Find("Darkenator(Clone)").GetComponent<Canvas>();
+		Assert.True(numpty.zoomedIn);
+		Assert.True(numpty.content.localScale.x > scale.x);
+		Assert.True(dark.sortingOrder < numpty.canvas.sortingOrder);
+		Assert.False(numpty.newTag.activeSelf);
+		run.Do("click Darkenator(Clone)", "wait 0.5");
+		Assert.False(numpty.zoomedIn);
+		Assert.Equal(scale, numpty.content.localScale);
+		Assert.False(dark);
+		Assert.False(numpty.newTag.activeSelf);
 		Assert.Empty(run.Errors());
 	}
 
