@@ -184,4 +184,17 @@ public class MetaTests
 		}
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void SwipingTheGameOverCarouselLeftShowsTheFriendsThenTheGlobalBoard_SwipingRightGoesBack()
+	{
+		GameRun run = ToGameOver(new GameRun());
+		Carousel carousel = GameAccessors.Instance.GameOver.transform.Find("Carousel").GetComponent<Carousel>();
+		foreach (var (swipe, page) in new[] { ("2 0 -2 0", 1), ("2 0 -2 0", 2), ("-2 0 2 0", 1) })
+		{
+			run.Do("drag " + swipe + " 0.2", "wait 1");
+			Assert.Equal(page, carousel.currentIndex);
+		}
+		Assert.Empty(run.Errors());
+	}
 }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.EventSystems: EventSystem (current, pointer-over-UI test), UIBehaviour, BaseRaycaster, event data, drag handler interfaces.
+// Stand-in for UnityEngine.EventSystems: EventSystem (current, pointer-over-UI test, drag events to the UI under the pointer), UIBehaviour, BaseRaycaster, event data, drag handler interfaces.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -39,6 +40,11 @@ namespace UnityEngine.EventSystems
 		void OnBeginDrag(PointerEventData eventData);
 	}
 
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
 	public interface IEndDragHandler : IEventSystemHandler
 	{
 		void OnEndDrag(PointerEventData eventData);
@@ -46,7 +52,13 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : UIBehaviour
 	{
+		private const float kDragThreshold = 10f;
+
 		private static readonly List<EventSystem> eventSystems = new List<EventSystem>();
+
+		private GameObject pointerDrag;
+		private bool dragging;
+		private Vector2 pressPosition;
 
 		// The first enabled EventSystem; setting it moves a known one to the front, like Unity.
 		public static EventSystem current
@@ -84,7 +96,55 @@ namespace UnityEngine.EventSystems
 			foreach (Touch touch in Input.touches)
 				if (touch.fingerId == pointerId)
 					pointer = touch.position;
+			return Hit(pointer) != null;
+		}
 
+		// The input module's drag part, on the single-touch path: a press picks the nearest enabled IDragHandler from the
+		// object under the pointer up through its parents; moving past the threshold begins the drag; releasing ends it.
+		// Each event goes to every enabled handler of it on that object.
+		private void Update()
+		{
+			if (current != this)
+				return;
+			Vector2 pointer = Input.mousePosition;
+			if (Input.GetMouseButtonDown(0))
+			{
+				GameObject hit = Hit(pointer);
+				Behaviour handler = hit == null ? null : hit.GetComponentsInParent<IDragHandler>().OfType<Behaviour>().FirstOrDefault(b => b.enabled);
+				pointerDrag = handler == null ? null : handler.gameObject;
+				dragging = false;
+				pressPosition = pointer;
+			}
+			if (pointerDrag == null)
+				return;
+			PointerEventData eventData = new PointerEventData(this);
+			if (!Input.GetMouseButton(0))
+			{
+				if (dragging)
+					Execute<IEndDragHandler>(h => h.OnEndDrag(eventData));
+				pointerDrag = null;
+				return;
+			}
+			if (!dragging && (pointer - pressPosition).sqrMagnitude >= kDragThreshold * kDragThreshold)
+			{
+				dragging = true;
+				Execute<IBeginDragHandler>(h => h.OnBeginDrag(eventData));
+			}
+			if (dragging)
+				Execute<IDragHandler>(h => h.OnDrag(eventData));
+		}
+
+		private void Execute<T>(System.Action<T> send)
+		{
+			foreach (T handler in pointerDrag.GetComponents<T>())
+				if (((Behaviour)(object)handler).isActiveAndEnabled)
+					send(handler);
+		}
+
+		// The topmost (last made) UI target under the point, as IsPointerOverGameObject describes; null if none.
+		private static GameObject Hit(Vector2 pointer)
+		{
+			GameObject hit = null;
 			foreach (GameObject go in GameObject.All.ToArray())
 			{
 				if (go == null || !go.activeInHierarchy)
@@ -101,13 +161,13 @@ namespace UnityEngine.EventSystems
 				Vector2 scale;
 				Rect rect = ScreenRect((RectTransform)go.transform, out scale);
 				if (rect.width > 0f && rect.height > 0f && rect.Contains(pointer))
-					return true;
+					hit = go;
 			}
-			return false;
+			return hit;
 		}
 
 		// The element's rect in screen pixels; scale = screen pixels per unit of its local space.
-		private static Rect ScreenRect(RectTransform rt, out Vector2 scale)
+		internal static Rect ScreenRect(RectTransform rt, out Vector2 scale)
 		{
 			RectTransform parent = rt.parent as RectTransform;
 			if (parent == null && rt.GetComponent<Canvas>() != null)

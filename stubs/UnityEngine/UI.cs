@@ -91,7 +91,9 @@ namespace UnityEngine.UI
 		public float value { get { return m_value; } set { m_value = Mathf.Clamp01(value); } }
 	}
 
-	public class ScrollRect : UIBehaviour
+	// Follows a drag as Unity's content does, 1:1 with the pointer: the normalized positions move against it by its travel
+	// over the width (height) by which the content outgrows the ScrollRect's rect (the content's transform stays put).
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler
 	{
 		[SerializeField] private RectTransform m_content;
 		[SerializeField] private bool m_horizontal = true;
@@ -104,6 +106,24 @@ namespace UnityEngine.UI
 		public bool vertical { get { return m_vertical; } set { m_vertical = value; } }
 		public float horizontalNormalizedPosition { get { return m_horizontalNormalizedPosition; } set { m_horizontalNormalizedPosition = value; } }
 		public float verticalNormalizedPosition { get { return m_verticalNormalizedPosition; } set { m_verticalNormalizedPosition = value; } }
+
+		private Vector2 m_PointerLast;
+
+		void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
+		{
+			m_PointerLast = Input.mousePosition;
+		}
+
+		void IDragHandler.OnDrag(PointerEventData eventData)
+		{
+			Vector2 scale, moved = (Vector2)Input.mousePosition - m_PointerLast;
+			m_PointerLast = Input.mousePosition;
+			Rect view = EventSystem.ScreenRect((RectTransform)transform, out scale), content = EventSystem.ScreenRect(m_content, out scale);
+			if (m_horizontal && content.width > view.width)
+				m_horizontalNormalizedPosition -= moved.x / (content.width - view.width);
+			if (m_vertical && content.height > view.height)
+				m_verticalNormalizedPosition -= moved.y / (content.height - view.height);
+		}
 	}
 
 	public class CanvasScaler : UIBehaviour
