@@ -82,4 +82,36 @@ public class OverworldTests
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));
 		Assert.Empty(run.Errors());
 	}
+
+	[Fact]
+	public void WithNoTokenTheDOTDPopupGoesToTheShop_OrItsWatchedAdGivesOneToEnterWith()
+	{
+		GameRun run = new GameRun().ToOverworld();
+		Inventory.Currencies.Set(Inventory.CurrencyTypes.Tokens, 0);
+		run.Do("tap 0 -4", "wait 0.5", "click Btn_DOTDPlay", "click Btn_DOTDGotoShop");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
+		run.Do("click Btn_Back", "click Btn_DOTDPlay", "click Btn_DOTDWatchAd", "wait 0.5");
+		Assert.Equal(1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		run.Do("click Btn_DOTDPlay", "click Btn_DOTDEnter", "click Btn_Pledge");
+		Assert.Equal(RoundType.DumbestOfTheDumb, MinigameManager.Instance.roundType);
+		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
+		Assert.Equal(0, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void ThePlusButtonOpensTheShopOverTheMap_ABuyAnswersUnpaid_BackShowsTheMapHUD()
+	{
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_Plus");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
+		run.Do("click Btn_BuyPileOTokens", "wait 0.2");
+		Assert.True(run.Logged("iap.purchase_failed {reason: UserCancelled}"));
+		Assert.Equal(3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		run.Do("click Btn_Back");
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
+		Assert.Empty(run.Errors());
+	}
 }

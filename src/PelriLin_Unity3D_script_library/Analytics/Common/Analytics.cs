@@ -23,6 +23,12 @@ public static class Analytics {
         Init();
     }
 
+    // a play session starts without the reward listeners of an earlier one (Unity reloads the domain; a host restarting the game in one process does not)
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+    static void RemoveRewardListeners() {
+        onReceiveReward = null;
+    }
+
 
     public static void Init() {
         if (initialised) {
