@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -161,5 +162,21 @@ public class RoundTests
 		Assert.False(Game.paused);
 		Assert.Empty(run.Errors());
 		run.WaitFor(() => Game.GameState == GameState.Overworld && SceneManager.GetActiveScene().name == "Overworld");
+	}
+
+	[Fact]
+	public void QuickPlayOnTheMapMixesEveryTheme_AtGameOverKeepGoingGoesOnAfterItsAd()
+	{
+		GameRun run = new GameRun().ToOverworld().Do("click Btn_QuickPlay");
+		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
+		Assert.Equal(new[] { MinigameType.Extreme, MinigameType.Medieval, MinigameType.Outdoors, MinigameType.Rio, MinigameType.Track, MinigameType.Space,
+			MinigameType.Water, MinigameType.Winter, MinigameType.School },
+			MinigameManager.Instance.currentMinigameSet.minigames.Select(d => d.type).Distinct());
+		run.WaitFor(() => Game.GameState == GameState.GameOver, 120f);
+		run.Do("click Btn_KeepGoing");
+		run.WaitForPlay();
+		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
+		Assert.Equal(1, Game.Lives);
+		Assert.DoesNotContain(run.Errors(), e => !e.Contains("Leaderboard id has not been provided for round QuickPlay"));
 	}
 }

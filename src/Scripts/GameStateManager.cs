@@ -352,6 +352,7 @@ public class GameStateManager : MonoBehaviour {
     }
 
     public void QuickPlayKeepGoing() {
+        MinigameManager.Instance.Hide(); // shown again over the game over (EnableMinigameHack), it holds no minigame to end
         ShowNextMinigame();
     }
 

@@ -36,4 +36,8 @@ public class MapController : MonoBehaviour {
             PanelManager.Instance.DisableScreen(PanelID.Inventory);
         }
     }
+
+    public void QuickPlayPressed() {
+        OverworldLogic.StartMinigame(BELMEZA.Minigame.RoundType.QuickPlay, BELMEZA.Minigame.MinigameType.None);
+    }
 }
