@@ -6,7 +6,7 @@ public class EventTests
 	[Fact]
 	public void AnAchievementHearsItsEventUntilItsOwnerIsRemoved()
 	{
-		new GameRun();
+		new GameRun().Dailies("event_kids_mode", "event_watch_ad");
 		Achievement kids = Unlockables.achievements.GetActive("event_kids_mode");
 		Achievement ad = Unlockables.achievements.GetActive("event_watch_ad");
 		ad.Dispose();   // as a daily reset drops it: Observers.RemoveAll(achievement)

@@ -42,6 +42,16 @@ public class GameRun
 		return Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
 	}
 
+	/// <summary>Makes today's daily achievements these, as a save from earlier today whose draw picked them, and starts the game again on it.</summary>
+	public GameRun Dailies(params string[] ids)
+	{
+		Do("wait 0.1");   // the day's seed and the tables' hashes are saved
+		AchievementSaves saves = Unlockables.achievements.saves;
+		saves.currentDailySave.achievements.Clear();
+		foreach (string id in ids) saves.currentDailySave.achievements.Add(new AchievementSaves.RootSave.AchievementSave(saves.root) { id = { value = id } });
+		return Do("wait 0.1").Restart();
+	}
+
 	/// <summary>Starts a Debug round of one minigame in the Game scene, as GameGlobals.debugGameId names it (of that minigame's type), and waits until it is in play.</summary>
 	public MiniGame PlayDebugRound(string minigameId)
 	{

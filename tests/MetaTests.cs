@@ -52,7 +52,7 @@ public class MetaTests
 	[Fact]
 	public void BuyingACardInTheCardsBookSpendsItsTokensShowsItAndCompletesTheCardAchievementWithItsBanner()
 	{
-		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards");
+		GameRun run = new GameRun().Dailies("cards_collect_1").ToOverworld().Do("click Btn_Cards");
 		Transform content = GameObject.Find("MapUI/CardsBook/Content").transform;
 		Assert.Equal(Defs.cards.defsBySetType[CardSetType.Classic].Count, content.childCount);
 		CardItemUI numpty = content.GetChild(0).GetComponent<CardItemUI>();
@@ -75,11 +75,10 @@ public class MetaTests
 	[Fact]
 	public void TheAchievementsScreenListsTodaysSetAndClaimingACompletedOnePaysItsToken()
 	{
-		GameRun run = new GameRun().ToOverworld().Do("click Btn_Cards", "click Card_Base(Clone)", "click Btn_PopupConfirm", "click Btn_CardsClose", "click Btn_Achievements");
+		GameRun run = new GameRun().Dailies("cards_collect_1", "event_kids_mode").ToOverworld().Do("click Btn_Cards", "click Card_Base(Clone)", "click Btn_PopupConfirm", "click Btn_CardsClose", "click Btn_Achievements");
 		Transform content = GameObject.Find("MapUI/AchievementsScreen/Scroll/Content").transform;
 		var items = content.GetComponentsInChildren<AchievementsItemUI>();
-		Assert.Equal(Defs.achievements.config.numDaily, items.Length);
-		Assert.Equal(Unlockables.achievements.dailyActiveList.Count, items.Length);
+		Assert.Equal(2, items.Length);
 		Assert.Equal("Completed", content.GetChild(0).GetComponent<AchievementsHeaderUI>().GetComponentInChildren<Text>().text);
 		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
 

@@ -115,6 +115,7 @@ public class MinigamesRioSchoolTests
 		run.WaitForPlay();
 		run.Do("drag -6 0 0 4.5 0.3");
 		Assert.False(InPlay);
+		Assert.InRange(MinigameManager.Instance.currentMinigame.transform.Find("Segments").GetChild(0).position.x, -6f, -5.5f);   // the first stroke starts at the finger
 		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());

@@ -72,7 +72,7 @@ public class RuleTests
 	[Fact]
 	public void AClaimedAchievementPaysItsRewardRow()
 	{
-		new GameRun();
+		new GameRun().Dailies("total_3", "event_kids_mode", "event_watch_ad", "event_spin_wheel");
 		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
 		Observers.game.Dispatch(new GameObserver.ToggleKidsMode { enabled = false });
 		Observers.system.Dispatch(new SystemObserver.WatchedRewardedAd());

@@ -1,3 +1,4 @@
+using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ public class SaveTests
 	[Fact]
 	public void AClaimedAchievementAndACollectedCardAreStillSoAfterARestart()
 	{
-		var run = new GameRun();
+		var run = new GameRun().Dailies("event_kids_mode");
 		Observers.game.Dispatch(new GameObserver.ToggleKidsMode());
 		Active("event_kids_mode").Claim();
 		Unlockables.cards.UnlockFree("card_dippy");
@@ -28,11 +29,13 @@ public class SaveTests
 	{
 		var run = new GameRun().Do("wait 0.1");   // a first boot is a new day: its reset runs on the next update
 		SaveState.SaveScore(500, RoundType.Normal, MinigameType.Winter);
-		Observers.game.Dispatch(new GameObserver.ToggleKidsMode());
+		var drawn = Unlockables.achievements.dailyActiveList.Select(a => a.def.id).ToList();
+		Assert.Equal(Defs.achievements.config.numDaily, drawn.Count);
+		Assert.True(drawn.Count < Defs.achievements.dailyDefsList.Count);
 		run.Do("wait 0.1").Restart().Do("wait 0.1");
 		Assert.True(SaveState.GetStationHighscore(true, StationType.Winter, out int daily));
 		Assert.Equal(500, daily);
-		Assert.True(Active("event_kids_mode").IsComplete());
+		Assert.Equal(drawn, Unlockables.achievements.dailyActiveList.Select(a => a.def.id));   // the same day keeps its set
 
 		// make the saves what yesterday's game left
 		int today = SaveState.daily.currentSeed;
@@ -45,7 +48,9 @@ public class SaveTests
 		Assert.False(SaveState.GetStationHighscore(true, StationType.Winter, out daily));
 		Assert.True(SaveState.GetStationHighscore(false, StationType.Winter, out int best));
 		Assert.Equal(500, best);
-		Assert.False(Active("event_kids_mode").IsComplete());
+		var next = Unlockables.achievements.dailyActiveList.Select(a => a.def.id).ToList();
+		Assert.Equal(drawn.Count, next.Count);
+		Assert.Empty(next.Intersect(drawn));   // the week's pool draws none of yesterday's again
 		Assert.Empty(run.Errors());
 	}
 }

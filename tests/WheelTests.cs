@@ -37,7 +37,7 @@ public class WheelTests
 	static GameRun EnterDOTD()
 	{
 		return new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm", "tap 0 -4", "wait 0.5",
-			"click Btn_DOTDPlay", "seed 402", "click Btn_DOTDEnter", "click Btn_Pledge");
+			"click Btn_DOTDPlay", "seed 18860", "click Btn_DOTDEnter", "click Btn_Pledge");
 	}
 
 	/// <summary>Plays none of the round's minigames, so that each costs a life, and turns down the extra life.</summary>
@@ -71,7 +71,7 @@ public class WheelTests
 	}
 
 	[Fact]
-	public void ALostSpinEndsTheRound_AfterThreeLostInARowTheWheelLetsYouWin()
+	public void ALostSpinEndsTheRound_AfterThreeLostInARowTheWheelLetsYouWinAKeptToken()
 	{
 		GameRun run = EnterDOTD();
 		LoseEveryLife(run);
@@ -82,11 +82,14 @@ public class WheelTests
 		Assert.Equal(1, PlayerPrefs.GetInt("consecutiveLosses"));
 
 		PlayerPrefs.SetInt("consecutiveLosses", 3);
-		run.Do("click Btn_PlayAgain", "seed 402", "click Btn_SpendToken");
+		run.Do("click Btn_PlayAgain", "seed 18860", "click Btn_SpendToken");
 		LoseEveryLife(run);
 		wheel = Spin(run, SpinLost);
-		Assert.NotEqual("Better luck next time!", Speech(wheel));
+		Assert.Equal("You won a token!", Speech(wheel));
 		Assert.Equal(0, PlayerPrefs.GetInt("consecutiveLosses"));
+		int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+		run.Do("click Btn_Okay").Restart();
+		Assert.Equal(tokens + 1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));   // the prize is saved
 		Assert.Empty(run.Errors());
 	}
 
@@ -111,10 +114,13 @@ public class WheelTests
 	{
 		GameRun run = new GameRun().Do("wait 0.5", "click Btn_Play", "wait 2", "click Btn_PopupConfirm");
 		Inventory.Currencies.Set(Inventory.CurrencyTypes.Tokens, 1);
-		run.Do("tap 0 -4", "wait 0.5", "click Btn_DOTDPlay", "click Btn_DOTDEnter", "click Btn_Pledge");
+		run.Do("tap 0 -4", "wait 0.5", "click Btn_DOTDPlay", "seed 10", "click Btn_DOTDEnter", "click Btn_Pledge");
 		Assert.Equal(RoundType.DumbestOfTheDumb, Minigames.roundType);
 		Assert.Equal(GameState.InMinigame, Game.GameState);
 		Assert.Equal(0, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		run.WaitForPlay();
+		Assert.Equal("Train/MinigameTrainSafetyStayingBehind", Minigames.currentMinigameDef.id);   // the mix (seeded) draws the train-safety minigames too
+		run.WaitForInterstitial();
 
 		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap 0 -4", "wait 0.5", "click Btn_DOTDPlay");
 		Assert.True(GameObject.Find("MapUI/DOTDPopup/Popup/InsufficientTokens").activeSelf);

@@ -412,6 +412,7 @@ public class GameStateManager : MonoBehaviour {
             break;
         case MinigameWheelOfMisfortune.WOMPrizes.Tokens:
             Inventory.Currencies.Add(Inventory.CurrencyTypes.Tokens, 1);
+            Inventory.Save();
             GameOver();
             break;
         case MinigameWheelOfMisfortune.WOMPrizes.Character:

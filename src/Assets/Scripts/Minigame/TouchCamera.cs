@@ -238,7 +238,7 @@ public class TouchCamera : MinigameEventListener
 
         if (_collider)
         {
-            this.lastTouchHitPos = _position;
+            this.lastTouchHitPos = v2;
             return _collider.gameObject;
         }
         else

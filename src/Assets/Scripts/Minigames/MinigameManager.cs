@@ -564,7 +564,7 @@ namespace BELMEZA.Minigame {
                     defaults.AddRange(Defs.minigames.GetMinigames(MinigameType.Water));
                     defaults.AddRange(Defs.minigames.GetMinigames(MinigameType.Winter));
                     defaults.AddRange(Defs.minigames.GetMinigames(MinigameType.School));
-                    defaults.AddRange(Defs.minigames.GetMinigames(MinigameType.TrainSafety));
+                    defaults.AddRange(Defs.minigames.GetMinigames(MinigameType.Train));
                     break;
 
                 default:
