@@ -170,7 +170,7 @@ public class RoundTests
 		GameRun run = new GameRun().ToOverworld().Do("click Btn_QuickPlay");
 		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
 		Assert.Equal(new[] { MinigameType.Extreme, MinigameType.Medieval, MinigameType.Outdoors, MinigameType.Rio, MinigameType.Track, MinigameType.Space,
-			MinigameType.Water, MinigameType.Winter, MinigameType.School },
+			MinigameType.Water, MinigameType.Winter, MinigameType.School, MinigameType.Train },
 			MinigameManager.Instance.currentMinigameSet.minigames.Select(d => d.type).Distinct());
 		run.WaitFor(() => Game.GameState == GameState.GameOver, 120f);
 		run.Do("click Btn_KeepGoing");
