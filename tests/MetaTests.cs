@@ -41,6 +41,8 @@ public class MetaTests
 		run.Do("wait 0.5", "click Btn_Play", "wait 3", "click Btn_PopupConfirm");   // the release notes, then the shields reward
 		GameObject glow = OverworldLogic.Instance.MapRoot.transform.Find("Winter/Shield/Glow").gameObject;
 		Assert.True(glow.activeSelf);
+		Assert.NotNull(GameObject.Find("MapUI/Popups/AllShieldsReward"));
+		Assert.Null(GameObject.Find("Btn_PopupCancel"));
 		run.Do("click Btn_PopupConfirm");
 		Assert.Equal(tokens + 3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 		Assert.Equal((tokens + 3).ToString("00000"), GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
@@ -97,10 +99,13 @@ public class MetaTests
 		GameRun run = new GameRun().ToOverworld();
 		PinchZoom zoom = OverworldLogic.Instance.CameraMovement;
 		Vector3 start = zoom.transform.position;
+		Camera cam = zoom.childCamera;
+		float unit = cam.WorldToScreenPoint(Vector3.right).x - cam.WorldToScreenPoint(Vector3.zero).x;
 		run.Do("tap 6 2", "wait 2");
 		Assert.True(OverworldLogic.Instance.CameraTracking.IsTracking);
 		Assert.True(zoom.transform.position.x > start.x + 0.5f);   // the train heads right, to Extreme
 		Assert.True(zoom.childCamera.fieldOfView < zoom.maxZoom);
+		Assert.True(cam.WorldToScreenPoint(Vector3.right).x - cam.WorldToScreenPoint(Vector3.zero).x > unit * 1.5f);   // the map shows larger
 		run.WaitFor(() => MapController.Instance.minigamePopup.gameObject.activeSelf);
 		Assert.False(OverworldLogic.Instance.CameraTracking.IsTracking);
 		Assert.Equal(zoom.maxZoom, zoom.childCamera.fieldOfView);

@@ -38,13 +38,64 @@ public class OverworldTests
 		Assert.True(GameStateManager.Instance.pledgedToday);
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 
+		// Curling won by sweeping, Skating lost, Yeti won by flicking the bugs off: Winter's first star, on the map after quitting
+		while (GameRun.Game.Score < 300)
+		{
+			run.WaitForPlay();
+			bool yeti = MinigameManager.Instance.currentMinigameDef.id.EndsWith("Yeti");
+			run.WhileInPlay(12, yeti ? new[] { "drag -4 0 -4 3 0.2", "drag 0 0 0 3 0.2", "drag 4 0 4 3 0.2" } : new[] { "drag -8 0 8 0 0.4", "drag 8 0 -8 0 0.4" });
+			run.WaitForInterstitial();
+		}
+		run.WaitForPlay();
+		run.Do("click Btn_Pause", "click Btn_Quit");
+		run.WaitFor(() => SceneManager.GetActiveScene().name == "Overworld" && OverworldLogic.Instance);
+		AssertWinterShowsOneStar();
+
 		// pledged today: the next start of a round goes through the loading scene
-		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2", "tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.1");
+		run.Restart().Do("wait 0.5", "click Btn_Play", "wait 2");
+		AssertWinterShowsOneStar();
+		run.Do("tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.1");
 		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
 		Assert.Equal("Loading", SceneManager.GetActiveScene().name);
 		run.Do("wait 1");
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 		Assert.Empty(run.Errors());
+	}
+
+	static void AssertWinterShowsOneStar()
+	{
+		Transform stars = OverworldLogic.Instance.MapRoot.transform.Find("Winter/Stars");
+		Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(i => stars.Find("Star_Unlocked (" + i + ")").gameObject.activeInHierarchy));
+	}
+
+	[Fact]
+	public void APinchZoomsTheMapInAndOutAndADragPansItAsFarAsTheFinger()
+	{
+		GameRun run = new GameRun().ToOverworld();
+		Camera cam = Camera.main;
+		Vector3 extreme = new Vector3(6, 2, 0);
+		float x = cam.WorldToScreenPoint(extreme).x;
+		Pinch(run, 100, 300);
+		Assert.True(cam.WorldToScreenPoint(extreme).x > x + 500);   // zoomed in: Extreme off to the right
+		Pinch(run, 300, 100);
+		Assert.Equal(x, cam.WorldToScreenPoint(extreme).x, 1f);
+
+		float start = cam.transform.position.x;
+		run.Do("drag -1 -1 1 -1 0.5");   // the map follows the finger 2 units right (less the first frame's move)
+		Assert.InRange(cam.transform.position.x - start, -2.01f, -1.9f);
+		Assert.Empty(run.Errors());
+	}
+
+	static void Pinch(GameRun run, float fromHalfSpan, float toHalfSpan)
+	{
+		for (int i = 0; i <= 30; i++)
+		{
+			float half = Mathf.Lerp(fromHalfSpan, toHalfSpan, i / 30f);
+			EngineHost.SetTouches(new Vector2(Screen.width / 2 - half, Screen.height / 2), new Vector2(Screen.width / 2 + half, Screen.height / 2));
+			run.Do("wait 0.0167");
+		}
+		EngineHost.SetTouches();
+		run.Do("wait 0.5");
 	}
 
 	[Fact]
