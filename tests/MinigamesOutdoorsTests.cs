@@ -118,9 +118,9 @@ public class MinigamesOutdoorsTests
 		Assert.Empty(run.Errors());
 	}
 
-	/// <summary>Kumbaya cannot be lost (gaps.md E19: it never calls GameFailed); it is won when the song ends.</summary>
+	/// <summary>Kumbaya is won when the song ends; a tap before the sparkle sets a bunyip's Fail, whose animation fails the game.</summary>
 	[Fact]
-	public void KumbayaIsWonByTappingTheIndicatorsWhenTheySparkle()
+	public void KumbayaIsWonByTappingTheIndicatorsWhenTheySparkleAndLostByTappingEarly()
 	{
 		GameRun run = new GameRun();
 		KumbayaIndicator[] indicators = run.PlayDebugRound("Outdoors/MinigameOutdoorsKumbaya").GetComponentsInChildren<KumbayaIndicator>(true);
@@ -137,6 +137,14 @@ public class MinigamesOutdoorsTests
 		Assert.Equal(4, taps);
 		Assert.True(MinigameManager.Instance.currentResults.won);
 		Assert.Equal(100, Game.Score);
+
+		run.WaitForPlay();
+		indicators = Current.GetComponentsInChildren<KumbayaIndicator>(true);
+		run.WaitFor(() => indicators.Any(i => i.IsCountingDown));
+		Tap(run, indicators.First(i => i.IsCountingDown).transform);
+		Assert.False(InPlay, "the tap came before the sparkle");
+		Assert.False(run.Won());
+		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
 

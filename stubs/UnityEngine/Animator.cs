@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: parameters, current state per layer, a normalizedTime that advances with time, and the controller data a prefab gives it (state lengths, clip events, trigger transitions).
+// Stand-in for UnityEngine.Animator: parameters, current state per layer, a normalizedTime that advances with time, and the controller data a prefab gives it (state lengths, clip events, transitions on triggers, integers and bools).
 using System;
 using System.Collections.Generic;
 
@@ -42,7 +42,7 @@ namespace UnityEngine
 		}
 
 		// A transition of the controller: when `trigger` is set, layer 0 goes to state `to` and the trigger is used up;
-		// with `parameter`, when that integer equals `equals` and layer 0 is not in `to` yet; with `from`, only out of that state.
+		// with `parameter`, when that integer (a bool as 1 or 0) equals `equals` and layer 0 is not in `to` yet; with `from`, only out of that state.
 		[Serializable]
 		private class Transition
 		{
@@ -132,7 +132,7 @@ namespace UnityEngine
 		public void Update(float deltaTime)
 		{
 			foreach (Transition t in m_transitions)
-				if ((t.parameter != "" ? GetInteger(t.parameter) == t.equals && Layer(0).name != t.to : GetBool(t.trigger)) && (t.from == "" || t.from == Layer(0).name))
+				if ((t.parameter != "" ? (GetBool(t.parameter) ? 1 : GetInteger(t.parameter)) == t.equals && Layer(0).name != t.to : GetBool(t.trigger)) && (t.from == "" || t.from == Layer(0).name))
 				{
 					ResetTrigger(t.trigger);
 					Play(t.to, 0, 0f);
