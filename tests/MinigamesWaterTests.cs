@@ -120,7 +120,7 @@ public class MinigamesWaterTests
 	}
 
 	[Fact]
-	public void MagnetIsWonByTiltingPastTheMinesAndLostByTiltingIntoThem()
+	public void MagnetIsWonByTiltingPastTheMinesAndLostByTiltingIntoThemOrNotAtAll()
 	{
 		GameRun run = new GameRun();
 		for (int round = 0; round < 2; round++)
@@ -141,6 +141,9 @@ public class MinigamesWaterTests
 			}
 			Ended(run, round == 0);
 		}
+		run.Do("tilt 0 0 0");
+		Next(run);
+		Ended(run, false);
 		Assert.Empty(run.Errors());
 	}
 }

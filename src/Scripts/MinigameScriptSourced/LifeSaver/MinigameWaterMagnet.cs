@@ -26,14 +26,15 @@ namespace BELMEZA.Minigame {
             numMines.UpdateScaling(GameStateManager.Instance.Difficulty);
 
             character.Init(sinkSpeed.CurrentVal, minX, maxX, this);
-            SpawnMines(character.transform.position.y);
+            SpawnMines(character.transform.position);
         }
 
-        // One mine per row, evenly spaced between the character's start and the bottom
-        private void SpawnMines(float startY) {
+        // One mine per row, evenly spaced between the character's start and the bottom; one row's mine lies on the path the untilted character sinks along
+        private void SpawnMines(Vector3 start) {
             int count = Mathf.RoundToInt(numMines.CurrentVal);
+            int onPath = Random.Range(1, count + 1);
             for(int i = 1; i <= count; ++i) {
-                Vector3 pos = new Vector3(Random.Range(minX, maxX), startY * i / (count + 1), 0.0f);
+                Vector3 pos = new Vector3(i == onPath ? start.x : Random.Range(minX, maxX), start.y * i / (count + 1), 0.0f);
                 Instantiate(minePrefab, pos, Quaternion.identity, mineRoot);
             }
         }
