@@ -154,7 +154,7 @@ public class MinigamesExtremeTests
 	}
 
 	[Fact]
-	public void WalkingIsWonByTiltingAgainstThePlaneAndLostByWalkingOffTheWing()
+	public void WalkingIsWonByTiltingAgainstThePlaneAndLostByWalkingOffTheWingOrStandingStill()
 	{
 		GameRun run = new GameRun();
 		Transform walker = run.PlayDebugRound("Extreme/MiniGameExtremeWalking").transform.Find("Plane/Character");
@@ -164,7 +164,9 @@ public class MinigamesExtremeTests
 		Assert.Equal(100, Game.Score);
 		run.Do("tilt 1 0 -1");
 		Ends(run, false);
-		Assert.Equal(2, Game.Lives);
+		run.Do("tilt 0 0 -1");
+		Ends(run, false);
+		Assert.Equal(1, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
 }
