@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
@@ -31,22 +32,27 @@ public class MinigamesExtremeTests
 	}
 
 	[Fact]
-	public void ParkourIsWonByJumpingEveryTrapAndLostInTheFirstTrap()
+	public void ParkourIsWonByJumpingEveryTrapAndLostInTheLastOrTheFirstTrap()
 	{
 		GameRun run = new GameRun();
-		Transform level = run.PlayDebugRound("Extreme/MinigameExtremeParkour").transform.Find("Level");
-		Transform runner = level.Find("Character");
-		while (InPlay)
+		run.Do("seed 1").PlayDebugRound("Extreme/MinigameExtremeParkour");
+		for (int round = 0; round < 2; round++)
 		{
-			bool trapAhead = false;
-			foreach (Transform part in level)
-				trapAhead |= part.name.StartsWith("ParkourTrap") && part.position.x - runner.position.x is > 0.5f and < 1f;
-			run.Do(trapAhead ? "tap 0 0" : "wait 0.0167");
+			Transform level = MinigameManager.Instance.currentMinigame.transform.Find("Level");
+			Transform runner = level.Find("Character");
+			float lastTrap = level.Cast<Transform>().Where(p => p.name.StartsWith("ParkourTrap")).Max(p => p.position.x);
+			while (InPlay)
+			{
+				bool trapAhead = false;
+				foreach (Transform part in level)
+					trapAhead |= part.name.StartsWith("ParkourTrap") && part.position.x - runner.position.x is > 0.5f and < 1f && (round == 1 || part.position.x < lastTrap);
+				run.Do(trapAhead ? "tap 0 0" : "wait 0.0167");
+			}
+			Ends(run, round == 1);
 		}
-		Ends(run, true);
 		Assert.Equal(100, Game.Score);
 		Ends(run, false);
-		Assert.Equal(2, Game.Lives);
+		Assert.Equal(1, Game.Lives);
 		Assert.Empty(run.Errors());
 	}
 
