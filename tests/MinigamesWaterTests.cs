@@ -60,16 +60,16 @@ public class MinigamesWaterTests
 	public void SavingIsWonByDraggingSwimmersBackAndLostWhenOneSwimsOff()
 	{
 		GameRun run = new GameRun();
-		WaterSavingCharacter[] swimmers = run.PlayDebugRound("Water/MinigameWaterSaving").GetComponentsInChildren<WaterSavingCharacter>();
+		run.Do("seed 12").PlayDebugRound("Water/MinigameWaterSaving");
+		Ended(run, false); // two swimmers reach their flags on one frame
+
+		WaterSavingCharacter[] swimmers = Next(run).GetComponentsInChildren<WaterSavingCharacter>();
 		while (InPlay)
 		{
 			Vector3 p = swimmers.Select(s => s.transform.position).OrderByDescending(s => Mathf.Abs(s.x)).First();
 			run.Do(Mathf.Abs(p.x) > 1.5f ? "drag " + F(p.x) + " " + F(p.y) + " 0 " + F(p.y) + " 0.1" : "wait 0.1");
 		}
 		Ended(run, true);
-
-		Next(run);
-		Ended(run, false);
 		Assert.Empty(run.Errors());
 	}
 

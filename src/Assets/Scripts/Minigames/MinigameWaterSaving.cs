@@ -47,6 +47,7 @@ namespace BELMEZA.Minigame
 		
 		public void GameFailed(WaterSavingCharacter _character)
 		{
+			if (state != MinigameStates.InPlay) return; // another swimmer reached its flag on the same frame
 			defeatAnim = -1;
 			for (int i = 0; i < characters.Length; i++)
 			{
