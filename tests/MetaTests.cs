@@ -210,7 +210,7 @@ public class MetaTests
 	{
 		GameRun run = ToGameOver(new GameRun());
 		Carousel carousel = GameAccessors.Instance.GameOver.transform.Find("Carousel").GetComponent<Carousel>();
-		foreach (var (swipe, page) in new[] { ("2 0 -2 0", 1), ("2 0 -2 0", 2), ("-2 0 2 0", 1) })
+		foreach (var (swipe, page) in new[] { ("2 0 -2 0", 1), ("6 0 -6 0", 2), ("-6 0 6 0", 1) })
 		{
 			run.Do("drag " + swipe + " 0.2", "wait 1");
 			Assert.Equal(page, carousel.currentIndex);

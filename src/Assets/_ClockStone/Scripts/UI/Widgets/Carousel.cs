@@ -28,6 +28,7 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
     private const float kScrollSpeed = 10f;
     private const float kScrollSnapDistance = 0.0004f;
     private float targetScrollPosition;
+    private int dragStartIndex;
 
     public OnEnableF onEnable;
     bool active = true;
@@ -69,6 +70,7 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
             return;
         }
         scrolling = false;
+        dragStartIndex = currentIndex;
     }
 
     public void OnEndDrag(PointerEventData ev) {
@@ -78,7 +80,7 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
         float rawPosition = scrollRect.horizontalNormalizedPosition;
         int newIndex = GetScrollIndex(rawPosition);
 
-        if(newIndex == currentIndex) {
+        if(newIndex == dragStartIndex) {
             if(lastGestureType == GestureTypes.SwipeRight) {
                 newIndex = currentIndex - 1;
             }
