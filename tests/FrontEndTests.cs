@@ -17,7 +17,7 @@ public class FrontEndTests
 	}
 
 	[Fact]
-	public void ShopButtonOpensTheShopWithStorePrices()
+	public void ShopButtonOpensTheShopWithStorePrices_BackReturnsToTheIntro()
 	{
 		GameRun run = InShop();
 		Assert.Equal(GameState.Shop, GameStateManager.Instance.GameState);
@@ -25,6 +25,11 @@ public class FrontEndTests
 		Assert.True(Object.FindObjectOfType<GameShopScreen>().isActiveAndEnabled);
 		Assert.Equal(IAPManager.Instance.GetProduct(IAPManager.kProductMountainOTokens).metadata.localizedPriceString, PriceShown("Btn_BuyMountainOTokens"));
 		Assert.NotEqual("", PriceShown("Btn_BuyMountainOTokens"));
+		run.Do("click Btn_Back");
+		Assert.Equal(GameState.Intro, GameStateManager.Instance.GameState);
+		Assert.Equal("Intro", SceneManager.GetActiveScene().name);
+		run.Do("wait 0.5", "click Btn_Play", "wait 2");
+		Assert.Equal(GameState.Overworld, GameStateManager.Instance.GameState);
 		Assert.Empty(run.Errors());
 	}
 

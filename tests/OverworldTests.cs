@@ -125,12 +125,19 @@ public class OverworldTests
 	}
 
 	[Fact]
-	public void ArrivingAtTheDOTDStationShowsItsPopupAlone()
+	public void ArrivingAtTheDOTDStationShowsItsPopupAlone_BackShowsTheMapHUDAgain()
 	{
 		GameRun run = new GameRun().ToOverworld().Do("tap 0 -4", "wait 0.5");
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
 		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
 		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Inventory));
+		Assert.Null(GameObject.Find("Btn_Plus"));
+		run.Do("click Btn_DOTDBack", "click Btn_Settings");
+		Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Settings));
+		Assert.NotNull(GameObject.Find("Btn_Plus"));
+		run.Do("click Btn_SettingsClose", "tap 0 -4", "wait 0.5");
+		Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.DOTDPopup));
 		Assert.Empty(run.Errors());
 	}
 

@@ -165,7 +165,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void QuickPlayOnTheMapMixesEveryTheme_AtGameOverKeepGoingGoesOnAfterItsAd()
+	public void QuickPlayOnTheMapMixesEveryTheme_AtGameOverKeepGoingGoesOnAfterItsAd_OncePlayAgainAndToMapStay()
 	{
 		GameRun run = new GameRun().ToOverworld().Do("click Btn_QuickPlay");
 		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
@@ -177,6 +177,14 @@ public class RoundTests
 		run.WaitForPlay();
 		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
 		Assert.Equal(1, Game.Lives);
+		run.WaitFor(() => Game.GameState == GameState.GameOver, 60f);
+		Assert.Null(GameObject.Find("Btn_KeepGoing"));
+		run.Do("click Btn_PlayAgain");
+		run.WaitForInterstitial();
+		Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
+		run.WaitFor(() => Game.GameState == GameState.GameOver, 120f);
+		run.Do("click Btn_ToMap");
+		run.WaitFor(() => Game.GameState == GameState.Overworld && PanelManager.Instance.IsScreenEnabled(PanelID.MapHUD));
 		Assert.DoesNotContain(run.Errors(), e => !e.Contains("Leaderboard id has not been provided for round QuickPlay"));
 	}
 }

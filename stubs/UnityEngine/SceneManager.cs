@@ -140,6 +140,7 @@ namespace UnityEngine.SceneManagement
 			newObjectsScene = null;
 			if (r.mode == LoadSceneMode.Single) Raise(() => activeSceneChanged?.Invoke(old, scene));
 			r.op.m_Done = true;
+			Lifecycle.ProcessDestroys(); // what a scene's Awake destroys is gone before its Start, as in Unity
 		}
 
 		// An exception in a handler is logged, as in Unity, and the load goes on.

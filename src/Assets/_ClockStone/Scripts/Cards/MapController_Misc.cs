@@ -10,5 +10,8 @@ public class CurrencyNotifier : MonoBehaviour {
 
     public void NavigateBackFromShop() {
         MapController.Instance.uiCurrency.NavigateBackFromShop();
+        if (GameStateManager.Instance.GameState == GameState.Shop) {
+            GameStateManager.Instance.SetGameState(GameState.Intro);
+        }
     }
 }
