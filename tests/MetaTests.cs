@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
@@ -106,6 +107,40 @@ public class MetaTests
 		Assert.Equal((tokens + 1).ToString("00000"), GameObject.Find("MapUI/Inventory/Tokens").GetComponent<Text>().text);
 		Assert.Equal("Claimed", content.GetChild(content.childCount - 2).GetComponentInChildren<Text>().text);
 		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void TodaysDrawKeepsToTheGroupAndCategoryLimitsCountingOnlyThoseItKeeps()
+	{
+		new GameRun().Do("wait 0.1");
+		Achievements achievements = Unlockables.achievements;
+		string[] pool = { "custom_salmon_taps", "custom_countdown_one", "event_kids_mode", "event_watch_ad", "cards_collect_1", "finish_any_win" };
+		// all drawn already this week, so the draw keeps the table's order
+		achievements.saves.currentDailySave.achievements.Clear();
+		foreach (string id in pool) achievements.saves.currentDailySave.achievements.Add(new AchievementSaves.RootSave.AchievementSave(achievements.saves.root) { id = { value = id } });
+		Defs.achievements.dailyDefsList.Clear();
+		foreach (string id in pool) Defs.achievements.dailyDefsList.Add(Defs.achievements.Get(id));
+		Defs.achievements.groupDefs["custom"] = new AchievementGroupDef(new[] { "custom", "Special", "1" });   // Groups.csv: one custom a day
+		Defs.achievements.config.dailyMaxCategoryCount[AchievementCategoryType.Special] = 2;               // Config.csv: two Special a day
+
+		achievements.UpdateDailyList();
+		Assert.Equal(new[] { "custom_salmon_taps", "event_kids_mode", "event_watch_ad", "cards_collect_1" }, achievements.dailyActiveList.Select(a => a.def.id));
+	}
+
+	[Fact]
+	public void TodaysDrawFromAPoolSmallerThanTheDailyCountTakesAllItHasAndSkipsACustomRowWithoutItsClass()
+	{
+		new GameRun().Do("wait 0.1");
+		Achievements achievements = Unlockables.achievements;
+		List<AchievementDef> pool = Defs.achievements.dailyDefsList;
+		pool.RemoveRange(3, pool.Count - 3);   // three daily rows, num_daily 4
+		achievements.UpdateDailyList();
+		Assert.Equal(pool.Select(d => d.id).OrderBy(id => id), achievements.dailyActiveList.Select(a => a.def.id).OrderBy(id => id));
+
+		// a Custom.csv row naming a class the game lacks, among four
+		pool.Add(new CustomAchievementDef(new[] { "custom_unknown", "1", "true", "custom", "", "", "", "None", "Unknown", "" }));
+		achievements.UpdateDailyList();
+		Assert.Equal(pool.Take(3).Select(d => d.id).OrderBy(id => id), achievements.dailyActiveList.Select(a => a.def.id).OrderBy(id => id));
 	}
 
 	[Fact]

@@ -174,6 +174,7 @@ public class AchievementSaves : MonoBehaviour
         }
 
         save.Complete();
+        allSaves[achievement] = save;
         
         hasCompletedSet.Add(achievement);
     }
@@ -197,6 +198,7 @@ public class AchievementSaves : MonoBehaviour
         }
 
         save.Claim();
+        allSaves[achievement] = save;
         
         hasClaimedSet.Add(achievement);
     }

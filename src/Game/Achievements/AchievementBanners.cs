@@ -35,7 +35,7 @@ public class AchievementBanners : MonoBehaviour
     private bool TryShowNext()
     {
         if (bannerQueue.Count == 0) return false;
-        if (bannerActive) return false;
+        if (bannerUI == null || bannerActive) return false;
         if (LocManager.Instance == null) return false;
         Show(bannerQueue.Dequeue());
         return true;

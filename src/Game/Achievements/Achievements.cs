@@ -53,7 +53,7 @@ public class Achievements : MonoBehaviour
     {
         int duration = Defs.achievements.config.dailyPoolDuration;
         long now = Helpers.UnixSecondsNow();
-        return (int)(now / (float)duration) * duration;
+        return (int)(now / duration) * duration;
     }
 
     public long GetDailyStartTime()
@@ -126,7 +126,8 @@ public class Achievements : MonoBehaviour
                 continue;
             }
             var achievement = Create(def);
-            list.Add(achievement);
+            if (achievement != null)
+                list.Add(achievement);
         }
 
         return list;
@@ -224,6 +225,8 @@ public class Achievements : MonoBehaviour
 
             if (!bValidCandidate)
             {
+                groupCountMap[candidate.group]--;
+                categoryCountMap[candidate.group.category]--;
                 fullPool.RemoveAt(i);
                 i--;
             }
@@ -231,11 +234,12 @@ public class Achievements : MonoBehaviour
 
         // build the daily set as instantiated achievements
         List<Achievement> newDailySet = new List<Achievement>(numDaily);
-        for (int i = 0; i < numDaily; i++)
+        for (int i = 0; i < numDaily && i < fullPool.Count; i++)
         {
             var todaysPick = fullPool[i];
             var newAchievement = Create(todaysPick);
-            newDailySet.Add(newAchievement);
+            if (newAchievement != null)
+                newDailySet.Add(newAchievement);
         }
 
         // build metadata

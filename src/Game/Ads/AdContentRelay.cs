@@ -83,7 +83,7 @@ public class AdContentRelay : MonoBehaviour
     void Refresh(bool force = false)
     {
         bool ready = IsReady();
-        if (wasReady != ready)
+        if (force || wasReady != ready)
         {
             wasReady = ready;
 

@@ -258,14 +258,15 @@ namespace UPS
 			UpsightReward retReward = null;
 			bool billboardDismissed = false;
 
-			// [HACK] Used to wait until both the reward callback and billboard dismiss callback are triggered before
+			// [HACK] Used to wait until both the reward callback and billboard dismiss callback are triggered (or it times out) before
 			// returning. There's an annoying scenario where the billboard is shown while the game is suspended (in background)
 			// and the reward callback is triggered much earlier than the billboard dismiss, causing the code to return
 			OnBillboardDismissed tryDismiss = (string s, bool timedOut) =>
 			{
-				if (retReward != null && billboardDismissed)
+				if ((retReward != null || timedOut) && billboardDismissed)
 				{
-					Util.IncrementPrefsInt(kPrefsNumRewardedAdsWatched);
+					if (retReward != null)
+						Util.IncrementPrefsInt(kPrefsNumRewardedAdsWatched);
 					if (autoApplyReward)
 					{
 						ApplyReward (retReward);
@@ -300,7 +301,7 @@ namespace UPS
 				UpsightManager.billboardDidReceiveRewardEvent = null;
 
 				retReward = reward;
-				tryDismiss(scope, true);
+				tryDismiss(scope, false);
 			};
 		}
 			
@@ -353,8 +354,11 @@ namespace UPS
 				},
 				(string s, bool timedOut) =>
 				{
-					RefreshInterstitialCooldown();
-					Util.IncrementPrefsInt(kPrefsNumInterstitialAdsWatched);
+					if (!timedOut)
+					{
+						RefreshInterstitialCooldown();
+						Util.IncrementPrefsInt(kPrefsNumInterstitialAdsWatched);
+					}
 					PlayerPrefs.Save();
 
 					if (onDismissed != null)
@@ -403,7 +407,8 @@ namespace UPS
 						ResetMilestone(scope);
 
 						logger.Log(string.Format("Analytics billboard {0} dismissed", scope));
-						Util.IncrementPrefsInt(kPrefsNumAdsWatched);
+						if (!timeOut)
+							Util.IncrementPrefsInt(kPrefsNumAdsWatched);
 
 						if (onDismissed != null)
 						{

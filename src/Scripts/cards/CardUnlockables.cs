@@ -66,6 +66,11 @@ public class CardUnlockables : MonoBehaviour
 
     public void UnlockFree(string id)
     {
+        if (Defs.cards.Get(id) == null)
+        {
+            Debug.LogError(string.Format("Failed to unlock unknown id {0}", id));
+            return;
+        }
         UnlockFree(Defs.cards.Get(id));
     }
 

@@ -28,7 +28,8 @@ public class AchievementBannerUI : MonoBehaviour {
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 	
     public void Show(Achievement achievement, OnHiddenF onHidden = null)

@@ -24,7 +24,7 @@ namespace UPS {
 		{
 			object prevValue;
 			if (this.attribs.TryGetValue (key, out prevValue)) {
-				return prevValue.Equals (value);
+				return System.Object.Equals (prevValue, value);
 			} else {
 				return false;
 			}
@@ -62,7 +62,7 @@ namespace UPS {
 		{
 			System.String str = System.String.Empty;
 			foreach (var key in attribs.Keys) {
-				str += System.String.Format ("{0}: {1}, ", key, attribs [key].ToString ());
+				str += System.String.Format ("{0}: {1}, ", key, attribs [key]);
 			}
 			return str;
 		}
