@@ -46,6 +46,8 @@ public class FrontEndTests
 	public void APaidTokenBundleGrantsItsTokensOnceAndKeepsThem()
 	{
 		GameRun run = InShop();
+		int[] change = null;
+		GameObject.Find("Tokens").GetComponent<HUDInvCurrency>().onChange += (type, newAmount, oldAmount) => change = new[] { newAmount, oldAmount };
 		UnityPurchasing.StoreWillPay = true;
 		try
 		{
@@ -57,6 +59,7 @@ public class FrontEndTests
 		}
 		Assert.Equal(8, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 		Assert.Equal("00008", GameObject.Find("Tokens").GetComponent<Text>().text);
+		Assert.Equal(new[] { 8, 3 }, change);
 		Assert.True(SaveState.GetBool("hasPurchased"));
 		Assert.Empty(run.Errors());
 		run.Restart();

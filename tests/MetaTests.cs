@@ -210,7 +210,8 @@ public class MetaTests
 	{
 		GameRun run = ToGameOver(new GameRun());
 		Carousel carousel = GameAccessors.Instance.GameOver.transform.Find("Carousel").GetComponent<Carousel>();
-		foreach (var (swipe, page) in new[] { ("2 0 -2 0", 1), ("6 0 -6 0", 2), ("-6 0 6 0", 1) })
+		// a short drag after a swipe, too short to swipe, stays on its page
+		foreach (var (swipe, page) in new[] { ("2 0 -2 0", 1), ("0.5 0 0 0", 1), ("6 0 -6 0", 2), ("-6 0 6 0", 1) })
 		{
 			run.Do("drag " + swipe + " 0.2", "wait 1");
 			Assert.Equal(page, carousel.currentIndex);

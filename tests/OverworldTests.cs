@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using BELMEZA.Minigame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class OverworldTests
@@ -125,6 +127,19 @@ public class OverworldTests
 	}
 
 	[Fact]
+	public void APopupWithoutAConfirmTextOfItsOwnShowsItsWindowsConfirmLabel()
+	{
+		GameRun run = new GameRun().ToOverworld().Do("key Escape", "click Btn_PopupCancel");   // the quit popup's "OK"
+		Text confirm = GameObject.Find("MapUI").transform.Find("Popups/YesNo/confirmLabel").GetComponent<Text>();
+		Assert.Equal("OK", confirm.text);
+		run.Do("click Btn_Cards", "click Card_Base(Clone)");   // "Buy this card for 2 tokens?" in the same window
+		Assert.Equal("", confirm.text);
+		run.Do("click Btn_PopupConfirm");
+		Assert.True(Unlockables.cards.IsUnlocked("card_numpty"));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
 	public void ArrivingAtTheDOTDStationShowsItsPopupAlone_BackShowsTheMapHUDAgain()
 	{
 		GameRun run = new GameRun().ToOverworld().Do("tap 0 -4", "wait 0.5");
@@ -156,6 +171,41 @@ public class OverworldTests
 		Assert.Equal(GameState.InMinigame, GameStateManager.Instance.GameState);
 		Assert.Equal(0, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void EnteringDOTDSpendsTheConfiguredEntryCost()
+	{
+		GameRun run = new GameRun().ToOverworld();
+		var config = (Dictionary<string, object>)typeof(UPS.Config).GetField("keyValues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Analytics.config);
+		config["DOTD_entry_cost"] = 2;   // as the remote config may set it
+		try
+		{
+			run.Do("tap 0 -4", "wait 0.5", "click Btn_DOTDPlay", "click Btn_DOTDEnter");
+		}
+		finally
+		{
+			config.Remove("DOTD_entry_cost");
+		}
+		Assert.Equal(RoundType.DumbestOfTheDumb, MinigameManager.Instance.roundType);
+		Assert.Equal(1, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
+	public void WithAllSixShieldsTheShopOverTheMapCollectsTheirThreeTokensAndKeepsThem()
+	{
+		GameRun run = new GameRun();
+		// six shields earned earlier, their reward popup left unanswered (2: seen)
+		foreach (StationType s in new[] { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio, StationType.Track, StationType.Winter })
+			SaveState.Save(SaveState.ToStationKey(s, SaveState.kShieldState), 2);
+		run.ToOverworld().Do("click Btn_Plus", "click Btn_CollectTokens");
+		Assert.Equal(6, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
+		Assert.Null(GameObject.Find("Btn_CollectTokens"));
+		Assert.Empty(run.Errors());
+		run.Restart();
+		Assert.Equal(6, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 	}
 
 	[Fact]

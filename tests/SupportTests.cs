@@ -40,6 +40,18 @@ public class SupportTests
 	}
 
 	[Fact]
+	public void OnATallPortraitScreenTheSettingsPanelKeepsItsSize()
+	{
+		OnDevice(1080, 1920, () => {
+			GameRun run = new GameRun().ToOverworld().Do("click Btn_Settings");
+			Transform settings = GameObject.Find("MapUI/Settings").transform;
+			Assert.Equal(Vector3.one, settings.localScale);
+			Assert.Equal(Vector2.zero, ((RectTransform)settings.Find("Btn_SettingsClose")).anchoredPosition);
+			Assert.Empty(run.Errors());
+		});
+	}
+
+	[Fact]
 	public void OnAnIPhoneXTheHUDKeepsClearOfTheNotch()
 	{
 		OnDevice(2436, 1125, () => {

@@ -188,6 +188,7 @@ public class Leaderboards : MonoBehaviour {
         if (!IsSignedIn())
         {
             logger.LogError("Can only load scores if user is authenticated");
+            if (onScores != null) { onScores(false, null); }
             return;
         }
 

@@ -83,7 +83,7 @@ public class GameShopScreen : GameStateObject
 		shieldCount = Mathf.Min(shieldCount, 6);
 
 		victoriesParent.gameObject.SetActive(true);
-		collectTokensButton.gameObject.SetActive(false);
+		collectTokensButton.gameObject.SetActive(shieldCount == 6 && RailNetworkManager.Instance);
 
 		for(int i = 0; i < victoriesParent.childCount; i++)
 		{
@@ -126,6 +126,7 @@ public class GameShopScreen : GameStateObject
 	public void CollectBonusTokenPressed()
 	{
 		Inventory.Currencies.Add(Inventory.CurrencyTypes.Tokens, 3);
+		Inventory.Save();
 		OverworldStation.ResetAllShields();
 		Refresh();
 	}

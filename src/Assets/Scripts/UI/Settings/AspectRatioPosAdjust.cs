@@ -20,7 +20,7 @@ public class AspectRatioPosAdjust : MonoBehaviour
         {
             ratio = (float)Screen.height / (float)Screen.width;
 
-            if (ratio >= 0.75)
+            if (ratio <= 1.34)
             {
                 GetComponent<RectTransform>().anchoredPosition += anchoredPosOffset;
             }

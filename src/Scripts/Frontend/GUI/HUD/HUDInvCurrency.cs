@@ -43,7 +43,7 @@ public abstract class HUDInvCurrency : UILabelBase
 		{
 			if(onChange != null)
 			{
-				onChange(type, oldAmount, newAmount);
+				onChange(type, newAmount, oldAmount);
 			}
 			LabelText.text = string.Format(StrFormat, newAmount);
 		}

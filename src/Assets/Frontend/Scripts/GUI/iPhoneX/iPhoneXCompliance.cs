@@ -28,7 +28,7 @@ public class iPhoneXCompliance : MonoBehaviour
     // ----------------------------------------------
     private static float screenWidth;
 	private static float screenHeight;
-    private static bool localIsLandscape;
+    private bool localIsLandscape;
 
     // ----------------------------------------------
     // Private statics - screen ratios
@@ -142,7 +142,7 @@ public class iPhoneXCompliance : MonoBehaviour
 		float xP = _screenPos.x * oneOverScreenWidth;
 		float yP = _screenPos.y * oneOverScreenHeight;
 
-		if (localIsLandscape == true)
+		if (isLandscape == true)
 		{
 			if (xP > safeMarginTopBottom && xP < 1 - safeMarginTopBottom &&
 			    yP > safeMarginLeftRight && yP < 1 - safeMarginLeftRight)

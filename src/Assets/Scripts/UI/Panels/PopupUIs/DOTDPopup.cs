@@ -107,8 +107,8 @@ public class DOTDPopup : MonoBehaviour
             if (numTokens >= entryCost) {
                 confirmPlay.gameObject.SetActive(true);
                 insufficientTokens.gameObject.SetActive(false);
-                Text txtMessage = insufficientTokens.Find("Txt Message").GetComponent<Text>();
-                txtMessage.text = string.Format("Entry costs {0} token.\\n\n" +
+                Text txtMessage = confirmPlay.Find("Txt Message").GetComponent<Text>();
+                txtMessage.text = string.Format("Entry costs {0} token.\n\n" +
                                                 "\t\t\t\t\tWould you like to play?", entryCost);
             } else {
                 confirmPlay.gameObject.SetActive(false);
@@ -138,7 +138,7 @@ public class DOTDPopup : MonoBehaviour
     public void EnterDOTD()
     {
         // Spend tokens and start the game.
-        Inventory.Currencies.Subtract(Inventory.CurrencyTypes.Tokens, 1);
+        Inventory.Currencies.Subtract(Inventory.CurrencyTypes.Tokens, Analytics.config.GetInt("DOTD_entry_cost"));
         SaveState.IncrementInt("numUsedTokens");
         Inventory.Save();
         Analytics.LogEvent(Constants.Analytics.kEvEnterDOTD, null);

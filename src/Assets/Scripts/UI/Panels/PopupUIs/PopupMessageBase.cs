@@ -41,15 +41,17 @@ public class PopupMessageBase : MonoBehaviour
     [SerializeField] private Transform imageParent;
 
     private GameObject image;
+    private string defaultConfirmText;
 
     public void Populate(PopupInfo info)
     {
         titleLabel.text = info.title;
         messageLabel.text = info.message;
-        if (!string.IsNullOrEmpty(info.confirmText))
+        if (defaultConfirmText == null)
         {
-            confirmLabel.text = info.confirmText;
+            defaultConfirmText = confirmLabel.text;
         }
+        confirmLabel.text = string.IsNullOrEmpty(info.confirmText) ? defaultConfirmText : info.confirmText;
 
         Clear();
         if (info.imagePrefab != null)

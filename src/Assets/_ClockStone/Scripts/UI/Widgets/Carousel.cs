@@ -71,6 +71,7 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
         }
         scrolling = false;
         dragStartIndex = currentIndex;
+        lastGestureType = GestureTypes.None;
     }
 
     public void OnEndDrag(PointerEventData ev) {
