@@ -193,19 +193,28 @@ public class OverworldTests
 	}
 
 	[Fact]
-	public void WithAllSixShieldsTheShopOverTheMapCollectsTheirThreeTokensAndKeepsThem()
+	public void WithAllSixShieldsTheShopOnTheIntroOrOverTheMapCollectsTheirThreeTokensAndKeepsThem()
 	{
 		GameRun run = new GameRun();
 		// six shields earned earlier, their reward popup left unanswered (2: seen)
-		foreach (StationType s in new[] { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio, StationType.Track, StationType.Winter })
-			SaveState.Save(SaveState.ToStationKey(s, SaveState.kShieldState), 2);
-		run.ToOverworld().Do("click Btn_Plus", "click Btn_CollectTokens");
+		System.Action sixShields = () => {
+			foreach (StationType s in new[] { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio, StationType.Track, StationType.Winter })
+				SaveState.Save(SaveState.ToStationKey(s, SaveState.kShieldState), 2);
+		};
+		sixShields();
+		run.Do("wait 0.5", "click Btn_Shop", "wait 0.5", "click Btn_CollectTokens");
 		Assert.Equal(6, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 		Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
 		Assert.Null(GameObject.Find("Btn_CollectTokens"));
 		Assert.Empty(run.Errors());
 		run.Restart();
-		Assert.Equal(6, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		sixShields();
+		run.ToOverworld().Do("click Btn_Plus", "click Btn_CollectTokens");
+		Assert.Equal(9, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+		Assert.Null(GameObject.Find("Btn_CollectTokens"));
+		Assert.Empty(run.Errors());
+		run.Restart();
+		Assert.Equal(9, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 	}
 
 	[Fact]

@@ -83,7 +83,7 @@ public class GameShopScreen : GameStateObject
 		shieldCount = Mathf.Min(shieldCount, 6);
 
 		victoriesParent.gameObject.SetActive(true);
-		collectTokensButton.gameObject.SetActive(shieldCount == 6 && RailNetworkManager.Instance);
+		collectTokensButton.gameObject.SetActive(shieldCount == 6);
 
 		for(int i = 0; i < victoriesParent.childCount; i++)
 		{

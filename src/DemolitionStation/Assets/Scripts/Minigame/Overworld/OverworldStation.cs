@@ -214,7 +214,8 @@ namespace BELMEZA
 					SaveState.Save(SaveState.ToStationKey((StationType)s, "shieldActive"), 0);
 				SaveState.Flush();
 
-				RailNetworkManager.Instance.RefreshAllStationsShields();
+				if (RailNetworkManager.Instance)
+					RailNetworkManager.Instance.RefreshAllStationsShields();
 			}
 
 			public void SetActiveGeoPin(bool enabled)
