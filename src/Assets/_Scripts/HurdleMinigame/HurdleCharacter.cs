@@ -74,7 +74,7 @@ namespace BELMEZA.Minigame
 
             // Move character
             velocity = Vector2.right * (speed);
-            transform.position += new Vector3(velocity.x, velocity.y, transform.position.z) * Time.deltaTime;
+            transform.position += new Vector3(velocity.x, velocity.y, 0) * Time.deltaTime;
 
             animator.SetInteger("CharacterState", (int)characterState);
             characterShadow.SetInteger("CharacterState", (int)characterState);

@@ -29,7 +29,7 @@ namespace BELMEZA.Minigame {
             rotateHintTime = Time.fixedTime + rotateHintDelay;
 
             if(GameStateManager.Instance.Difficulty < 3) {
-                var ind = Random.Range(0, rotators.Count - 1);
+                var ind = Random.Range(0, rotators.Count);
                 UnityEngine.Object.Destroy(rotators[ind].gameObject);
                 rotators.RemoveAt(ind);
             }

@@ -46,7 +46,7 @@ namespace BELMEZA.Minigame {
             characterAnim.Play("Idle", 0, progress);
 
             //remove friction
-            currentProgress -= (friction.CurrentVal * Time.deltaTime);
+            currentProgress = Mathf.Max(currentProgress - (friction.CurrentVal * Time.deltaTime), 0f);
             progressSlider.value = currentProgress / progressGoal.CurrentVal;
 
             ShowSmoke();
@@ -57,7 +57,7 @@ namespace BELMEZA.Minigame {
         }
 
         void ShowSmoke() {
-            int on = Mathf.FloorToInt(currentProgress * (smoke.Length + 3));
+            int on = Mathf.FloorToInt(currentProgress / progressGoal.CurrentVal * (smoke.Length + 3));
             for(int i = 0; i < smoke.Length; ++i) {
                 if(i < on) {
                     smoke[i].SetActive(true);

@@ -49,7 +49,7 @@ namespace BELMEZA.Minigame
 			for( int i = 0; i < characters.Length; i++ )
 			{
 				// Pick random range for each character. 
-				int index = UnityEngine.Random.Range(0, speedValues.Count - 1);
+				int index = UnityEngine.Random.Range(0, speedValues.Count);
 
 				// Give it a little extra delay.
 				characters[i].Init( tanDelay.CurrentVal, 1/speedValues[index] ); 

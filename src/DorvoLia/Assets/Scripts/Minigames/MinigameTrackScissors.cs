@@ -105,7 +105,7 @@ public class MinigameTrackScissors : MiniGame
 
         float clickValue = currentClicks / tapRequirement;
         clickValue *= lerpCurve.Evaluate(clickValue);
-        scaleValue = Mathf.Lerp(runnerRightStartData.startScale, runnerMaxScale, clickValue);
+        scaleValue = Mathf.Lerp(runnerMiddleStartData.startScale, runnerMaxScale, clickValue);
         characterRunner.transform.localScale = Vector3.Lerp(characterRunner.transform.localScale, new Vector3(scaleValue, scaleValue, scaleValue), 0.1f);
 
 

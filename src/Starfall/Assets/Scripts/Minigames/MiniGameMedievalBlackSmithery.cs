@@ -50,6 +50,8 @@ namespace BELMEZA.Minigame
                 {
                     AudioController.Play("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_1Low");
                 }
+                AudioController.Stop("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_2Medium");
+                AudioController.Stop("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_3High");
             }
             else if (currentWobble > maxWobble.CurrentVal / 4.0f && currentWobble < (maxWobble.CurrentVal / 4.0f) * 2.5f)
             {
@@ -59,6 +61,7 @@ namespace BELMEZA.Minigame
                     AudioController.Play("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_2Medium");
                 }
                 AudioController.Stop("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_1Low");
+                AudioController.Stop("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_3High");
             }
             else
             {

@@ -33,7 +33,7 @@ namespace BELMEZA.Minigame
         {
             base.UpdateGamePlay();
 
-            currentTilt = Mathf.Lerp(currentTilt, Mathf.Abs(0.5f - (startTilt - Input.acceleration.x)), 0.1f);
+            currentTilt = Mathf.Lerp(currentTilt, Mathf.Clamp01(0.5f - (startTilt - Input.acceleration.x)), 0.1f);
 
             MoveBar();
             UpdateUI();

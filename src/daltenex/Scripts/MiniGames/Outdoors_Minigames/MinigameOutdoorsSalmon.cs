@@ -49,10 +49,11 @@ namespace BELMEZA.Minigame
             base.InitGame();
 
             jumpDuration.UpdateScaling(GameStateManager.Instance.Difficulty);
-            nextSpawnTime = initialDelay.CurrentVal;
+            nextSpawnTime = Time.time;
 
             float fTotalSalmonCount = Mathf.Max(3 + GameStateManager.Instance.Difficulty * 0.5f, 6);
             initialDelay.UpdateScaling(GameStateManager.Instance.Difficulty);
+            nextSpawnTime += initialDelay.CurrentVal;
             delayBetweenSalmon.UpdateScaling(GameStateManager.Instance.Difficulty);
             float fLastSpawnTime = fTotalSalmonCount * delayBetweenSalmon.CurrentVal + Random.Range(delayRandomRange.fromVal, delayRandomRange.toVal);
             totalGameTime = fLastSpawnTime + 0.15f;

@@ -58,6 +58,7 @@ namespace BELMEZA.Minigame
 			ClimbingBranch[] b = new ClimbingBranch[0];
 			GetRandomBranches (ref b, jumpCount, branchPrefabs);
 			GenerateWorld(b, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
+			float distance = totalDistance;
 
 			ClimbingBranch[] monkeyBranches = new ClimbingBranch[0];
 			GetRandomBranches(ref monkeyBranches, jumpCount + 2, monkeyBranchPrefabs);
@@ -66,7 +67,7 @@ namespace BELMEZA.Minigame
 
 			timeBufferPerBranch.UpdateScaling(GameStateManager.Instance.Difficulty);
 			warmupTime.UpdateScaling(GameStateManager.Instance.Difficulty);
-			float moveTime = Mathf.Floor(totalDistance / characterSpeed);
+			float moveTime = Mathf.Floor(distance / characterSpeed);
 			float bufferTime = timeBufferPerBranch.CurrentVal * (jumpCount - 1u);
 			totalTime = moveTime + bufferTime + warmupTime.CurrentVal;
 

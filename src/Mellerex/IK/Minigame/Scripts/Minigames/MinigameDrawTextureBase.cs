@@ -54,7 +54,7 @@ namespace BELMEZA.Minigame
                     {
                         for (int idx = 0; idx < numIterations; idx++)
                         {
-                            Vector3 intermediatePos = Vector3.Lerp(lastMousePos, mousePos, idx / numIterations);
+                            Vector3 intermediatePos = Vector3.Lerp(lastMousePos, mousePos, (idx + 1) / numIterations);
                             drawTex.TryDrawHere(intermediatePos);
 
                             if (!AudioController.IsPlaying(this.audioPainting))

@@ -131,7 +131,7 @@ namespace BELMEZA.Minigame
             rippleAnim.gameObject.SetActive(false);
             
             // check if we have escaped
-            if(stateFinished)
+            if(progress >= 1F)
                 parentMiniGame.SalmonEscaped(gameObject);
         }
     }

@@ -60,7 +60,6 @@ namespace BELMEZA.Minigame
                     if (Input.GetMouseButtonDown(0) && !ExtensionMethods.IsOverUI())
                     {
                         Jump();
-                        AudioController.Play("River_Jump");
                     }
                     break;
                 case CharacterState.Jumping:
