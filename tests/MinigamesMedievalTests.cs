@@ -63,6 +63,23 @@ public class MinigamesMedievalTests
 	}
 
 	[Fact]
+	public void BlackSmitheryStopsTheHigherWobbleLoopsWhenTheHandSettles()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Medieval/MiniGameMedievalBlackSmithery");
+		run.Do("tilt 0 0.5 0", "wait 0.1");
+		Assert.True(AudioController.IsPlaying("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_3High"));
+		run.Do("tilt 0 0.25 0", "wait 0.1");
+		Assert.False(AudioController.IsPlaying("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_3High"));
+		run.Do("tilt 0 0 0", "wait 0.1");
+		Assert.True(AudioController.IsPlaying("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_1Low"));
+		Assert.False(AudioController.IsPlaying("BlindBlacksmithery_SFX_Gameplay_Nervous Bones_LOOP_2Medium"));
+		Assert.True(InPlay);
+		Assert.True(run.Won());
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
 	public void BeastFeedingIsWonByTappingFast()
 	{
 		GameRun run = new GameRun();

@@ -78,6 +78,19 @@ public class MinigamesOutdoorsTests
 		Assert.Empty(run.Errors());
 	}
 
+	/// <summary>The fire dies down to nothing while the player waits; it does not build a debt that later rubbing must pay off first.</summary>
+	[Fact]
+	public void FireIsWonByRubbingAfterAWait()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Outdoors/MinigameOutdoorsFire");
+		run.Do("wait 3");
+		run.WhileInPlay(3, "drag -4 1 4 1 0.2", "drag 4 -1 -4 -1 0.2");
+		Assert.False(InPlay, "three rubs light it");
+		Assert.True(run.Won());
+		Assert.Empty(run.Errors());
+	}
+
 	[Fact]
 	public void MarshmallowIsWonByTiltingAfterTheBarAndLostByHoldingStill()
 	{
@@ -115,6 +128,25 @@ public class MinigamesOutdoorsTests
 		run.WaitForPlay();
 		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	/// <summary>After the app has run a while, the first salmon still waits out the initial delay; a salmon tapped while its spawn ripple plays is caught, not escaped.</summary>
+	[Fact]
+	public void SalmonLeapsAfterTheInitialDelayAndIsCaughtByATapAsItLeaves()
+	{
+		GameRun run = new GameRun();
+		run.Do("wait 3");
+		MinigameOutdoorsSalmon salmon = (MinigameOutdoorsSalmon)run.PlayDebugRound("Outdoors/MinigameOutdoorsSalmon");
+		run.Do("wait 0.2");
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Salmon>());
+
+		run.WaitFor(() => UnityEngine.Object.FindObjectsOfType<Salmon>().Length > 0);
+		run.Do("wait 0.1");
+		Tap(run, UnityEngine.Object.FindObjectsOfType<Salmon>().Single().transform.Find("Fish"));
+		run.Do("wait 0.5");
+		Assert.True(InPlay, "the tapped salmon did not escape");
+		Assert.Equal(1, salmon.numSalmonTaps);
 		Assert.Empty(run.Errors());
 	}
 
@@ -199,5 +231,18 @@ public class MinigamesOutdoorsTests
 		run.WaitForInterstitial();
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
+	}
+
+	/// <summary>The clock gives the climb up the player's own tree at the character's speed (8, in whole seconds), 0.8 s a branch and 2 s of warm-up; the monkey's taller tree takes no part.</summary>
+	[Fact]
+	public void ClimbingGivesTheTimeOfThePlayersOwnTree()
+	{
+		GameRun run = new GameRun();
+		MiniGame climbing = run.PlayDebugRound("Outdoors/MinigameOutdoorsClimbing");
+		Vector3[] branches = climbing.GetComponentsInChildren<ClimbingIndicator>(true).Select(i => i.transform.position).OrderBy(p => p.y).ToArray();
+		float climb = 0f;
+		for (int i = 1; i < branches.Length; i++) climb += Vector3.Distance(branches[i - 1], branches[i]);
+		float time = Mathf.Floor(climb / 8f) + 0.8f * (branches.Length - 1) + 2f;
+		Assert.InRange(climbing.GetTimeRemaining(), time - 0.1f, time);
 	}
 }
