@@ -60,6 +60,24 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void OnADeviceWithADecimalCommaTheInterstitialLivesStandAsTheTableSpacesThem()
+	{
+		GameRun run = new GameRun();
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var german = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();   // de-DE's numbers (the build has no culture data)
+		german.NumberFormat.NumberDecimalSeparator = ",";
+		german.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = german;
+		try { Defs.misc.Init(); }   // as Defs.Awake loads it on the device
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+		run.PlayDebugRound("Winter/MinigameWinterPole");
+		run.WaitForInterstitial();
+		Assert.Equal(new[] { 2.5f, 0f, -2.5f }, new[] { 0, 1, 2 }.Select(i => Life(i).transform.position.x));
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
 	public void PenguinIsWonByTappingFastAndLostByNotTapping()
 	{
 		GameRun run = new GameRun();

@@ -17,7 +17,7 @@ public class CardDef
 		this.character = Helpers.ParseEnum<CharacterType>(data[1]);
 		this.setType = Helpers.ParseEnum<CardSetType>(data[2]);
 		this.graphicResourcePath = data[3];
-		this.weight = System.Convert.ToSingle(data[4]);
+		this.weight = System.Convert.ToSingle(data[4], System.Globalization.CultureInfo.InvariantCulture);
 		this.tokenCost = System.Convert.ToInt32(data[5]);
 		this.adWatchCost = System.Convert.ToInt32(data[6]);
 

@@ -14,8 +14,8 @@ public class InterstitialLifeDef
 	{
 		this.id = data[0];
 		this.path = data[1];
-		this.selectWeight = System.Convert.ToSingle(data[2]);
-		this.spacing = System.Convert.ToSingle(data[3]);
+		this.selectWeight = System.Convert.ToSingle(data[2], System.Globalization.CultureInfo.InvariantCulture);
+		this.spacing = System.Convert.ToSingle(data[3], System.Globalization.CultureInfo.InvariantCulture);
 		this.audio = data[4];
 	}
 }
