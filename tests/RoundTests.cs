@@ -131,8 +131,12 @@ public class RoundTests
 		run.Do("click Btn_PopupCancel", "wait 2");
 		Assert.Empty(run.Errors());
 		run.Do("click Btn_ToMap");
-		run.WaitFor(() => SceneManager.GetActiveScene().name == "Overworld");
+		run.WaitFor(() => Game.TravelRequest != null);
+		int loaded = 0;
+		Game.TravelRequest.FinishedLoadingDest += request => loaded++;
+		run.WaitFor(() => SceneManager.GetActiveScene().name == "Overworld" && Game.TravelRequest == null);
 		Assert.Equal(GameState.Overworld, Game.GameState);
+		Assert.Equal(1, loaded);   // the map's loading is told once
 	}
 
 	[Fact]

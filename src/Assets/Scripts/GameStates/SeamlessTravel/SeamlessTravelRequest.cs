@@ -57,7 +57,6 @@ public class SeamlessTravelRequest
 		}
 		if(loadedDestination && Time.fixedTime > timeLoadedDestination + loadDelay)
 		{
-			FinishedLoadingDest.Invoke(this);
 			loadedDestination = false;
 
 			if(tranitionImmediately)
