@@ -20,6 +20,15 @@ public class BootTests
 	}
 
 	[Fact]
+	public void ARestartOnTheDayOfTheFirstStartStillAsksForTheDailyPledge()
+	{
+		GameRun run = new GameRun().Do("wait 0.1").Restart();
+		Assert.False(GameStateManager.Instance.pledgedToday);
+		run.ToOverworld().Do("tap -6 2", "wait 3", "click Btn_StationPlay", "wait 0.5");
+		Assert.Equal("Pledge", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
 	public void PlayGoesToTheOverworld()
 	{
 		new GameRun().Do("wait 0.5", "click Btn_Play", "wait 1");

@@ -82,7 +82,7 @@ public class GameStateManager : MonoBehaviour {
         {
             lastDayPledged = curDay;
             pledgedToday = false;
-            SaveState.Save("lastDayPledged", lastDayPledged);
+            SaveState.Save("lastDayPledged", 0);
             SaveState.Flush();
         }
 
@@ -271,6 +271,7 @@ public class GameStateManager : MonoBehaviour {
         if(GameState == GameState.InMinigame) {
             MinigameManager.Instance.Show();
         }
+        if(pledgedToday) SaveState.Save("lastDayPledged", lastDayPledged);
 
         // Re-do the audio muted
         ResetAudioMutedToDefault();
