@@ -239,8 +239,6 @@ public class PinchZoom : MonoBehaviour
     /// </summary>
     public void RestorePreSnapZoom(Vector3? _snapToPos = null) {
         StartSnappingTo(_snapToPos, zoomBeforeSnapping);
-
-        zoomBeforeSnapping = 0f;
     }
 
     /// <summary>
@@ -430,7 +428,7 @@ public class PinchZoom : MonoBehaviour
                 if (oldTouchPositions[0] == null || oldTouchPositions[1] == null) {
                     return;
                 }
-                Vector2 midPos = (oldTouchPositions[0] + oldTouchPositions[1]).Value * 0.5f;
+                Vector2 midPos = (touchPositions[0] + touchPositions[1]) * 0.5f;
                 Vector2 screenDelta = oldTouchMidPos - midPos;
                 Pan(screenDelta);
                 oldTouchMidPos = midPos;
@@ -460,9 +458,9 @@ public class PinchZoom : MonoBehaviour
     /// </summary>
     /// <param name="_velocity"></param>
     private void UpdatePanHistory(Vector3 _velocity) {
-        panVels[panVelsSaved] = _velocity;
+        panVels[panVelsSaved % panVels.Length] = _velocity;
         ++panVelsSaved;
-        if (panVelsSaved == panVels.Length) {
+        if (panVelsSaved == panVels.Length * 2) {
             panVelsSaved -= panVels.Length;
         }
     }

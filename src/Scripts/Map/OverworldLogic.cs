@@ -222,7 +222,7 @@ public class OverworldLogic : MonoBehaviour
 		if (Instance == false)
 			return;
 
-        Analytics.LogEvent(Constants.Analytics.kEvLeaveOverworld, new System.Collections.Generic.Dictionary<string, object>() { { "quick_play", false }, {"minigame", minigameType.ToString().ToLower() } });
+        Analytics.LogEvent(Constants.Analytics.kEvLeaveOverworld, new System.Collections.Generic.Dictionary<string, object>() { { "quick_play", roundType == RoundType.QuickPlay }, {"minigame", minigameType.ToString().ToLower() } });
 
         bool isDaily = !GameStateManager.Instance.pledgedToday;
 		// If quick play, this isn't a daily round.
