@@ -579,7 +579,7 @@ namespace BELMEZA.Minigame {
 
         float OnGetMinigameWeight(MinigameDef def) {
             // avoid repeating the same minigame twice in a row.
-            if (currentMinigameDef == def) return 0f;
+            if ((currentMinigameDef ?? currentResults?.def) == def) return 0f;
 
             // compute a de-weighting based on whether we've played this recently.
             var numGamesDecay = Analytics.config.GetInt("num_minigame_version_decay_games");

@@ -19,7 +19,7 @@ public class MinigameResults {
         prevScore = game.Score;
         bonusLevelScore = 0;
 
-        gameplayDuration = minigame.GetGameTime() - minigame.GetTimeRemaining();
+        gameplayDuration = minigame != null ? minigame.GetGameTime() - minigame.GetTimeRemaining() : 0f;
         scoreMultiplier = game.ScoreMultiplier;
 
         roundType = MinigameManager.roundType;
@@ -30,7 +30,7 @@ public class MinigameResults {
         safetyBonus = game.SafetyBonus;
         safetyBonusDifficulty = game.SafetyDifficulty;
 
-        if (roundType != RoundType.Safety) {
+        if (roundType != RoundType.Safety && minigame != null) {
             bonusLevelScore = MinigameManager.currentMinigame.GetScore();
             levelScoreBoostMultiplier = MinigameManager.currentMinigame.GetScoreBoostMultiplier();
             if (!won) {
@@ -98,7 +98,7 @@ public class MinigameResults {
 
         Analytics.LogEvent(string.Format(
             won ? Constants.Analytics.kEvMinigameComplete : Constants.Analytics.kEvMinigameFail,
-            gameName.ToLower()),
+            gameName?.ToLower()),
             data);
     }
 }
