@@ -281,7 +281,7 @@ public class OverworldLogic : MonoBehaviour
             || results == null)
 			return;
 
-        Analytics.LogEvent(string.Format(results.won ? Constants.Analytics.kEvSafetyGameComplete : Constants.Analytics.kEvSafetyGameFail, results.gameName.ToLower()),
+        Analytics.LogEvent(string.Format(results.won ? Constants.Analytics.kEvSafetyGameComplete : Constants.Analytics.kEvSafetyGameFail, results.gameName?.ToLower()),
             new System.Collections.Generic.Dictionary<string, object>() { { "safety_bonus", results.safetyBonus }, { "safety_difficulty", results.safetyBonusDifficulty }, { "minigame", results.gameName }, { "won", results.won }});
 
 		// Do safety bonus to this.
