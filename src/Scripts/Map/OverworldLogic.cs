@@ -222,7 +222,7 @@ public class OverworldLogic : MonoBehaviour
 		if (Instance == false)
 			return;
 
-        Analytics.LogEvent(Constants.Analytics.kEvLeaveOverworld, new System.Collections.Generic.Dictionary<string, object>() { { "quick_play", false }, {"minigame", minigameType.ToString().ToLower() } });
+        Analytics.LogEvent(Constants.Analytics.kEvLeaveOverworld, new System.Collections.Generic.Dictionary<string, object>() { { "quick_play", roundType == RoundType.QuickPlay }, {"minigame", minigameType.ToString().ToLower() } });
 
         bool isDaily = !GameStateManager.Instance.pledgedToday;
 		// If quick play, this isn't a daily round.
@@ -281,7 +281,7 @@ public class OverworldLogic : MonoBehaviour
             || results == null)
 			return;
 
-        Analytics.LogEvent(string.Format(results.won ? Constants.Analytics.kEvSafetyGameComplete : Constants.Analytics.kEvSafetyGameFail, results.gameName.ToLower()),
+        Analytics.LogEvent(string.Format(results.won ? Constants.Analytics.kEvSafetyGameComplete : Constants.Analytics.kEvSafetyGameFail, results.gameName?.ToLower()),
             new System.Collections.Generic.Dictionary<string, object>() { { "safety_bonus", results.safetyBonus }, { "safety_difficulty", results.safetyBonusDifficulty }, { "minigame", results.gameName }, { "won", results.won }});
 
 		// Do safety bonus to this.
