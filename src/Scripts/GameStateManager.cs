@@ -271,7 +271,6 @@ public class GameStateManager : MonoBehaviour {
         if(GameState == GameState.InMinigame) {
             MinigameManager.Instance.Show();
         }
-        if(pledgedToday) SaveState.Save("lastDayPledged", lastDayPledged);
 
         // Re-do the audio muted
         ResetAudioMutedToDefault();

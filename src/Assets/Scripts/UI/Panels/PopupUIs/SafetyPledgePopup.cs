@@ -32,6 +32,7 @@ public class SafetyPledgePopup : MonoBehaviour
         pledged = true;
         GameStateManager.Instance.pledgedToday = true;
         SaveState.Save(SaveState.kPledgedCharacter, character);
+        SaveState.Save(SaveState.kLastDays, System.DateTime.Now.DayOfYear);
         SaveState.Flush();
 
         Analytics.LogEvent(Constants.Analytics.kEvPledgeCharacter, new Dictionary<string, object>()
