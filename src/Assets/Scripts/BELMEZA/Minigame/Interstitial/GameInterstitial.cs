@@ -138,7 +138,7 @@ namespace BELMEZA.Minigame
                 scoreBoostSticker.SetActive(true);
                 scoreBoostStickerText.text = "x" + results.levelScoreBoostMultiplier.ToString("#.#");
                 // need to make sure this is inbounds (1-3x can map to 1-5)
-                int spriteIdx = (int)(results.levelScoreBoostMultiplier / 2f * scoreBoostSprites.Length);
+                int spriteIdx = (int)((results.levelScoreBoostMultiplier - 1f) / 2f * scoreBoostSprites.Length);
                 if (spriteIdx < 0 || spriteIdx >= scoreBoostSprites.Length)
                 {
                     Debug.LogWarning($"score boost index {spriteIdx} is out of range of {scoreBoostSprites.Length}");
