@@ -48,6 +48,30 @@ public class MinigamesWinterTrainTests
 	}
 
 	[Fact]
+	public void CurlingCountsNoJumpBetweenTouches()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterCurling");
+		Play(run, g => Repeat(run, "tap -8 0", "tap 8 0"), false);
+	}
+
+	[Fact]
+	public void CurlingOnAScreenOfUnknownDpiIsWonBySweepingNotByATouch()
+	{
+		float dpi = Screen.dpi;
+		Screen.dpi = 0f;   // what a device that cannot tell reports
+		try
+		{
+			GameRun run = new GameRun();
+			run.PlayDebugRound("Winter/MinigameWinterCurling");
+			Play(run, g => run.Do("drag 0 0 0.5 0 0.2"), false);
+			run.WaitForPlay();
+			Play(run, g => Repeat(run, "drag -8 0 8 0 0.4", "drag 8 0 -8 0 0.4"), true);
+		}
+		finally { Screen.dpi = dpi; }
+	}
+
+	[Fact]
 	public void YetiIsWonByFlickingEveryBugOff()
 	{
 		GameRun run = new GameRun();
@@ -55,6 +79,38 @@ public class MinigamesWinterTrainTests
 		Play(run, g => Repeat(run, "drag -4 0 -4 3 0.2", "drag 0 0 0 3 0.2", "drag 4 0 4 3 0.2"), true);
 		run.WaitForPlay();
 		Play(run, g => run.Do("drag 0 0 0 0.1 0.2"), false);
+	}
+
+	static Vector2 ScreenAt(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+	[Fact]
+	public void YetiBugLetGoAfterHoldingStillOrCutShortByPauseIsPulledOff()
+	{
+		GameRun run = new GameRun();
+		run.PlayDebugRound("Winter/MinigameWinterYeti");
+		WinterYetiBug[] bugs = UnityEngine.Object.FindObjectsOfType<WinterYetiBug>();
+
+		// pressed on the edge of a bug, and the game paused before the finger moved
+		Vector3 at = bugs[0].transform.position;
+		EngineHost.SetPointer(ScreenAt(at + Vector3.up * 0.6f), true);
+		run.Do("wait 0.016", "click Btn_Pause");
+		Assert.True(bugs[0].Flicked);
+		run.Do("click Btn_Resume");
+		EngineHost.SetPointer(ScreenAt(at + Vector3.up * 0.6f), false);
+		run.Do("wait 0.1");
+		Assert.False(float.IsNaN(bugs[0].transform.position.x));
+
+		// dragged away, held still, then let go
+		at = bugs[1].transform.position;
+		EngineHost.SetPointer(ScreenAt(at), true);
+		run.Do("wait 0.0167");
+		EngineHost.SetPointer(ScreenAt(at + Vector3.up * 3f), true);
+		run.Do("wait 0.3");
+		EngineHost.SetPointer(ScreenAt(at + Vector3.up * 3f), false);
+		run.Do("wait 0.0167");
+		Assert.True(bugs[1].Flicked);
+
+		Play(run, g => Repeat(run, "drag -4 0 -4 3 0.2", "drag 0 0 0 3 0.2", "drag 4 0 4 3 0.2"), true);
 	}
 
 	[Fact]

@@ -139,7 +139,7 @@ namespace BELMEZA.Minigame
 
                 if(fillImage)
                 {
-                    fillImage.fillAmount = currentCompletion / completedTurns.CurrentVal;
+                    fillImage.fillAmount = Mathf.Abs(currentCompletion) / completedTurns.CurrentVal;
                 }
 
                 // Complete the circle if necessary

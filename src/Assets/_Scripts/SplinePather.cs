@@ -38,6 +38,7 @@ namespace BELMEZA.Minigame
 
 
         private bool complete { get { return pathDrager.SplineCompletion >= 1.0f; } }
+        private bool wasComplete;
 
 
         // Use this for initialization
@@ -77,10 +78,11 @@ namespace BELMEZA.Minigame
                 OnValueChangedDelegate();
             }
 
-            if(complete)
+            if(complete && !wasComplete)
             {
                 AudioController.Play(completeSound);
             }
+            wasComplete = complete;
         }
         internal void OnDragEnd()
         {

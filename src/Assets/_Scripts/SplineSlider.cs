@@ -33,7 +33,7 @@ namespace BELMEZA.Minigame
 
         void Awake()
         {
-            SplineCompletion = 0.0f;
+            if (splinePather) SplineCompletion = 0.0f;
             dragCollider = GetComponent<CircleCollider2D>();
         }
 

@@ -40,7 +40,7 @@ namespace BELMEZA.Minigame
             targetSpeed = 0f;
 
             requiredSweep.UpdateScaling(GameStateManager.Instance.Difficulty);
-            dpi = Screen.dpi;
+            dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
         }
 
         protected override void Update()
@@ -57,6 +57,7 @@ namespace BELMEZA.Minigame
             if (Input.GetMouseButton(0) && !ExtensionMethods.IsOverUI())
 			{
                 characterAnim.SetBool("Sweeping", true);
+                if (!mouseDown) mousePosLastFrame = Input.mousePosition;
                 mouseDown = true;
                 targetSpeed = movingSpeed;
             }

@@ -135,6 +135,9 @@ namespace BELMEZA.Minigame
                     }
 
                     beam.SetCow(this);
+                    beam.Spline.OnDragStartDelegate -= OnDragBegin;
+                    beam.Spline.OnDragEndDelegate -= OnDragEnd;
+                    beam.Spline.OnValueChangedDelegate -= OnCowMoved;
                     beam.Spline.OnDragStartDelegate += OnDragBegin;
                     beam.Spline.OnDragEndDelegate += OnDragEnd;
                     beam.Spline.OnValueChangedDelegate += OnCowMoved;

@@ -75,6 +75,10 @@ namespace BELMEZA.Minigame
                         if (!curHit.OwningSatellite || curHit.OwningSatellite.HittingReciever != myReciever ) //they aren't hitting us
                         {
 
+                            if ( prevHit != null && prevHit != curHit )
+                            {
+                                prevHit.Powered = false;
+                            }
                             HittingReciever = curHit;
                             curHit.Powered = true;
 
@@ -88,7 +92,13 @@ namespace BELMEZA.Minigame
                 {
                     prevHit.Powered = false;
                 }
+                HittingReciever = null;
 
+            }
+            else if ( HittingReciever != null )
+            {
+                HittingReciever.Powered = false;
+                HittingReciever = null;
             }
             hitLocation = transform.position + transform.up * 1000; //do stuff as if we just hit 1000 units away
         }

@@ -5,6 +5,7 @@ namespace BELMEZA.Minigame
     public class SpaceTea : MinigameEventListener
     {
         [SerializeField] float acceleration;
+        [SerializeField] float maxVelocity;
 
         Camera screenBoundsCamera;
 
@@ -17,6 +18,7 @@ namespace BELMEZA.Minigame
         {
             playerTrans = _playerTrans;
             acceleration = _acceleration;
+            maxVelocity = _maxVelocity;
             screenBoundsCamera = _screenBoundsCamera;
         }
 
@@ -153,7 +155,7 @@ namespace BELMEZA.Minigame
             {
                 if ( Mathf.Abs( playerTrans.position.y - transform.position.y ) > 3.2 )
                 {
-                    accVector = fromPlayer;
+                    accVector.y = fromPlayer.y;
                 }
                 else if ( playerTrans.position.y < 0 )
                 {
@@ -173,6 +175,7 @@ namespace BELMEZA.Minigame
                 accVector.y = -1;
             }
             velocity += acceleration * accVector * Time.deltaTime;
+            velocity = Vector3.ClampMagnitude( velocity, maxVelocity );
         }
 
         public override System.Action GetMinigameUpdate()

@@ -19,7 +19,7 @@ namespace BELMEZA.Minigame {
 
         void MinigameUpdate() {
             velocity += Vector3.right * Input.acceleration.x * horAcceleration * Time.deltaTime;
-            velocity.z = 0.0f;
+            velocity.y = velocity.z = 0.0f;
             velocity = Vector3.ClampMagnitude(velocity, maxVelocity);
             velocity.y = -speed;
 

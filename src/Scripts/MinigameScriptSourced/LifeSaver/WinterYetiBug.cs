@@ -72,11 +72,11 @@ namespace BELMEZA.Minigame {
                 for(int i = 0; i < bufferedVelocities.Length; i++) {
                     flickedVelocity += bufferedVelocities[i];
                 }
-                flickedVelocity /= count;
+                flickedVelocity /= Mathf.Max(count, 1f);
 
                 // 'boost' the flick, this gives the player more control over the bugs,
                 // essentially 'overamplifies' their flick gesture
-                while(flickedVelocity.sqrMagnitude < 0.1f) {
+                while(flickedVelocity.sqrMagnitude < 0.1f && flickedVelocity != Vector3.zero) {
                     flickedVelocity *= 2f;
                 }
 

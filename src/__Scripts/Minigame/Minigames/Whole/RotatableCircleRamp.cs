@@ -24,9 +24,9 @@ namespace BELMEZA.Minigame
         {
             base.OnDragUpdate(_pos);
 
-            if (transform.rotation.eulerAngles.z > -snapRotationBias)
+            if (Mathf.Repeat(transform.rotation.eulerAngles.z + 180f, 360f) - 180f > -snapRotationBias)
             {
-                if (transform.rotation.eulerAngles.z < snapRotationBias)
+                if (Mathf.Repeat(transform.rotation.eulerAngles.z + 180f, 360f) - 180f < snapRotationBias)
                 {
                     Complete();
                 }

@@ -81,7 +81,7 @@ public class DragConnector : MonoBehaviour, ICompletable, IDWDraggable, IDWDragC
 	public void OnDragEnd (Vector3 _startPos)
 	{
 		beingDragged = false;
-		lineRenderer.enabled = false;
+		if(lineRenderer) lineRenderer.enabled = false;
 	}
 
 	public bool AutoMove ()
