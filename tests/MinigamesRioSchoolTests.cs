@@ -136,6 +136,11 @@ public class MinigamesRioSchoolTests
 		Assert.False(run.Won());
 		Assert.Equal(2, Game.Lives);
 		Assert.Empty(run.Errors());
+
+		// the crank turned clockwise shows its progress too
+		run.WaitForPlay();
+		run.Do("drag -7 2 -3 2 0.3");
+		Assert.InRange(MinigameManager.Instance.currentMinigame.transform.Find("Crank").GetComponentInChildren<UnityEngine.UI.Image>().fillAmount, 0.1f, 0.9f);
 	}
 
 	/// <summary>Issue 3: a lost Sneeze cuts its 2 s post-game delay short once the character's Fail state has played

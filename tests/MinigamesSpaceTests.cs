@@ -44,6 +44,28 @@ public class MinigamesSpaceTests
 	}
 
 	[Fact]
+	public void CowAbductionFollowsOnlyTheCowInTheBeamAfterACowWasLetGoAndPulledOut()
+	{
+		GameRun run = new GameRun();
+		Game.GameGlobals.Difficulty = 2f;   // three cows: a beam pulls up two, one after the other
+		run.ToOverworld();
+		run.PlayDebugRound("Space/MinigameSpaceCowAbduction");
+		while (InPlay)
+		{
+			foreach (SpaceAbductionCow cow in UnityEngine.Object.FindObjectsOfType<SpaceAbductionCow>())
+				if (cow.State == SpaceAbductionCow.CowState.Floating)
+				{
+					Drag(run, cow.transform.position, cow.transform.position);   // touched and let go
+					Drag(run, cow.transform.position, new Vector2(cow.transform.position.x, -4f));
+				}
+			run.Do("wait 0.1");
+		}
+		Assert.True(run.Won());
+		Assert.Equal(3, Game.Lives);
+		Assert.Empty(run.Errors());
+	}
+
+	[Fact]
 	public void TeaIsWonByTiltingTheBeanOntoTheTea_LostWhenItGetsAway()
 	{
 		GameRun run = new GameRun();
@@ -146,6 +168,35 @@ public class MinigamesSpaceTests
 			Drag(run, dish.position + dish.up * 0.8f, dish.position + aim * 0.8f);
 		}
 		WonThenLostWithoutInput(run);
+	}
+
+	/// <summary>Turns a dish from where it points to the direction given.</summary>
+	static void Turn(GameRun run, Transform dish, Vector3 direction)
+	{
+		Drag(run, dish.position + dish.up * 0.8f, dish.position + direction.normalized * 0.8f);
+	}
+
+	[Fact]
+	public void SatelliteDishThatLosesPowerStopsPoweringTheDishItHits()
+	{
+		GameRun run = new GameRun();
+		Game.GameGlobals.Difficulty = 2f;   // all three dishes
+		run.ToOverworld();
+		Transform game = run.PlayDebugRound("Space/MinigameSpaceSatellite").transform;
+		Transform sat0 = game.Find("Sat0"), sat1 = game.Find("Sat1"), sat2 = game.Find("Sat2");
+		Turn(run, sat0, Vector3.right);
+		Turn(run, sat1, Vector3.right);
+		Assert.True(sat2.GetComponent<SatelliteReciever>().Powered);
+
+		Turn(run, sat0, Vector3.up);
+		run.Do("wait 0.1");
+		Assert.False(sat1.GetComponent<SatelliteReciever>().Powered);
+		Assert.False(sat2.GetComponent<SatelliteReciever>().Powered);
+
+		Turn(run, sat0, Vector3.right);
+		Turn(run, sat2, Vector3.right);
+		Assert.True(run.Won());
+		Assert.Empty(run.Errors());
 	}
 
 	[Fact]
