@@ -66,12 +66,13 @@ public class CardUnlockables : MonoBehaviour
 
     public void UnlockFree(string id)
     {
-        if (Defs.cards.Get(id) == null)
+        CardDef def = Defs.cards.Get(id);
+        if (def == null)
         {
             Debug.LogError(string.Format("Failed to unlock unknown id {0}", id));
             return;
         }
-        UnlockFree(Defs.cards.Get(id));
+        UnlockFree(def);
     }
 
     public void UnlockFree(CardDef def)

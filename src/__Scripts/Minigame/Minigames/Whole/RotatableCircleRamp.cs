@@ -23,10 +23,11 @@ namespace BELMEZA.Minigame
         public override void OnDragUpdate(Vector3 _pos)
         {
             base.OnDragUpdate(_pos);
+            float angle = Mathf.Repeat(transform.rotation.eulerAngles.z + 180f, 360f) - 180f;
 
-            if (Mathf.Repeat(transform.rotation.eulerAngles.z + 180f, 360f) - 180f > -snapRotationBias)
+            if (angle > -snapRotationBias)
             {
-                if (Mathf.Repeat(transform.rotation.eulerAngles.z + 180f, 360f) - 180f < snapRotationBias)
+                if (angle < snapRotationBias)
                 {
                     Complete();
                 }
