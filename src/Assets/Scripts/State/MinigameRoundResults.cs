@@ -25,19 +25,19 @@ public class MinigameRoundResults
 	public CharacterDef womUnlockedCharacter { get; private set; }
 	public CharacterDef unlockedCharacter { get { return (scoreUnlockedCharacter != null) ? scoreUnlockedCharacter : womUnlockedCharacter; } }
 
-	public MinigameRoundResults(GameStateManager game, BELMEZA.Minigame.MinigameManager MinigameManager)
+	public MinigameRoundResults(GameStateManager game, BELMEZA.Minigame.MinigameManager minigameManager)
 	{
 		baseScore = game.Score;
 		safetyBonus = game.SafetyBonus;
 		safetyDifficulty = game.SafetyDifficulty;
 		scoreMultiplier = game.ScoreMultiplier;
 		difficulty = game.Difficulty;
-		roundType = MinigameManager.roundType;
-		minigameType = MinigameManager.minigameType;
+		roundType = minigameManager.roundType;
+		minigameType = minigameManager.minigameType;
 		stationType = StationUnlockables.GetStationFrom (roundType, minigameType);
-		numGamesPlayed = MinigameManager.NumMinigamesPlayed;
-		lastMinigame = MinigameManager.currentMinigame.def;
-		roundDuration = MinigameManager.TimePlaying;
+		numGamesPlayed = minigameManager.NumMinigamesPlayed;
+		lastMinigame = minigameManager.currentMinigame.def;
+		roundDuration = minigameManager.TimePlaying;
 
 		//If we're dumbest of the dumb, see if our highscore has passed a new characte's unlockcost;
 		if (roundType == BELMEZA.Minigame.RoundType.DumbestOfTheDumb)

@@ -3,11 +3,11 @@ using BELMEZA;
 using BELMEZA.Minigame;
 
 public class MinigameResults {
-    public MinigameResults(bool won, bool exitEarly, GameStateManager game, MinigameManager MinigameManager) {
+    public MinigameResults(bool won, bool exitEarly, GameStateManager game, MinigameManager minigameManager) {
         this.won = won;
         this.exitEarly = exitEarly;
 
-        minigame = MinigameManager.currentMinigame;
+        minigame = minigameManager.currentMinigame;
         if (minigame != null) {
             def = minigame.def;
             gameName = def.name;
@@ -22,8 +22,8 @@ public class MinigameResults {
         gameplayDuration = minigame != null ? minigame.GetGameTime() - minigame.GetTimeRemaining() : 0f;
         scoreMultiplier = game.ScoreMultiplier;
 
-        roundType = MinigameManager.roundType;
-        minigameType = MinigameManager.minigameType;
+        roundType = minigameManager.roundType;
+        minigameType = minigameManager.minigameType;
         stationType = StationUnlockables.GetStationFrom(roundType, minigameType);
 
         difficulty = game.Difficulty;
@@ -31,8 +31,8 @@ public class MinigameResults {
         safetyBonusDifficulty = game.SafetyDifficulty;
 
         if (roundType != RoundType.Safety && minigame != null) {
-            bonusLevelScore = MinigameManager.currentMinigame.GetScore();
-            levelScoreBoostMultiplier = MinigameManager.currentMinigame.GetScoreBoostMultiplier();
+            bonusLevelScore = minigameManager.currentMinigame.GetScore();
+            levelScoreBoostMultiplier = minigameManager.currentMinigame.GetScoreBoostMultiplier();
             if (!won) {
                 extraLives--;
             }
