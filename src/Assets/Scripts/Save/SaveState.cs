@@ -254,7 +254,7 @@ public class SaveState : MonoBehaviour
     private static void ClearStationScores(bool daily)
     {
         string key = daily ? kHighscoreDaily : kHighscore;
-        for (int s = 0; s < 11; ++s)
+        for (int s = 0; s < OverworldStation.TotalStations; ++s)
         {
             StationType sType = (StationType)s;
 
