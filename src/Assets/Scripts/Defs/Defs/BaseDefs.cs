@@ -88,7 +88,7 @@ public class BaseDefs : MonoBehaviour
 		this.existingCSVs.Add(file);
 
 		var hash = Animator.StringToHash(file.rawString);
-		var csvSave = (RootSave.CSVSave)null;
+		RootSave.CSVSave csvSave = null;
 		var found = false;
 
 		// search for an existing save

@@ -15,7 +15,7 @@ public class MinigameDef
 	{
 		this.id = data[0];
 		this.type = Helpers.ParseEnum<BELMEZA.Minigame.MinigameType>(data[1]);
-		this.titleLocaleId = System.Convert.ToString(data[2]);
+		this.titleLocaleId = data[2];
 		this.weight = string.IsNullOrEmpty(data[3]) ? 0.0f : System.Convert.ToSingle(data[3], System.Globalization.CultureInfo.InvariantCulture);
 		this.releaseVersion = Helpers.ParseEnum<ReleaseVersion>(data[4]);
 		this.fps = string.IsNullOrEmpty(data[5]) ? 0 : System.Convert.ToInt32(data[5]);

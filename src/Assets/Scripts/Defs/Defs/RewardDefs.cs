@@ -24,7 +24,7 @@ public class CardReward : Reward
 
 	public CardReward(string[] data) : base(data)
 	{
-		this.cardId = System.Convert.ToString(data[1]);
+		this.cardId = data[1];
 	}
 	public CardReward(string cardId)
 	{
