@@ -61,7 +61,7 @@ public class FasterScreen : GameStateObject
 
             foreach (AnimEventRelay animRelay in animRelays)
             {
-                animRelay.RegisterCallback(new AnimRelayDelegate(Close), AnimationRelayEvents.FasterFinished);
+                animRelay.RegisterCallback(Close, AnimationRelayEvents.FasterFinished);
             }
         }
         else
