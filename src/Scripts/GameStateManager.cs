@@ -111,7 +111,7 @@ public class GameStateManager : MonoBehaviour {
         MetaSystem.Load();
 
         // Difficulty
-        DifficultyPerFaster = (float)Analytics.config.GetFloat("difficulty_ramp");
+        DifficultyPerFaster = Analytics.config.GetFloat("difficulty_ramp");
         GamesBetweenFaster = Analytics.config.GetInt("games_between_faster");
         GamesBetweenFasterDOTD = Analytics.config.GetInt("games_between_faster_DOTD");
         GamesBetweenFasterQuickPlay = Analytics.config.GetInt("games_between_faster_quick_play");
