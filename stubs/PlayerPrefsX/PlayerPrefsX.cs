@@ -9,14 +9,14 @@ public static class PlayerPrefsX
 
     public static void SetLong(string key, long value)
     {
-        PlayerPrefs.SetInt(key + "_lowBits", (int)(uint)(ulong)value);
-        PlayerPrefs.SetInt(key + "_highBits", (int)(uint)(value >> 32));
+        PlayerPrefs.SetInt(key + "_lowBits", (int)value);
+        PlayerPrefs.SetInt(key + "_highBits", (int)(value >> 32));
     }
 
     public static long GetLong(string key, long defaultValue)
     {
-        int lowBits = PlayerPrefs.GetInt(key + "_lowBits", (int)(uint)(ulong)defaultValue);
-        int highBits = PlayerPrefs.GetInt(key + "_highBits", (int)(uint)(defaultValue >> 32));
+        int lowBits = PlayerPrefs.GetInt(key + "_lowBits", (int)defaultValue);
+        int highBits = PlayerPrefs.GetInt(key + "_highBits", (int)(defaultValue >> 32));
         return (long)(((ulong)(uint)highBits << 32) | (uint)lowBits);
     }
 
