@@ -438,9 +438,7 @@ namespace UnityEngine
 
 		static int LayerByName(string name)
 		{
-			Type lm = TypeFinder.Find("UnityEngine.LayerMask");
-			MethodInfo m = lm?.GetMethod("NameToLayer", BindingFlags.Public | BindingFlags.Static);
-			return m == null ? 0 : Math.Max(0, (int)m.Invoke(null, new object[] { name }));
+			return Math.Max(0, LayerMask.NameToLayer(name));
 		}
 
 		static MemberInfo FindMember(Type type, string name)
