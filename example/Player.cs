@@ -34,9 +34,9 @@ public class Player
 			if (!EngineHost.Click(a[1])) { print("no button named " + a[1]); return false; }
 			Frames(1);
 			break;
-		case "tap": Press(Screen(a, 1), Screen(a, 1), 1f / 30f); break;
-		case "hold": Press(Screen(a, 1), Screen(a, 1), F(a[3])); break;
-		case "drag": Press(Screen(a, 1), Screen(a, 3), F(a[5])); break;
+		case "tap": Press(ScreenPoint(a, 1), ScreenPoint(a, 1), 1f / 30f); break;
+		case "hold": Press(ScreenPoint(a, 1), ScreenPoint(a, 1), F(a[3])); break;
+		case "drag": Press(ScreenPoint(a, 1), ScreenPoint(a, 3), F(a[5])); break;
 		case "tilt": EngineHost.SetAcceleration(new Vector3(F(a[1]), F(a[2]), F(a[3]))); Frames(1); break;
 		case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); Frames(1); break;
 		case "seed": UnityEngine.Random.InitState(int.Parse(a[1])); break;
@@ -77,7 +77,7 @@ public class Player
 		}
 	}
 
-	static Vector2 Screen(string[] a, int i)
+	static Vector2 ScreenPoint(string[] a, int i)
 	{
 		return Camera.main.WorldToScreenPoint(new Vector3(F(a[i]), F(a[i + 1]), 0f));
 	}
