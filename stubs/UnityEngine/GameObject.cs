@@ -86,9 +86,8 @@ namespace UnityEngine
 				ReplaceTransform(rt);
 				return rt;
 			}
-			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				RequireComponent r = (RequireComponent)a;
 				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 					if (req != null && !req.IsAbstract && !req.IsInterface && GetComponent(req) == null) AddComponent(req);
 			}
