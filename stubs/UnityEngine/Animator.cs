@@ -81,9 +81,9 @@ namespace UnityEngine
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters[name] = false; }
 
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 
 		// A name's hash, the same in every run (CRC-32, as Unity's).
 		public static int StringToHash(string name)
