@@ -17,7 +17,7 @@ public static class PlayerPrefsX
     {
         int lowBits = PlayerPrefs.GetInt(key + "_lowBits", (int)defaultValue);
         int highBits = PlayerPrefs.GetInt(key + "_highBits", (int)(defaultValue >> 32));
-        return (long)(((ulong)(uint)highBits << 32) | (uint)lowBits);
+        return ((long)highBits << 32) | (uint)lowBits;
     }
 
     public static bool SetIntArray(string key, int[] intArray)
