@@ -119,8 +119,6 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
 
     // Update
     void Update() {
-        float _dt = Time.deltaTime;
-
         if(!active) {
             return;
         }
@@ -134,7 +132,7 @@ public class Carousel : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
         // Scroll.
         if(scrolling) {
             float position = scrollRect.horizontalNormalizedPosition;
-            position = Mathf.Lerp(position, targetScrollPosition, _dt * kScrollSpeed);
+            position = Mathf.Lerp(position, targetScrollPosition, Time.deltaTime * kScrollSpeed);
 
             if(Mathf.Abs(position - targetScrollPosition) < kScrollSnapDistance) {
                 position = targetScrollPosition;
