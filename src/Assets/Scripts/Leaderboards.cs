@@ -340,7 +340,7 @@ public class Leaderboards : MonoBehaviour {
         {
             var key = GetScoresKey(leaderboard);
 
-            var ownScores = (List<IScore>)null;
+            List<IScore> ownScores = null;
             if(leaderboardScores.TryGetValue(key, out ownScores))
             {                
                 for(int i=0; i<scores.Length; ++i)
