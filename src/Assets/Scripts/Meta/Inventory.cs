@@ -84,7 +84,7 @@ public class Inventory
 
         public void Save(T item)
         {
-            PlayerPrefs.SetInt(GetPlayerPrefsString(item), (Get(item)));
+            PlayerPrefs.SetInt(GetPlayerPrefsString(item), Get(item));
         }
     }
 }
