@@ -318,12 +318,12 @@ public class Achievements : MonoBehaviour
             case AchievementConditionType.Card:
                 return new CardAchievement(this, (CardAchievementDef)def);
             case AchievementConditionType.Custom:
-                var coachievement = (CustomAchievementDef)def;
-                if (coachievement.conditionType == null)
+                var customDef = (CustomAchievementDef)def;
+                if (customDef.conditionType == null)
 				{
                     return null;
 				}
-                return (Achievement)System.Activator.CreateInstance(coachievement.conditionType, new object[] { this, coachievement });
+                return (Achievement)System.Activator.CreateInstance(customDef.conditionType, new object[] { this, customDef });
         }
         UnityEngine.Debug.LogError(string.Format("unhandled achievement condition {0}", type));
         return null;
