@@ -8,7 +8,7 @@ internal class UpsightPump : MonoBehaviour
     private struct Pending
     {
         public int frame;
-        public string scope;
+        public string key;
         public Action action;
     }
 
@@ -16,7 +16,7 @@ internal class UpsightPump : MonoBehaviour
     private readonly List<Pending> pending = new List<Pending>();
 
     // Runs action on the first frame after the current one.
-    public static void Later(string scope, Action action)
+    public static void Later(string key, Action action)
     {
         if (instance == null)
         {
@@ -24,14 +24,14 @@ internal class UpsightPump : MonoBehaviour
             DontDestroyOnLoad(go);
             instance = go.AddComponent<UpsightPump>();
         }
-        instance.pending.Add(new Pending { frame = Time.frameCount, scope = scope, action = action });
+        instance.pending.Add(new Pending { frame = Time.frameCount, key = key, action = action });
     }
 
-    public static void Cancel(string scope)
+    public static void Cancel(string key)
     {
         if (instance != null)
         {
-            instance.pending.RemoveAll(p => p.scope == scope);
+            instance.pending.RemoveAll(p => p.key == key);
         }
     }
 
