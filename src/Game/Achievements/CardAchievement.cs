@@ -41,6 +41,6 @@ public class CardAchievement : Achievement
 
             counter++;
         }
-        return ((float)counter) / ((float)def.count);
+        return ((float)counter) / def.count;
     }
 }

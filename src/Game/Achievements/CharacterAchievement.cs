@@ -49,6 +49,6 @@ public class CharacterAchievement : Achievement
 
             counter++;
         }
-        return ((float)counter) / ((float)def.count);
+        return ((float)counter) / def.count;
     }
 }

@@ -36,7 +36,7 @@ public class HighscoreAchievement : Achievement
             hasScore = SaveState.GetRoundMinigameHighscore(def.daily, def.roundType, def.minigameType, out score);
         if (def.score <= 0)
             return hasScore ? 1f : 0f;
-        return Mathf.Clamp01(((float)score) / ((float)def.score));
+        return Mathf.Clamp01(((float)score) / def.score);
     }
 
     public override object[] GetDescLocaleContext()

@@ -26,7 +26,7 @@ public class StarAchievement : Achievement
     {
         if (achievements.IsComplete(this))
             return 1;
-        return ((float)Unlockables.station.GetStarsHighscore(def.station)) / ((float)def.requiredStars);
+        return ((float)Unlockables.station.GetStarsHighscore(def.station)) / def.requiredStars;
     }
 
     public override object[] GetDescLocaleContext()

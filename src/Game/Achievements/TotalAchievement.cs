@@ -45,7 +45,7 @@ public class TotalAchievement : Achievement
     {
         if (achievements.IsComplete(this))
             return 1;
-        return ((float)CountTotal()) / ((float)def.requiredTotalAchievements);
+        return ((float)CountTotal()) / def.requiredTotalAchievements;
     }
 
     public override object[] GetDescLocaleContext()

@@ -26,7 +26,7 @@ public class WinConsecutiveGamesAchievement : Achievement {
 		}
 
 		var daily = SaveState.minigame.daily;
-		float progress = ((float)daily.numConsecutiveWins.value / (float)numTargetGames);
+		float progress = ((float)daily.numConsecutiveWins.value / numTargetGames);
 		return Mathf.Clamp01(progress);
 	}
 

@@ -26,7 +26,7 @@ public class PluckFeathersAchievement : Achievement {
 		}
 
 		var daily = SaveState.minigame.Get(def.daily);
-		float progress = ((float)daily.numPluckedFeathers.value / (float)numTargetPlucks);
+		float progress = ((float)daily.numPluckedFeathers.value / numTargetPlucks);
 		return Mathf.Clamp01(progress);
 	}
 

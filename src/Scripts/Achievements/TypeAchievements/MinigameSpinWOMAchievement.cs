@@ -26,7 +26,7 @@ public class SpinWOMAchievement : Achievement {
 		}
 
 		var daily = SaveState.minigame.Get(def.daily);
-		float progress = ((float)daily.numWOMSpins.value / (float)numTargetSpins);
+		float progress = ((float)daily.numWOMSpins.value / numTargetSpins);
 		return Mathf.Clamp01(progress);
 	}
 
