@@ -90,7 +90,7 @@ public static class Upsight
             product, quantity, price, currency, transactionIdentifier, resolution, PropsToString(properties)));
     }
 
-    // Content: every scope has an ad available, shown and closed at once.
+    // Content: every scope has an ad available; a billboard appears and is dismissed on later frames.
 
     public static void recordMilestoneEvent(string scope, Dictionary<string, object> properties)
     {
