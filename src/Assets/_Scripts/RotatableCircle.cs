@@ -129,10 +129,10 @@ namespace BELMEZA.Minigame
             }
 
             // Check if this rotation is allowed by the RotationDirection, if not return
-            bool straightOn = RotationAllowed(dif);
+            bool rotationAllowed = RotationAllowed(dif);
 
             // Only change the rotation if this rotation is allowed
-            if (straightOn)
+            if (rotationAllowed)
             {
                 transform.rotation = newRot;
                 currentCompletion += dif / 360.0f;

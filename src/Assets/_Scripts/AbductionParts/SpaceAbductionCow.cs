@@ -57,11 +57,11 @@ namespace BELMEZA.Minigame
             switch(State)
             {
                 case CowState.Intro:
-                    float percLeft = (Time.fixedTime - introStartedTime) / introTime;
+                    float introProgress = (Time.fixedTime - introStartedTime) / introTime;
 
-                    transform.position = Vector3.Lerp(startPos, beam.Spline.Spline.GetPositionOnSpline(0), percLeft);
+                    transform.position = Vector3.Lerp(startPos, beam.Spline.Spline.GetPositionOnSpline(0), introProgress);
 
-                    if (percLeft >= 1.0f)
+                    if (introProgress >= 1.0f)
                     {
                         SetState(CowState.Floating);
                     }

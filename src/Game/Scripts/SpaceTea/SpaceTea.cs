@@ -26,13 +26,13 @@ namespace BELMEZA.Minigame
         {
             CalcVelocityAvoidPlayer();
             transform.position += velocity * Time.deltaTime;
-            Vector3 currentScreenPos = transform.position;
+            Vector3 unclampedPos = transform.position;
             transform.position = transform.position.ClampVectorToScreen2D( Vector2.one * 2, null );
-            if ( Mathf.Abs( transform.position.x - currentScreenPos.x ) > 0.01f )
+            if ( Mathf.Abs( transform.position.x - unclampedPos.x ) > 0.01f )
             {
                 velocity.x = 0;
             }
-            if ( Mathf.Abs( transform.position.y - currentScreenPos.y ) > 0.01f )
+            if ( Mathf.Abs( transform.position.y - unclampedPos.y ) > 0.01f )
             {
                 velocity.y = 0;
             }

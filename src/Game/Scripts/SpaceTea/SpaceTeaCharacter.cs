@@ -23,13 +23,13 @@ namespace BELMEZA.Minigame
             velocity = Vector3.ClampMagnitude( velocity, maxVelocity );
             velocity.z = 0; //stay in 2d
             transform.position += velocity * Time.deltaTime;
-            Vector3 posval = transform.position;
+            Vector3 unclampedPos = transform.position;
             transform.position = transform.position.ClampVectorToScreen2D( Vector2.one * 2, null );
-            if ( Mathf.Abs( transform.position.x - posval.x ) > 0.01f )
+            if ( Mathf.Abs( transform.position.x - unclampedPos.x ) > 0.01f )
             {
                 velocity.x = 0;
             }
-            if ( Mathf.Abs( transform.position.y - posval.y ) > 0.01f )
+            if ( Mathf.Abs( transform.position.y - unclampedPos.y ) > 0.01f )
             {
                 velocity.y = 0;
             }

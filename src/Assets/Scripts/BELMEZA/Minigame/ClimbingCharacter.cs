@@ -60,9 +60,9 @@ namespace BELMEZA.Minigame
 			case ClimingState.Jumping:
 			if (Vector3.Distance (transform.position, targetLoc) > 0.1f)
 			{
-				float persentageLeft = jumpDist / speed;
+				float jumpDuration = jumpDist / speed;
 				float timeDif = Time.fixedTime - jumpStartTime;
-				float percentageLinear = timeDif / persentageLeft;
+				float percentageLinear = timeDif / jumpDuration;
 
 				float x = Mathf.Lerp (jumpStartPos.x, targetLoc.x, percentageLinear);
 				float y = Mathf.Lerp (jumpStartPos.y, targetLoc.y, jumpCurve.Evaluate (percentageLinear));
