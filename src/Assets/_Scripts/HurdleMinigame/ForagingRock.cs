@@ -61,7 +61,7 @@ namespace BELMEZA.Minigame
 
             if (Input.GetMouseButtonDown(0) && !ExtensionMethods.IsOverUI())
             {
-                if (boxCollider.OverlapPoint((Vector2)touchCamera.Get3DPos(Input.mousePosition)))
+                if (boxCollider.OverlapPoint(touchCamera.Get3DPos(Input.mousePosition)))
                 {
                     Clicked();
                 }
