@@ -39,9 +39,9 @@ namespace BELMEZA.Minigame
         {
             base.InitGame();
 
-            SpawnLocation poo = ExtensionMethods.GetRandomInArray(spawnLocs);
-            spaceTeaCharacter.transform.position = poo.beanPos;
-            spaceTea.transform.position = poo.teaPos;
+            SpawnLocation spawnLocation = ExtensionMethods.GetRandomInArray(spawnLocs);
+            spaceTeaCharacter.transform.position = spawnLocation.beanPos;
+            spaceTea.transform.position = spawnLocation.teaPos;
 
             teaAcceleration.UpdateScaling(GameStateManager.Instance.Difficulty);
             teaMaxVelocity.UpdateScaling(GameStateManager.Instance.Difficulty);
