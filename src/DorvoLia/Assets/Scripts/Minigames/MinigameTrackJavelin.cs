@@ -126,9 +126,7 @@ namespace BELMEZA.Minigame
 		{
 			isSpawning = true;
 
-			JavelinShadow spawnThing = Instantiate(javelinShadowPrefab, _pos, Quaternion.identity, spawnTransform);
-
-			JavelinShadow shadow = spawnThing.GetComponent<JavelinShadow>();
+			JavelinShadow shadow = Instantiate(javelinShadowPrefab, _pos, Quaternion.identity, spawnTransform);
 			shadow.Init( this, shadowInterval.CurrentVal, shadowHoldTime.CurrentVal,  Rescale(0.4f, _pos));
 		}
 
@@ -151,9 +149,7 @@ namespace BELMEZA.Minigame
 		{
 			isSpawning = false;
 
-			Javelin spawnObj = Instantiate(javelinPrefab, _pos, Quaternion.identity, spawnTransform);
-	
-			Javelin javelin = spawnObj.GetComponent<Javelin>();
+			Javelin javelin = Instantiate(javelinPrefab, _pos, Quaternion.identity, spawnTransform);
 			javelin.Init(_pos, Rescale(1f, _pos));
 
 			timeOfNextSpawn = Time.fixedTime + timeBetweenSpawns.CurrentVal;

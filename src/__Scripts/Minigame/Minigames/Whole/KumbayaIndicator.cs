@@ -78,8 +78,7 @@ namespace BELMEZA.Minigame
                 
                 if (TimeSinceStarted <= delayTime)
                 {
-                    float temp = Mathf.Lerp(outerRadius, innerRadius, timeElapsedTillClickRatio);
-                    range = temp;
+                    range = Mathf.Lerp(outerRadius, innerRadius, timeElapsedTillClickRatio);
                 }
 
                 GetCirclePoints(ref points, 40, range, transform.position + new Vector3(0, 0, -1.0f));

@@ -77,15 +77,14 @@ namespace BELMEZA.Minigame
 
 				int multiplier = (int)jumpIntervalBase.CurrentVal / jumpIntervalRange;
 				float jumpInterval = jumpIntervalBase.CurrentVal + (UnityEngine.Random.Range (0, jumpIntervalRange) * multiplier);
-				float JUMP_INTERVAL = jumpInterval;
-				float time = currentTime + JUMP_INTERVAL;
+				float time = currentTime + jumpInterval;
 				int index = 0;
 				if (i >= 2)
 					index = UnityEngine.Random.Range (0, speeds.Count);
 				float speed = speeds [index];
 				speeds.RemoveAt(index);
 				float speedX = speed * flip;
-				float distance = JUMP_INTERVAL * speedX;
+				float distance = jumpInterval * speedX;
 
 				// Make sure we dont go past the puzzle
 				// if so, flip and go backwards, thats cooler
@@ -94,7 +93,7 @@ namespace BELMEZA.Minigame
 				{
 					flip = -flip;
 					speedX = speed * flip;
-					distance = JUMP_INTERVAL * speedX;
+					distance = jumpInterval * speedX;
 					xPos = currentX + distance;
 				}
 				riverObstacles[i].SetTargetAtTime(this, i, xPos, time, speedX);
