@@ -199,7 +199,7 @@ namespace BELMEZA.Minigame
             for (int i = 0; i < numSpawns; ++i)
             {
                 float rowHeight = (SpawnYMax - SpawnYMin) / (numRows - 1);
-                int random = Random.Range(0, Mathf.RoundToInt(validRows.Count));
+                int random = Random.Range(0, validRows.Count);
                 int sameInts = validRows[random];
                 validRows.RemoveAt(random);
 

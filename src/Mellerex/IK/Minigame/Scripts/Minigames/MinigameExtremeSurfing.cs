@@ -103,7 +103,7 @@ namespace BELMEZA.Minigame
             {
                 float rowHeight = (this.SpawnYMax - this.SpawnYMin) / this.SpawnRows.CurrentVal;
 
-                int rowForThisSpawn = Random.Range(0, Mathf.RoundToInt(spawnRowsAvailable.Count));
+                int rowForThisSpawn = Random.Range(0, spawnRowsAvailable.Count);
                 int spawnRowGenerated = spawnRowsAvailable[rowForThisSpawn];
                 spawnRowsAvailable.RemoveAt(rowForThisSpawn);
 
