@@ -200,10 +200,10 @@ namespace BELMEZA.Minigame
             {
                 float rowHeight = (SpawnYMax - SpawnYMin) / (numRows - 1);
                 int random = Random.Range(0, validRows.Count);
-                int sameInts = validRows[random];
+                int spawnRow = validRows[random];
                 validRows.RemoveAt(random);
 
-                float spawnY = SpawnYMin + (sameInts * rowHeight);
+                float spawnY = SpawnYMin + (spawnRow * rowHeight);
 
                 int speedChoice = Random.Range(0, Obstacles.Length);
                 GameObject newObj = Instantiate(Obstacles[speedChoice], obstacleRoot.transform);
