@@ -8,7 +8,7 @@ namespace BELMEZA.Minigame
     {
         [Header("Hierarchy & Animation")]
         [SerializeField]
-        private SVGRenderer mainSGVRenderer = null;
+        private SVGRenderer mainSVGRenderer = null;
         [SerializeField]
         private Animator fishAnim = null;
         [SerializeField]
@@ -58,7 +58,7 @@ namespace BELMEZA.Minigame
             transform.localEulerAngles = Helpers.Vec3Zero;
 
             // set sorting layer
-            mainSGVRenderer.sortingOrder = _sortingLayer;
+            mainSVGRenderer.sortingOrder = _sortingLayer;
 
             // handle ripple anim
             rippleAnim.transform.localPosition = Helpers.Vec3Zero;
