@@ -199,11 +199,11 @@ namespace BELMEZA.Minigame
             for (int i = 0; i < numSpawns; ++i)
             {
                 float rowHeight = (SpawnYMax - SpawnYMin) / (numRows - 1);
-                int random = Random.Range(0, Mathf.RoundToInt(validRows.Count));
-                int sameInts = validRows[random];
+                int random = Random.Range(0, validRows.Count);
+                int spawnRow = validRows[random];
                 validRows.RemoveAt(random);
 
-                float spawnY = SpawnYMin + (sameInts * rowHeight);
+                float spawnY = SpawnYMin + (spawnRow * rowHeight);
 
                 int speedChoice = Random.Range(0, Obstacles.Length);
                 GameObject newObj = Instantiate(Obstacles[speedChoice], obstacleRoot.transform);
