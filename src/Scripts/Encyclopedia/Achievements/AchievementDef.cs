@@ -43,7 +43,7 @@ public abstract class AchievementDef {
         weight = System.Convert.ToSingle(data[1]);
         daily = Helpers.ParseBool(data[2]);
         groupId = data[3];
-        rewardId = System.Convert.ToString(data[4]);
+        rewardId = data[4];
         overrideLocaleId = data[5];
         icon = data[6];
         location = Helpers.ParseEnum<StationType>(data[7]);
