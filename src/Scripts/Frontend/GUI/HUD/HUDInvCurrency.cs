@@ -39,7 +39,7 @@ public abstract class HUDInvCurrency : UILabelBase
 
 	protected virtual void InventoryChangeCallback(Inventory.CurrencyTypes type, int newAmount, int oldAmount)
 	{
-		if(type == CurrencyType && base.gameObject.activeInHierarchy)
+		if(type == CurrencyType && gameObject.activeInHierarchy)
 		{
 			if(onChange != null)
 			{
