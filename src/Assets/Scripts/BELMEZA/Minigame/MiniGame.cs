@@ -633,7 +633,7 @@ public abstract class MiniGame : MonoBehaviour
     {
         int difficulty = 1;
         if(roundType == RoundType.Safety)
-            difficulty = (int)Mathf.Clamp(GameStateManager.Instance.SafetyDifficulty + 1, 1, 8);
+            difficulty = Mathf.Clamp(GameStateManager.Instance.SafetyDifficulty + 1, 1, 8);
         else
             difficulty = (int)Mathf.Clamp(GameStateManager.Instance.Difficulty + 1, 1, 8);
 
@@ -656,7 +656,7 @@ public abstract class MiniGame : MonoBehaviour
     {
         int difficulty = 1;
         if(roundType == RoundType.Safety)
-            difficulty = (int)Mathf.Clamp(GameStateManager.Instance.SafetyDifficulty + 1, 1, 8);
+            difficulty = Mathf.Clamp(GameStateManager.Instance.SafetyDifficulty + 1, 1, 8);
         else
             difficulty = (int)Mathf.Clamp(GameStateManager.Instance.Difficulty + 1, 1, 8);
 
@@ -670,7 +670,7 @@ public abstract class MiniGame : MonoBehaviour
 
     public virtual float GetScoreBoostMultiplier()
     {
-        return Mathf.Max((float)GetScore() / (float)GetDefaultScore(), 1.0f);
+        return Mathf.Max((float)GetScore() / GetDefaultScore(), 1.0f);
     }
 
     public virtual int GetScore()
