@@ -609,18 +609,18 @@ public abstract class MiniGame : MonoBehaviour
         }
     }
 
-    bool GetMinigameHideData(ref MinigameHideData inMinigameHideData, MinigameStates state)
+    bool GetMinigameHideData(ref MinigameHideData outMinigameHideData, MinigameStates state)
     {
         for(int i=0; i<minigameHideData.Count; i++)
         {
             if(minigameHideData[i].State == state)
             {
-                inMinigameHideData = minigameHideData[i];
+                outMinigameHideData = minigameHideData[i];
                 return true;
             }
         }
 
-        inMinigameHideData = null;
+        outMinigameHideData = null;
         return false;
     }
 
