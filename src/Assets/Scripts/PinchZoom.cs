@@ -280,7 +280,7 @@ public class PinchZoom : MonoBehaviour
 
         if (childCamera.orthographic) {
             // Hard coding this orthographic part didn't seem to cost enough to worry about. Worth finding a better way?
-            float ratio = (float)Screen.width / (float)Screen.height;
+            float ratio = (float)Screen.width / Screen.height;
             float halfSize = childCamera.orthographicSize;
             frustrumCorners[0] = new Vector3(-halfSize * ratio, -halfSize, boundsCheckDist);
             frustrumCorners[1] = new Vector3(-halfSize * ratio, halfSize, boundsCheckDist);
@@ -480,7 +480,7 @@ public class PinchZoom : MonoBehaviour
             }
 
             if (panValsToUse != 0) {
-                avePanVel /= (float)panValsToUse;
+                avePanVel /= panValsToUse;
             }
         }
         touchStateOneFinger = TouchStates.RecentlyUp;
