@@ -56,9 +56,7 @@ public class DailySaves : MonoBehaviour
     public long GetTimeRemaining()
     {
         var day_start = GetStartTime();
-        var diff = day_start + kDuration - Helpers.UnixSecondsNow();
-
-        return diff;
+        return day_start + kDuration - Helpers.UnixSecondsNow();
     }
 
     void ClearAll()
