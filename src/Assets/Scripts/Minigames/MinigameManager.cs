@@ -299,11 +299,10 @@ namespace BELMEZA.Minigame {
         /// Closes the MinigameManager, calling the callback with results as defined when this minigame was started.
         /// </summary>
         public void EndMinigame() {
-            bool success = activeMinigameSuccess;
             bool earlyExit = minigameOutroActive == false;  // if minigameOutroActive is true, we never exited early!
-            currentResults = new MinigameResults(success, earlyExit, GameStateManager.Instance, this);
+            currentResults = new MinigameResults(activeMinigameSuccess, earlyExit, GameStateManager.Instance, this);
 
-            if (success == false) {
+            if (activeMinigameSuccess == false) {
                 SaveState.minigame.daily.numConsecutiveWins.value = 0;
             }
             else {
