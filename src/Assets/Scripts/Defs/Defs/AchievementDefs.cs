@@ -8,7 +8,7 @@ public class CustomAchievementDef : AchievementDef
 
 	public CustomAchievementDef(string[] data) : base(data)
 	{
-		string conditionTypeString = string.Format("{0}Achievement", data[8]);
+		string conditionTypeString = string.Format("{0}Achievement", data[kOffset + 0]);
 		this.conditionType = System.Type.GetType(conditionTypeString);
 		
 		if (this.conditionType == null)
@@ -16,7 +16,7 @@ public class CustomAchievementDef : AchievementDef
 			Debug.LogError(string.Format("failed to find custom achievement type '{0}'", conditionTypeString));
 		}
 
-		string rawContext = data[9];
+		string rawContext = data[kOffset + 1];
 		if (rawContext == null)
 		{
 			rawContext = string.Empty;

@@ -24,7 +24,7 @@ public class CardReward : Reward
 
 	public CardReward(string[] data) : base(data)
 	{
-		this.cardId = data[1];
+		this.cardId = data[kOffset];
 	}
 	public CardReward(string cardId)
 	{
@@ -45,7 +45,7 @@ public class TokenReward : Reward
 
 	public TokenReward(string[] data) : base(data)
 	{
-		this.numTokens = System.Convert.ToInt32(data[1]);
+		this.numTokens = System.Convert.ToInt32(data[kOffset]);
 	}
 	public TokenReward(int numTokens)
 	{
