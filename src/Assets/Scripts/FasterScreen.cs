@@ -34,9 +34,9 @@ public class FasterScreen : GameStateObject
     LanguageToObjectsWrapper englishFasterScreen;
     GameObject currentScreen;
 
-    public override void Show(Action FinishedCallback)
+    public override void Show(Action _finishedCallback)
     {
-        base.Show(FinishedCallback);
+        base.Show(_finishedCallback);
 
         for (int i = 0; i < fasterScreens.Length; i++)
         {
