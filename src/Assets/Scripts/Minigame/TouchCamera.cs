@@ -142,8 +142,8 @@ public class TouchCamera : MinigameEventListener
         IDWDraggable draggedInterfaceCandidate = _touched.GetComponent<IDWDraggable>();
         if (draggedInterfaceCandidate != null)
         {
-            dragConditionValid = (_touched.GetComponent<IDWDragConditionValidDrag>());
-            dragConditionEnd = (_touched.GetComponent<IDWDragConditionEnd>());
+            dragConditionValid = _touched.GetComponent<IDWDragConditionValidDrag>();
+            dragConditionEnd = _touched.GetComponent<IDWDragConditionEnd>();
 
             bool initiateDrag = (draggedInterfaceCandidate.IsSlippy() || Input.GetMouseButtonDown(0));
             if (initiateDrag)
@@ -233,12 +233,12 @@ public class TouchCamera : MinigameEventListener
 
     public GameObject CheckForTouchingGameObject(Vector3 _position)
     {
-        Vector2 v2 = Get3DPos(_position);
-        Collider2D _collider = Physics2D.OverlapPoint(v2);
+        Vector2 worldPoint = Get3DPos(_position);
+        Collider2D _collider = Physics2D.OverlapPoint(worldPoint);
 
         if (_collider)
         {
-            this.lastTouchHitPos = v2;
+            this.lastTouchHitPos = worldPoint;
             return _collider.gameObject;
         }
         else
