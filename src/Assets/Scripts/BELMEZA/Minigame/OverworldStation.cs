@@ -168,10 +168,8 @@ namespace BELMEZA
 
             void Update()
             {
-                float dt = Time.deltaTime;
-
                 if (hasTrainDestDelay)
-                    UpdateTrainDelayTimer(dt);
+                    UpdateTrainDelayTimer(Time.deltaTime);
             }
 
             void UpdateTrainDelayTimer(float dt)
