@@ -155,8 +155,7 @@ public class SaveState : MonoBehaviour
 
     public static bool GetBool(string key)
     {
-        int x = PlayerPrefs.GetInt(key, 0);
-        return x != 0;
+        return PlayerPrefs.GetInt(key, 0) != 0;
     }
 
     public static float[] GetFloatArray(string key)
