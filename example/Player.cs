@@ -29,7 +29,7 @@ public class Player
 		print("> " + line.Trim());
 		switch (a[0])
 		{
-		case "wait": Frames(Seconds(F(a[1]))); break;
+		case "wait": Frames(FrameCount(F(a[1]))); break;
 		case "click":
 			if (!EngineHost.Click(a[1])) { print("no button named " + a[1]); return false; }
 			Frames(1);
@@ -52,7 +52,7 @@ public class Player
 
 	void Press(Vector2 from, Vector2 to, float seconds)
 	{
-		int n = Math.Max(1, Seconds(seconds));
+		int n = Math.Max(1, FrameCount(seconds));
 		for (int i = 0; i <= n; i++)
 		{
 			EngineHost.SetPointer(Vector2.Lerp(from, to, i / (float)n), true);
@@ -82,7 +82,7 @@ public class Player
 		return Camera.main.WorldToScreenPoint(new Vector3(F(a[i]), F(a[i + 1]), 0f));
 	}
 
-	static int Seconds(float s) { return (int)Math.Ceiling(s * 60f - 1e-3); }
+	static int FrameCount(float s) { return (int)Math.Ceiling(s * 60f - 1e-3); }
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 }
