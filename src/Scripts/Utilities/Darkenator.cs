@@ -72,8 +72,7 @@ public class DarkenatorUI : MonoBehaviour {
     }
 
     public DarkenatorItemUI Push(int sortingOrder = 0) {
-        var layer = PanelManager.Instance.uiParent;
-        var go = Instantiate(prefab, layer);
+        var go = Instantiate(prefab, PanelManager.Instance.uiParent);
         var darkenator = go.AddComponent<DarkenatorItemUI>();
 		darkenator.Init(sortingOrder);
         stack.Add(darkenator);
