@@ -127,12 +127,12 @@ public class NodeSplinePath : MonoBehaviour
 			return;
 
 		lastSegment.Clear();
-		List<SplineNode> splines = new List<SplineNode>(_segment.SplineNodes);
+		List<SplineNode> nodes = new List<SplineNode>(_segment.SplineNodes);
 
 		if (_reverse)
-			splines.Reverse();
+			nodes.Reverse();
 
-		foreach (SplineNode node in splines)
+		foreach (SplineNode node in nodes)
 		{
 			lastSegment.Add(node);
 		}
