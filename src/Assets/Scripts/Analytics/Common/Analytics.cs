@@ -151,7 +151,7 @@ public static class Analytics {
 
         attribs.SetString("push_enabled_status", "unknown");
 
-        for (int i = 1; i < 11; i++) {
+        for (int i = 1; i < BELMEZA.Minigame.OverworldStation.TotalStations; i++) {
             StationType id = (StationType)i;
 
             int highscore;

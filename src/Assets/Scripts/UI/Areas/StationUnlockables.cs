@@ -39,7 +39,7 @@ public class StationUnlockables : MonoBehaviour
     {
         int count = 0;
 
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < OverworldStation.TotalStations; i++)
         {
             var type = (StationType)i;
 
