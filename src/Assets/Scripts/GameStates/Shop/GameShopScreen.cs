@@ -80,10 +80,10 @@ public class GameShopScreen : GameStateObject
 	private void RefreshBonusTokenItem()
 	{
 		int shieldCount = StationUnlockables.GetTotalShieldCount();
-		shieldCount = Mathf.Min(shieldCount, 6);
+		shieldCount = Mathf.Min(shieldCount, OverworldStation.StationShieldsToEarnToken);
 
 		victoriesParent.gameObject.SetActive(true);
-		collectTokensButton.gameObject.SetActive(shieldCount == 6);
+		collectTokensButton.gameObject.SetActive(shieldCount == OverworldStation.StationShieldsToEarnToken);
 
 		for(int i = 0; i < victoriesParent.childCount; i++)
 		{
