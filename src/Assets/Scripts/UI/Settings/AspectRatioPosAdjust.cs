@@ -9,7 +9,7 @@ public class AspectRatioPosAdjust : MonoBehaviour
         float ratio;
         if (Screen.width > Screen.height)
         {
-            ratio = (float)Screen.width / (float)Screen.height;
+            ratio = (float)Screen.width / Screen.height;
 
             if (ratio <= 1.34)
             {
@@ -18,7 +18,7 @@ public class AspectRatioPosAdjust : MonoBehaviour
         }
         else
         {
-            ratio = (float)Screen.height / (float)Screen.width;
+            ratio = (float)Screen.height / Screen.width;
 
             if (ratio <= 1.34)
             {
