@@ -3,7 +3,7 @@ using UnityEngine;
 
 public abstract class HUDInvCurrency : UILabelBase
 {
-	public delegate void OnChangeF(Inventory.CurrencyTypes types, int newAmount, int oldAmount);
+	public delegate void OnChangeF(Inventory.CurrencyTypes type, int newAmount, int oldAmount);
 
 	[SerializeField]
 	protected string LabelFormat = "00000";
