@@ -270,8 +270,8 @@ public class GameOverScreen : MonoBehaviour
 			regularScreen.Show(roundResults);
 		}
 
-		float extraScore = Analytics.config.GetFloat("score_multiplier");
-		popup.popupInfo.message = string.Format("Do you want to watch an ad to play another game with a {0}x score multiplier?", extraScore);
+		float scoreMultiplier = Analytics.config.GetFloat("score_multiplier");
+		popup.popupInfo.message = string.Format("Do you want to watch an ad to play another game with a {0}x score multiplier?", scoreMultiplier);
 
 		if(roundResults.roundType == RoundType.QuickPlay)
 		{

@@ -192,10 +192,10 @@ public class DOTDPopup : MonoBehaviour
     void UpdateButtons()
     {
         if (gameObject.activeSelf) {
-            bool canDisplayRaAd = Analytics.CanWatchRewardedAd() &&
+            bool canWatchRewardedAd = Analytics.CanWatchRewardedAd() &&
             Analytics.IsAdReady(Constants.Analytics.kAdForToken);
 
-            popupWatchAdButtonParent.SetActive(canDisplayRaAd);
+            popupWatchAdButtonParent.SetActive(canWatchRewardedAd);
             popupBuyTokenButtonParent.SetActive(IAPManager.Instance.ready);
             popupGotoShopButton.gameObject.SetActive(IAPManager.Instance.ready);
         }
