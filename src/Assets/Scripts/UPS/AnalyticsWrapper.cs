@@ -214,8 +214,7 @@ namespace UPS
 		public int GetInterstitialCooldownRemaining()
 		{
 			int unixNow = (int)Util.UnixSecondsNow ();
-			int cooldownDuration = interstitialCooldownDuration;
-			int cooldownRemaining = cooldownDuration - Mathf.Clamp (unixNow - lastInterstitialAdTime, 0, cooldownDuration);
+			int cooldownRemaining = interstitialCooldownDuration - Mathf.Clamp (unixNow - lastInterstitialAdTime, 0, interstitialCooldownDuration);
 			return cooldownRemaining;
 		}
 

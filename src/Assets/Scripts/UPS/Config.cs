@@ -124,11 +124,7 @@ public class Config
 
 	public string Dump()
 	{
-		string str = string.Empty;
-
-		str = "Dump only supported in editor";
-
-		return str;
+		return "Dump only supported in editor";
 	}
 
 	public OnServerConfigUpdateF onServerConfigUpdate;
