@@ -78,7 +78,7 @@ public class DragConnector : MonoBehaviour, ICompletable, IDWDraggable, IDWDragC
 		if(!AudioController.IsPlaying(startDragSound)) AudioController.Play( startDragSound );
 	}
 
-	public void OnDragEnd (Vector3 _startPos)
+	public void OnDragEnd (Vector3 _pos)
 	{
 		beingDragged = false;
 		if(lineRenderer) lineRenderer.enabled = false;
