@@ -28,13 +28,13 @@ public class DrawTexturePaint : DrawTexture
         for (var y = _drawStartY; y < _drawEndY; y++)
         {
             //For all the columns in each row
-            int brushRowWidth = y * _brushWidth;
-            int drawRowWidth = (y - _drawStartY) * _drawWidth;
+            int brushRowIdx = y * _brushWidth;
+            int drawRowIdx = (y - _drawStartY) * _drawWidth;
             for (var x = _drawStartX; x < _drawEndX; x++)
             {
                 //Set the brush and texture colors.
-                var brushIdx = brushRowWidth + x;
-                var textureIdx = drawRowWidth + (x - _drawStartX);
+                var brushIdx = brushRowIdx + x;
+                var textureIdx = drawRowIdx + (x - _drawStartX);
 
                 //if the pixel we are drawing over is clear just set it to the brush pixel
                 if (_pixels [textureIdx].a == 0)
