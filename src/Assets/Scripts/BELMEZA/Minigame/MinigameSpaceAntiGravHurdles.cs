@@ -118,8 +118,7 @@ namespace BELMEZA.Minigame
         protected GameObject SpawnBubble(float _time)
         {
             Vector3 spawnPos = Vector3.zero;
-            float speed = bubbleSpeed.CurrentVal;
-            spawnPos.x = speed * _time;
+            spawnPos.x = bubbleSpeed.CurrentVal * _time;
             spawnPos.y = GetRandomBubbleSpawnHeight();
 
             return GameObject.Instantiate(bubblePrefab, spawnPos, Quaternion.identity, bubbleSpawnTrans);
