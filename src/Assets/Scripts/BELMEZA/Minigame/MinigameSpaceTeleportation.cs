@@ -14,8 +14,8 @@ namespace BELMEZA.Minigame
         {
             base.InitGame();
 
-            int numConnectorsToRemove = (int)Mathf.Min(2 + Mathf.Floor(GameStateManager.Instance.Difficulty * 0.5f), 4);
-            int totalRemoveCount = (dragConnectors1.Count + dragConnectors2.Count) - numConnectorsToRemove;
+            int numConnectorsToKeep = (int)Mathf.Min(2 + Mathf.Floor(GameStateManager.Instance.Difficulty * 0.5f), 4);
+            int totalRemoveCount = (dragConnectors1.Count + dragConnectors2.Count) - numConnectorsToKeep;
             for (int i = 0; i < totalRemoveCount; ++i)
             {
                 if (ExtensionMethods.RandomBool())
