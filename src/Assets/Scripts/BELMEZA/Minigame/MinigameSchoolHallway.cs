@@ -199,14 +199,14 @@ namespace BELMEZA.Minigame
             for (int i = 0; i < numSpawns; ++i)
             {
                 float rowHeight = (SpawnYMax - SpawnYMin) / (numRows - 1);
-                int random = Random.Range(0, validRows.Count);
-                int spawnRow = validRows[random];
-                validRows.RemoveAt(random);
+                int rowForThisSpawn = Random.Range(0, validRows.Count);
+                int spawnRow = validRows[rowForThisSpawn];
+                validRows.RemoveAt(rowForThisSpawn);
 
                 float spawnY = SpawnYMin + (spawnRow * rowHeight);
 
-                int speedChoice = Random.Range(0, Obstacles.Length);
-                GameObject newObj = Instantiate(Obstacles[speedChoice], obstacleRoot.transform);
+                int objToSpawnIdx = Random.Range(0, Obstacles.Length);
+                GameObject newObj = Instantiate(Obstacles[objToSpawnIdx], obstacleRoot.transform);
 
                 newObj.transform.position += new Vector3(0, spawnY);
             }
@@ -219,8 +219,8 @@ namespace BELMEZA.Minigame
 
         private void SpawnBackgroundObject(float posX)
         {
-            int speedChoice = Random.Range(0, BackgroundObjects.Length);
-            GameObject newObj = Instantiate(BackgroundObjects[speedChoice], backgroundObjectRoot.transform);
+            int objToSpawnIdx = Random.Range(0, BackgroundObjects.Length);
+            GameObject newObj = Instantiate(BackgroundObjects[objToSpawnIdx], backgroundObjectRoot.transform);
 
             newObj.transform.position = new Vector3(posX, newObj.transform.position.y, newObj.transform.position.z);
         }
