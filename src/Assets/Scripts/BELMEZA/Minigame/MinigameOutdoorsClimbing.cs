@@ -55,9 +55,9 @@ namespace BELMEZA.Minigame
 			int max = 7;
 			int jumps = min + Mathf.FloorToInt(GameStateManager.Instance.Difficulty * 0.5f);
 			jumpCount = (uint)Mathf.Min (jumps, max);
-			ClimbingBranch[] b = new ClimbingBranch[0];
-			GetRandomBranches (ref b, jumpCount, branchPrefabs);
-			GenerateWorld(b, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
+			ClimbingBranch[] branches = new ClimbingBranch[0];
+			GetRandomBranches (ref branches, jumpCount, branchPrefabs);
+			GenerateWorld(branches, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
 			float distance = totalDistance;
 
 			ClimbingBranch[] monkeyBranches = new ClimbingBranch[0];
