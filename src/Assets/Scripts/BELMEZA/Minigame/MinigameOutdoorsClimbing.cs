@@ -102,7 +102,7 @@ namespace BELMEZA.Minigame
 				{
 					alwaysOnRightList.RandomizeList ();
 				}
-				ClimbingBranch branch = Instantiate (_branches[i], new Vector3 (_spawnX, _heightBetweenBanches * (i)), Quaternion.identity, spawnRoot).GetComponent<ClimbingBranch> ();
+				ClimbingBranch branch = Instantiate (_branches[i], new Vector3 (_spawnX, _heightBetweenBanches * (i)), Quaternion.identity, spawnRoot);
 
 				bool alwaysRight = alwaysOnRightList [(i % 3)];
 				if (!alwaysRight) 
@@ -123,7 +123,7 @@ namespace BELMEZA.Minigame
 
 				_outPoints.Add (branch.GetTargetLocation () + new Vector3 (0, _nodeHeightOffset, 0));
 				if (_spawnNodes) {
-					ClimbingIndicator indicator = GameObject.Instantiate (climbingIndicatorPrefab, _outPoints [i], Quaternion.identity, spawnRoot).GetComponent<ClimbingIndicator> ();
+					ClimbingIndicator indicator = GameObject.Instantiate (climbingIndicatorPrefab, _outPoints [i], Quaternion.identity, spawnRoot);
 					indicator.Hide ();
 					indicator.OnClickedDelegate += NodeTapped;
 					indicator.touchCamera = touchCamera;
