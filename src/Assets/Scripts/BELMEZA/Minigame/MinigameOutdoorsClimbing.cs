@@ -169,7 +169,7 @@ namespace BELMEZA.Minigame
 			Vector3 nextLocation = targetPoints [currentJumpHeight + 1];
 			character.SetTargetLocation (nextLocation);
 
-			float screenAspect = (float)Screen.width / (float)Screen.height;
+			float screenAspect = (float)Screen.width / Screen.height;
 			float cameraHeight = touchCamera.GetComponent<Camera> ().orthographicSize * 2.0f;
 			Bounds bounds = new Bounds(touchCamera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight - 10, 0));
 			if (nextLocation.y > bounds.max.y) 

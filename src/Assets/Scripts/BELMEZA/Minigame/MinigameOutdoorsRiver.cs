@@ -121,12 +121,12 @@ namespace BELMEZA.Minigame
 
 		public float GetRowHeight(int row)
 		{
-			return ExtensionMethods.ExtendedLerp (minSpawnY, maxSpawnY, (float)row / (float)NumSpawns);
+			return ExtensionMethods.ExtendedLerp (minSpawnY, maxSpawnY, (float)row / NumSpawns);
 		}
 
 		public float GetRowHeightFromBottom(int row)
 		{
-			return ExtensionMethods.ExtendedLerp (minSpawnY, maxSpawnY, (float)row / (float)NumSpawns) - minSpawnY;
+			return ExtensionMethods.ExtendedLerp (minSpawnY, maxSpawnY, (float)row / NumSpawns) - minSpawnY;
 		}
 
 		void GetObstaclesForGame(ref List<RiverObstacle> riverObs)
