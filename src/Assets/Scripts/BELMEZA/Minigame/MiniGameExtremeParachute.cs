@@ -75,10 +75,10 @@ namespace BELMEZA.Minigame
                 return;
             }
 
-            Vector3 acceleration = Input.acceleration; // You accelerate in the direction of the input
-            acceleration.z = 0; // We don't care about Z axis, would want 2 deviceInputs for that
+            Vector3 inputAcceleration = Input.acceleration; // You accelerate in the direction of the input
+            inputAcceleration.z = 0; // We don't care about Z axis, would want 2 deviceInputs for that
 
-            this.playerVel += this.acceleration.CurrentVal * acceleration * this.playerMoveForce.CurrentVal * Time.deltaTime; // This version accelerates based on how much you move which feels nicer imo
+            this.playerVel += this.acceleration.CurrentVal * inputAcceleration * this.playerMoveForce.CurrentVal * Time.deltaTime; // This version accelerates based on how much you move which feels nicer imo
 
             playerBody.position = playerBody.position + this.playerVel * Time.deltaTime;
 
