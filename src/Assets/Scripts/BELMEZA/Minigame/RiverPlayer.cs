@@ -97,22 +97,22 @@ namespace BELMEZA.Minigame
 
             svgRenderer.sortingOrder = 3000 - (int)(riverMinigame.GetRowHeightFromBottom(CurrentRow) * 100) + 2;
 
-            RiverObstacle childObject = riverMinigame.GetObstacleInRow(CurrentRow);
+            RiverObstacle rowObstacle = riverMinigame.GetObstacleInRow(CurrentRow);
 
             if (CurrentRow >= riverMinigame.NumSpawns)
             {
                 SetCharacterState(CharacterState.Victory);
             }
 
-            if (childObject)
+            if (rowObstacle)
             {
-                float minX = childObject.GetBounds().min.x;
-                float maxX = childObject.GetBounds().max.x;
+                float minX = rowObstacle.GetBounds().min.x;
+                float maxX = rowObstacle.GetBounds().max.x;
 
                 if (transform.position.x >= minX && transform.position.x <= maxX)
                 {
-                    transform.parent = childObject.transform;
-                    childObject.Bob();
+                    transform.parent = rowObstacle.transform;
+                    rowObstacle.Bob();
                 }
                 else
                 {
