@@ -41,12 +41,12 @@ namespace BELMEZA.Minigame
 
         private void MakeCharsDropPhones()
         {
-            List<int> shuffledInts = new List<int>();
+            List<int> droppingCharIndices = new List<int>();
             var totalDrops = Mathf.Clamp(GameStateManager.Instance.SafetyDifficulty, 1, characters.Length);
             for (int i = 0; i < totalDrops; ++i)
             {
                 int rand = Random.Range(0, characters.Length);
-                while (shuffledInts.Contains(rand))
+                while (droppingCharIndices.Contains(rand))
                 {
                     rand++;
                     if (rand == characters.Length)
@@ -54,13 +54,13 @@ namespace BELMEZA.Minigame
                         rand = 0;
                     }
                 }
-                shuffledInts.Add(rand);
+                droppingCharIndices.Add(rand);
             }
 
             AudioController.Play("Phone_Drop");
-            for (int i = 0; i < shuffledInts.Count; ++i)
+            for (int i = 0; i < droppingCharIndices.Count; ++i)
             {
-                characters[shuffledInts[i]].DropPhone();
+                characters[droppingCharIndices[i]].DropPhone();
             }
         }
 
