@@ -17,8 +17,7 @@ namespace BELMEZA.Minigame {
         }
 
         void InitFeathers() {
-            int feathersOnScreen = sambaFeathers.Count;
-            int feathersToDelete = feathersOnScreen - (int)numFeathers.CurrentVal;
+            int feathersToDelete = sambaFeathers.Count - (int)numFeathers.CurrentVal;
             for(int i = 0; i < feathersToDelete; i++) {
                 sambaFeathers.RemoveRandomInList().gameObject.SetActive(false);
             }
