@@ -55,9 +55,9 @@ namespace BELMEZA.Minigame
 			int max = 7;
 			int jumps = min + Mathf.FloorToInt(GameStateManager.Instance.Difficulty * 0.5f);
 			jumpCount = (uint)Mathf.Min (jumps, max);
-			ClimbingBranch[] b = new ClimbingBranch[0];
-			GetRandomBranches (ref b, jumpCount, branchPrefabs);
-			GenerateWorld(b, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
+			ClimbingBranch[] branches = new ClimbingBranch[0];
+			GetRandomBranches (ref branches, jumpCount, branchPrefabs);
+			GenerateWorld(branches, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
 			float distance = totalDistance;
 
 			ClimbingBranch[] monkeyBranches = new ClimbingBranch[0];
@@ -102,7 +102,7 @@ namespace BELMEZA.Minigame
 				{
 					alwaysOnRightList.RandomizeList ();
 				}
-				ClimbingBranch branch = Instantiate (_branches[i], new Vector3 (_spawnX, _heightBetweenBanches * (i)), Quaternion.identity, spawnRoot).GetComponent<ClimbingBranch> ();
+				ClimbingBranch branch = Instantiate (_branches[i], new Vector3 (_spawnX, _heightBetweenBanches * (i)), Quaternion.identity, spawnRoot);
 
 				bool alwaysRight = alwaysOnRightList [(i % 3)];
 				if (!alwaysRight) 
@@ -123,7 +123,7 @@ namespace BELMEZA.Minigame
 
 				_outPoints.Add (branch.GetTargetLocation () + new Vector3 (0, _nodeHeightOffset, 0));
 				if (_spawnNodes) {
-					ClimbingIndicator indicator = GameObject.Instantiate (climbingIndicatorPrefab, _outPoints [i], Quaternion.identity, spawnRoot).GetComponent<ClimbingIndicator> ();
+					ClimbingIndicator indicator = GameObject.Instantiate (climbingIndicatorPrefab, _outPoints [i], Quaternion.identity, spawnRoot);
 					indicator.Hide ();
 					indicator.OnClickedDelegate += NodeTapped;
 					indicator.touchCamera = touchCamera;
@@ -169,7 +169,7 @@ namespace BELMEZA.Minigame
 			Vector3 nextLocation = targetPoints [currentJumpHeight + 1];
 			character.SetTargetLocation (nextLocation);
 
-			float screenAspect = (float)Screen.width / (float)Screen.height;
+			float screenAspect = (float)Screen.width / Screen.height;
 			float cameraHeight = touchCamera.GetComponent<Camera> ().orthographicSize * 2.0f;
 			Bounds bounds = new Bounds(touchCamera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight - 10, 0));
 			if (nextLocation.y > bounds.max.y) 
